@@ -1,0 +1,95 @@
+using System;
+using Microsoft.Win32;
+using Brabenia.TimeCard.Core;
+using Brabenia.TimeCard.Installer;
+using TcCore.utils;
+
+namespace Brabenia.TimeCard.Installer.Sys {
+public class RegistryInstall {
+    /// <summary>
+    /// Both defaults are read from MainWindow.Config before any member of this class runs, so that
+    /// config must exist by then.
+    /// </summary>
+    public static readonly string INSTALLPATH = global::Installer.MainWindow.Config.GetDefaultValue(Settings.InstallPath);
+    public static readonly string WORKINGDIREKTORY = global::Installer.MainWindow.Config.GetDefaultValue(Settings.WorkingPath);
+
+    public static void GenerateUninstallEntry() {
+        var installpath = RegistryUtils.ReadString(Settings.InstallPath.ToString());
+        string registryUninstallKeyName = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+        // Opening HKLM for writing requires the installer to run elevated.
+        using (RegistryKey hklmRegKey = Registry.LocalMachine.OpenSubKey(registryUninstallKeyName, true)) {
+            var         uninstallkeySubkey    = hklmRegKey.CreateSubKey("timeCard 10");
+            uninstallkeySubkey.SetValue("DisplayName", "timeCard 10");
+            uninstallkeySubkey.SetValue("Publisher",   "Example Vendor");
+            // The path is quoted so that an install path containing spaces stays a single command.
+            uninstallkeySubkey.SetValue("UninstallString", "\"" + installpath + "\\Installer.exe\"");
+        }
+    }
+
+    public static string GetCurrentVersion() {
+        return RegistryUtils.ReadString("Version");
+    }
+
+    /// <summary>
+    /// Returns false only for null.
+    /// </summary>
+    public static bool checkIfKeyExists(RegistryKey subKey) {
+        var isExists = true;
+        if(subKey == null) {
+            isExists = false;
+
+        }
+        return isExists;
+
+    }
+
+    public static void GenerateTimeCardReg() {
+        global::Installer.MainWindow.Config.Add(Settings.InstallState, "0");
+    }
+
+    /// <summary>
+    /// InstallState is reset to "0" on every call. Install path, working folder, backup folder and
+    /// AppId are written only when no Version value exists yet, and backup path and AppId also keep
+    /// any non-empty value already stored.
+    /// </summary>
+    public static void GenerateIfNotExisting(string version, string path = null) {
+        GenerateTimeCardReg();
+        if (RegistryUtils.ReadString("Version") == null) {
+            if (path == null) {
+                path = INSTALLPATH;
+            }
+            global::Installer.MainWindow.Config.Add(Settings.InstallPath, path);
+            global::Installer.MainWindow.Config.Add(Settings.WorkingPath, WORKINGDIREKTORY);
+            if(string.IsNullOrEmpty(global::Installer.MainWindow.Config.Get(Settings.BackupPath, string.Empty))) {
+                global::Installer.MainWindow.Config.Add(Settings.BackupPath, DefaultValues.BackupPath);
+            }
+            if(string.IsNullOrEmpty(global::Installer.MainWindow.Config.Get(SecretSettings.AppId, string.Empty))) {
+                global::Installer.MainWindow.Config.Add(SecretSettings.AppId, RandomDomainsavePasswordGenerator.GetSavePassword(32));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Each delete is skipped when its parent key is missing, but DeleteSubKey throws when the
+    /// child key itself is absent.
+    /// </summary>
+    public static void DeleteTimeCardRegistryEntries() {
+        string softwareRegKeyName = @"SOFTWARE\DALTAVIK SCT";
+        using (RegistryKey hklmRegKey = Registry.LocalMachine.OpenSubKey(softwareRegKeyName, true)) {
+            if (hklmRegKey != null)
+                hklmRegKey.DeleteSubKey("timeCard");
+        }
+        string registryUninstallKeyName = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+        using (RegistryKey uninstallRegKey = Registry.LocalMachine.OpenSubKey(registryUninstallKeyName, true)) {
+            if (uninstallRegKey != null)
+                uninstallRegKey.DeleteSubKey("timeCard 10");
+        }
+
+    }
+
+    public static void SetInstallState(int state) {
+        global::Installer.MainWindow.Config.Add(Settings.InstallState, state.ToString());
+    }
+
+}
+}

@@ -1,0 +1,15 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+    public enum AbsAppTimeType
+    {
+        /// <summary>
+        /// Manual is 0, so an unset or default value reads as Manual.
+        /// </summary>
+        Manual = 0,
+        HalfDay = 1,
+        FullTime = 2,
+        TargetTime = 3,
+    }
+}

@@ -1,0 +1,25 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+    public enum AbsenceType
+    {
+        /// <summary>
+        /// Values run from 1 to 13 with no gaps. Renumbering would change the meaning of any
+        /// persisted value, and the default of 0 matches no member.
+        /// </summary>
+        MED = 1, // Medikament
+        OOB = 2, // OutOfOffice spedicere Arbeitsergebnis
+        BW = 3, // Betriebsausflug
+        FlTime = 4, // FlexiZeit
+        AT = 5, // Arbeitsvermeidung
+        ILL = 6, // Krank
+        Break = 7, // Pause
+        School = 8, // Schule
+        TaTime = 9, // TagesAbwesenheit
+        HOL = 10, // Urlaub
+        Time = 11, // Zeitausgleich
+        User = 12, // BenutzerAutoAbwesenheit
+        PH = 13, // Feiertag
+    }
+}

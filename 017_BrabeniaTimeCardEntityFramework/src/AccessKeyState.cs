@@ -1,0 +1,15 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+    public enum AccessKeyState
+    {
+        /// <summary>
+        /// Valid is 0, so an unset or default value reads as Valid.
+        /// </summary>
+        Valid = 0,
+        Locked = 1, // Used used within our system
+        Lost = 2, // Lost Chip
+        OtherInValid = 3, // Non existent
+    }
+}

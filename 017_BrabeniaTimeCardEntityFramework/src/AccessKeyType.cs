@@ -1,0 +1,16 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+    public enum AccessKeyType
+    {
+        /// <summary>
+        /// Values start at 1, so the default of 0 is not a named member.
+        /// </summary>
+        RFID = 1,
+        Bluetooth = 2,
+        PIN = 3,
+        Number = 4,
+        Hash = 5,
+    }
+}

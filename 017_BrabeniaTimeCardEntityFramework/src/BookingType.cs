@@ -1,0 +1,34 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+    public enum BookingType
+    {
+        /// <summary>
+        /// The numbering has gaps: 18, 19 and 21 to 29 are unassigned, and 30 to 32 form a separate
+        /// block. sysAutoB, sysBreak and sysMinB are distinct codes even though they share a
+        /// comment.
+        /// </summary>
+        CO = 1, // Kommen
+        GO = 2, // Gehen
+        Project = 3, // Projekt Anwesenheit angemeldet
+        PrjFree = 4, // Projekt Anwesenheit abgemeldet
+        Absence = 5, // Absence / Zeitausgleich
+        AbsApp = 6, // Antrag auf Absence / Zeitausgleich
+        AbsGO = 7, // Absence gehen
+        IgnoreAutoB = 8, // Autopause ignorieren
+        AbsCO = 9, // Absence kommen
+        sysGO = 10, // manuell / systemgenerierte Gehenbuchung
+        sysPH = 11, // systemgenerierte Feiertagsbuchung
+        sysAutoB = 12, // systemgenerierte Pausenbuchung
+        sysBreak = 13, // systemgenerierte Pausenbuchung
+        sysMinB = 14, // systemgenerierte Pausenbuchung
+        sysStop = 15, // systemgenerierte Feierabendbuchung
+        sysCO = 16, // manuelle Kommenbuchung
+        sysProject = 17, // Projekt Anwesenheit
+        Illness = 20, // Krankheitsbuchung
+        IgnoreProRec = 30, // Kommen/Gehen vergessen ignorieren
+        IgnoreEval = 31, // Autobuchung ignorieren
+        HolidayBan = 32,
+    }
+}

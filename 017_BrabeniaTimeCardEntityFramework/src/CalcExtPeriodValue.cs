@@ -1,0 +1,16 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+    public enum CalcExtPeriodValue
+    {
+        /// <summary>
+        /// Values start at 1, so the default of 0 is not a named member.
+        /// </summary>
+        Total = 1,
+        Calculated = 2,
+        Different = 3,
+        Threshold = 4,
+        ThresholdDiff = 5,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+    public enum CalcOutputFormat
+    {
+        /// <summary>
+        /// Values start at 1, so the default of 0 is not a named member.
+        /// </summary>
+        Hours = 1,
+        Days = 2,
+    }
+}

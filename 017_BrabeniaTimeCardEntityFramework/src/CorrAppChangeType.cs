@@ -1,0 +1,16 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+    public enum CorrAppChangeType
+    {
+        Insert = 1,
+        Change = 2,
+        Delete = 3,
+        /// <summary>
+        /// Value 4 is skipped, so ChangeOrig is 5 and DeleteOrig is 6.
+        /// </summary>
+        ChangeOrig = 5,
+        DeleteOrig = 6,
+    }
+}

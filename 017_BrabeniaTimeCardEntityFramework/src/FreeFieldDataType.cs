@@ -1,0 +1,22 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using System;
+
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+
+    public enum FreeFieldDataType
+    {
+        /// <summary>
+        /// Values start at 1, so the default of 0 is not a named member.
+        /// </summary>
+        String = 1,
+        Integer = 2,
+        Float = 3,
+        Boolean = 4,
+        Date = 5,
+        Time = 6,
+        DateTime = 7,
+        Selection = 8,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+    public enum HolidayDenominationType
+    {
+        /// <summary>
+        /// Unknown is 0, so an unset value reads as Unknown.
+        /// </summary>
+        Unknown = 0,
+        Christian = 1,
+    }
+}

@@ -1,0 +1,19 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
+
+    public enum HolidayType
+    {
+        /// <summary>
+        /// None is 0, the default. NoPublic (4) is a separate, explicit code.
+        /// </summary>
+        None = 0,
+        Public = 1, // Feiertag
+        Sunday = 2, // Sonntag
+        HalfPublic = 3, // halber Feiertag
+        NoPublic = 4, // kein Feiertag
+        Event = 5, // Ereignis
+        PartPublic = 6, // teilweiser Feiertag
+        Tax = 7, // Taxwert
+    }
+}

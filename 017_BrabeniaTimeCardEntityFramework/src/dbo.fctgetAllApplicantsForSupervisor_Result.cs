@@ -1,0 +1,14 @@
+namespace Brabenia.TimeCard.EntityFramework
+{
+    using System;
+    
+    public class fctgetAllApplicantsForSupervisor_Result
+    {
+        public Nullable<int> refSupervisor { get; set; }
+        public Nullable<int> typeSupervisor { get; set; }
+        public Nullable<int> refPerson { get; set; }
+        public Nullable<int> queueNo { get; set; }
+        public Nullable<bool> globalValidation { get; set; }
+        public Nullable<int> ruletype { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+namespace Brabenia.TimeCard.EntityFramework {
+    using System;
+    
+    
+    public partial class uspGetPersonByPersonalNo_Result {
+        /// <summary>
+        /// One row from uspGetPersonByPersonalNo, with the same person columns as the name lookup.
+        /// </summary>
+        public int Id { get; set; }
+        public string Firstname { get; set; }
+        public string Surname { get; set; }
+        /// <summary>
+        /// The number lives in two columns, PersonalNo and PersonalNoAlpha, and either may be null.
+        /// </summary>
+        public Nullable<long> PersonalNo { get; set; }
+        public string Description { get; set; }
+        public string Birthname { get; set; }
+        public Nullable<System.DateTime> Birthday { get; set; }
+        public Nullable<int> Sex { get; set; }
+        public string Title { get; set; }
+        public string NamePrefix { get; set; }
+        public string NameAffix { get; set; }
+        public byte[] Image { get; set; }
+        public bool Deleted { get; set; }
+        public int refRegion { get; set; }
+        public bool Hidden { get; set; }
+        public string PersonalNoAlpha { get; set; }
+        public string PersonalFile { get; set; }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+using Newtonsoft.Json;
+
+using NLog;
+using System.Data.Entity;
+
+namespace Brabenia.TimeCard.EntityFramework
+{
+    /// <summary>
+    /// Read model for schedule entries whose value is kept as an unformatted string.
+    /// </summary>
+    public class viewSCHEDULE_NOFORMAT
+    {
+        public int Id { get; set; }
+
+        public int refTRecProfile { get; set; }
+
+        public DateTime Created { get; set; }
+        public DateTime ValidFrom { get; set; }
+        public DateTime? ValidTo { get; set; }
+
+        public int eScheduleTask { get; set; }
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Brabenia.TimeCard.TcTerminalServer.Data;
+
+namespace Brabenia.TimeCard.TcTerminalServer.Responses
+{
+  [DataContract]
+  public sealed class UserGroupsListResponse : Response
+  {
+    [DataMember]
+    public IList<Group> UserGroups { get; set; }
+  }
+}

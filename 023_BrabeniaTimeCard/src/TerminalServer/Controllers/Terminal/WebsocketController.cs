@@ -1,0 +1,11 @@
+using System.Web.Http;
+
+namespace Brabenia.TimeCard.TerminalServer.Controllers.Terminal
+{
+    public class WebsocketController : ApiController
+    {
+        public WebsocketController()
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Newtonsoft.Json;
+using Brabenia.TimeCard.EntityFramework;
+using System.Runtime.Serialization;
+using System.Web.Http.Description;
+
+namespace Brabenia.TimeCard.TerminalServer.Models.Terminal.Reqests
+{
+    [DataContract]
+    public class PesronAccessRequest : TcTerminalServer.Data.RequestData
+    {
+        [DataMember]
+        private string Key { get; set; }
+        [DataMember]
+        private AccessKeyType Type { get; set; } 
+    }
+}

@@ -1,0 +1,18 @@
+using Newtonsoft.Json;
+using System.Runtime.Serialization;
+using System.Web.Http.Description;
+
+namespace Brabenia.TimeCard.TerminalServer.Models.Terminal.Responses
+{
+    [DataContract]
+    public class PersonAccessResponse : TcTerminalServer.Responses.Response
+    {
+
+        [DataMember]
+        private bool HasAccess { get; set; }
+
+        public PersonAccessResponse()
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Brabenia.TimeCard.TcTerminalServer.Data;
+using Brabenia.TimeCard.TimeCardEncryption;
+using System.Runtime.Serialization;
+
+namespace Brabenia.TimeCard.TerminalServer.Reqests
+{
+    /// <summary>
+    /// Adds challenge bytes as text to the common request fields.
+    /// </summary>
+    [DataContract]
+    public class InitializingRequest : RequestData
+    {
+        [DataMember]
+        public string ChallengeBytes { get; set; }
+    }
+}
