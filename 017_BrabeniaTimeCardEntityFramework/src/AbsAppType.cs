@@ -1,6 +1,5 @@
 namespace Brabenia.TimeCard.EntityFramework
 {
-    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
 
     public enum AbsAppType
     {

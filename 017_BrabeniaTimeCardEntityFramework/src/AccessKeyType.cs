@@ -1,6 +1,5 @@
 namespace Brabenia.TimeCard.EntityFramework
 {
-    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
 
     public enum AccessKeyType
     {
@@ -12,5 +11,6 @@ namespace Brabenia.TimeCard.EntityFramework
         PIN = 3,
         Number = 4,
         Hash = 5,
+        Wiegand = 6,
     }
 }

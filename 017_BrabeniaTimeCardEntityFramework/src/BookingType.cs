@@ -1,6 +1,5 @@
 namespace Brabenia.TimeCard.EntityFramework
 {
-    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
 
     public enum BookingType
     {
@@ -30,5 +29,11 @@ namespace Brabenia.TimeCard.EntityFramework
         IgnoreProRec = 30, // Kommen/Gehen vergessen ignorieren
         IgnoreEval = 31, // Autobuchung ignorieren
         HolidayBan = 32,
+        MobileWorking = 33, // mobiles Arbeiten
+        // Names of the terminal helpers (tblPERSON) for the codes above.
+        Start = CO,
+        End = GO,
+        Working = CO,
+        Pause = sysBreak,
     }
 }

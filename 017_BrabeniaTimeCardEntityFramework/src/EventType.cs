@@ -1,6 +1,5 @@
 namespace Brabenia.TimeCard.EntityFramework
 {
-    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
 
     /// <summary>
     /// The nummeric value of the events can be found within a database entry in ARCHIV 

@@ -2,7 +2,6 @@ namespace Brabenia.TimeCard.EntityFramework
 {
     using System;
 
-    using Tc7 = Brabenia.TimeCard.EntityFramework.Tc7;
 
 
     public enum FreeFieldDataType

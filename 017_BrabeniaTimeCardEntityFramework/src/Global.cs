@@ -625,7 +625,7 @@ namespace Brabenia.TimeCard.EntityFramework
     /// (0x0F) is the union of the four month bits. PactOfWeek_5x and PactOfWeek_common share 0x10,
     /// which overlaps Flag_C, so week and flag values must not share one field.
     /// </summary>
-    public class eAbsenceType
+    public partial class eAbsenceType
     {
         public int Assignment_None { get { return 0; } }
         public int Assignment_FT { get { return 1; } }

@@ -1,7 +1,6 @@
 namespace Brabenia.TimeCard.EntityFramework
 {
     using Brabenia.TimeCard.Agent;
-    using Brabenia.TimeCard.Agent.Types;
     using System;
     using System.Data.Common;
     using System.Data.Entity;
@@ -12,13 +11,6 @@ namespace Brabenia.TimeCard.EntityFramework
     
     public partial class TIMECARDEntities : DbContext
     {
-        public virtual DbSet<tblAC_ACCESS> tblAC_ACCESS { get; set; }
-        public virtual DbSet<tblAC_BOOKING> tblAC_BOOKING { get; set; }
-        public virtual DbSet<tblSCHEDULEDUPDATES> tblSCHEDULEDUPDATES { get; set; }
-        public virtual DbSet<tblUSER> tblUSER { get; set; }
-        public virtual DbSet<tblPARTNER> tblPARTNER { get; set; }
-        public virtual DbSet<tblREGISTRATIONDATA> tblREGISTRATIONDATA { get; set; }
-        public virtual DbSet<eRegistrationDataType> eRegistrationDataType { get; set; }
     
         /// <summary>
         /// count is an output parameter; its Value is filled after the call returns.
@@ -406,7 +398,7 @@ namespace Brabenia.TimeCard.EntityFramework
         public tblREGISTRATIONDATA GetIntermediaryRegistrationData()
         {
             return tblREGISTRATIONDATA
-                .Where(regdata => regdata.eRegistrationDataType == (Int32)eRegData.Intermediary)
+                .Where(regdata => regdata.eRegistrationDataType == (Int32)RegistrationDataType.Intermediary)
                 .OrderBy(regdata => regdata.Id)
                 .FirstOrDefault();
         }
@@ -421,7 +413,7 @@ namespace Brabenia.TimeCard.EntityFramework
             if (dataToUpdate == null)
             {
                 dataToUpdate = data;
-                dataToUpdate.eRegistrationDataType = (int)eRegData.Intermediary;
+                dataToUpdate.eRegistrationDataType = (int)RegistrationDataType.Intermediary;
                 tblREGISTRATIONDATA.Add(dataToUpdate);
             }
             else
@@ -436,7 +428,7 @@ namespace Brabenia.TimeCard.EntityFramework
                 dataToUpdate.PostCode = data.PostCode ?? string.Empty;
                 dataToUpdate.City = data.City ?? string.Empty;
                 dataToUpdate.Country = data.Country ?? string.Empty;
-                dataToUpdate.eRegistrationDataType = (int)eRegData.Intermediary;
+                dataToUpdate.eRegistrationDataType = (int)RegistrationDataType.Intermediary;
             }
         }
 
@@ -444,7 +436,7 @@ namespace Brabenia.TimeCard.EntityFramework
         {
             // Client-typed rows come first; the fallback is reached only when none exists.
             var RegData = tblREGISTRATIONDATA
-                .Where(regdata => regdata.eRegistrationDataType == (Int32)eRegData.Client)
+                .Where(regdata => regdata.eRegistrationDataType == (Int32)RegistrationDataType.Customer)
                 .OrderBy(regdata => regdata.Id)
                 .FirstOrDefault();
 
@@ -508,7 +500,7 @@ namespace Brabenia.TimeCard.EntityFramework
                 // When no row exists, the caller's instance itself is added, so later changes to
                 // it by the caller are tracked too.
                 dataToUpdate = data;
-                dataToUpdate.eRegistrationDataType = (int)eRegData.Client;
+                dataToUpdate.eRegistrationDataType = (int)RegistrationDataType.Customer;
                 tblREGISTRATIONDATA.Add(dataToUpdate);
             }
             else
@@ -521,7 +513,7 @@ namespace Brabenia.TimeCard.EntityFramework
                 dataToUpdate.PostCode = data.PostCode ?? string.Empty;
                 dataToUpdate.City = data.City ?? string.Empty;
                 dataToUpdate.Country = data.Country ?? string.Empty;
-                dataToUpdate.eRegistrationDataType = (int)eRegData.Client;
+                dataToUpdate.eRegistrationDataType = (int)RegistrationDataType.Customer;
             }
         }
 
@@ -571,7 +563,7 @@ namespace Brabenia.TimeCard.EntityFramework
                     City = partnerRegData.City ?? string.Empty,
                     Country = partnerRegData.Country ?? string.Empty,
                     Email = partnerRegData.Email ?? string.Empty, 
-                    eRegistrationDataType = (Int32)eRegData.Partner
+                    eRegistrationDataType = (Int32)RegistrationDataType.Partner
                 };
                 tblPARTNER.Add(temppartner);
             }
@@ -611,13 +603,13 @@ namespace Brabenia.TimeCard.EntityFramework
                     registrationData.City = partnerRegData.City ?? string.Empty;
                     registrationData.Country = partnerRegData.Country ?? string.Empty;
                     registrationData.Email = partnerRegData.Email ?? string.Empty;
-                    registrationData.eRegistrationDataType = (Int32)eRegData.Partner;
+                    registrationData.eRegistrationDataType = (Int32)RegistrationDataType.Partner;
                 }
                 else
                 {
                     // Without a linked row, the caller's partnerRegData instance becomes the
                     // partner's registration data and is added through the navigation property.
-                    partnerRegData.eRegistrationDataType = (Int32)eRegData.Partner;
+                    partnerRegData.eRegistrationDataType = (Int32)RegistrationDataType.Partner;
                     temppartner.tblREGISTRATIONDATA = partnerRegData;
                 }
             }

@@ -7,12 +7,8 @@ namespace Brabenia.TimeCard.EntityFramework
     using System.Data.Entity.Infrastructure;
     using System.Data.Entity.Core.Objects;
     using System.Linq;
-    using Brabenia.ServiceLibrary.Interface;
-    using Brabenia.TimeCard.EntityExtensions;
     using NLog;
-    using Brabenia.TimeCard.Entity.Grid;
     using Newtonsoft.Json;
-    using Brabenia.TimeCard.EntityFramework.DBLogger;
 
     public partial class TIMECARDEntities : DbContext
     {

@@ -1,6 +1,7 @@
 using Brabenia.TimeCard.EntityFramework;
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.Globalization;
 using System.Linq;
 

@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+
+namespace VELLEZA.Connector.Hydra.Client.Model
+{
+    /// <summary>
+    /// A break-time rule as read. The product's code only passes it on inside its parent model.
+    /// </summary>
+    [DataContract]
+    public class BreakTimeRuleGet
+    {
+    }
+}
