@@ -13,6 +13,11 @@ namespace SeltaVia
         BlockedAccessKey = 2,
         UnknowAccessKey = 3,
         Denied = 5,
-        DoubleClick = 6
+        DoubleClick = 6,
+        // Names the callers use for these codes: access granted by the card, and granted with
+        // office mode.
+        PermittedByCard = OK,
+        EnterInOfficeMode = DoubleClick,
+        OfficeMode = DoubleClick
     }
 }

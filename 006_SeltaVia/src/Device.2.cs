@@ -67,7 +67,9 @@ namespace SeltaVia
         Select = 0x08,
         Terminal3 = 0x09,
         AA_IP_HUB = 0x14,
-        UZ_LAN_MODUL = 0x1E
+        UZ_LAN_MODUL = 0x1E,
+        // The name the version telegram uses for a type it cannot tell.
+        None = Unknow
     }
 
 

@@ -23,9 +23,9 @@ namespace SeltaVia
         public bool IsDisposed { get; private set; }
 
         /// <summary>
-        /// Maps the stored database type to the communication type; IdApp becomes Select and ITCA
-        /// becomes ABOX1, and any other stored type yields Unknow. Dbo must be set before this is
-        /// read.
+        /// Maps the stored database type to the communication type; ZetBBa becomes ZetBBa_DS and
+        /// AccessBox becomes ABOX1, and any other stored type yields Unknow. Dbo must be set before
+        /// this is read.
         /// </summary>
         public DeviceType Type
         {
@@ -33,11 +33,11 @@ namespace SeltaVia
             {
                 switch (Dbo.GetTypeAsEnum())
                 {
-                    case Brabenia.TimeCard.EntityFramework.DeviceType.ZetBBa_DS: return DeviceType.ZetBBa_DS;
-                    case Brabenia.TimeCard.EntityFramework.DeviceType.IdApp: return DeviceType.Select;
-                    case Brabenia.TimeCard.EntityFramework.DeviceType.ITCA: return DeviceType.ABOX1;
-                    case Brabenia.TimeCard.EntityFramework.DeviceType.AA_IP_HUB: return DeviceType.AA_IP_HUB;
-                    case Brabenia.TimeCard.EntityFramework.DeviceType.UZ_LAN_MODUL: return DeviceType.UZ_LAN_MODUL;
+                    case Brabenia.TimeCard.EntityFramework.DeviceType.ZetBBa: return DeviceType.ZetBBa_DS;
+                    case Brabenia.TimeCard.EntityFramework.DeviceType.Select: return DeviceType.Select;
+                    case Brabenia.TimeCard.EntityFramework.DeviceType.AccessBox: return DeviceType.ABOX1;
+                    case Brabenia.TimeCard.EntityFramework.DeviceType.AAIpHub: return DeviceType.AA_IP_HUB;
+                    case Brabenia.TimeCard.EntityFramework.DeviceType.UZLanModul: return DeviceType.UZ_LAN_MODUL;
                     default: return DeviceType.Unknow;
 
                 };
@@ -128,7 +128,7 @@ namespace SeltaVia
 
                 // Structural comparison compares the byte arrays element by element, not by
                 // reference.
-                if (!System.Collections.StructuralComparisons.StructuralEqualityComparer.Equals(pdu.bytes, cmd.bytes))
+                if (!System.Collections.StructuralComparisons.StructuralEqualityComparer.Equals(pdu.bytes.ToArray(), cmd.bytes.ToArray()))
                 {
                     Commands.Enqueue(cmd); // new or changed  setting 
 

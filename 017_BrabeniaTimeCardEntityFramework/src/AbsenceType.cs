@@ -20,5 +20,10 @@ namespace Brabenia.TimeCard.EntityFramework
         Time = 11, // Zeitausgleich
         User = 12, // BenutzerAutoAbwesenheit
         PH = 13, // Feiertag
+        ShortTime_without_machine = 14, // Kurzarbeit, nicht am Terminal
+        Vacation_without_machine = 15, // Urlaub, nicht am Terminal
+        ShortTime_Off = 16, // Kurzarbeit frei
+        Sick = ILL,
+        TimeCompensation = Time,
     }
 }

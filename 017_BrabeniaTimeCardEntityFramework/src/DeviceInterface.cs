@@ -9,5 +9,6 @@ namespace Brabenia.TimeCard.EntityFramework
         SeltaViaDll = 1, // zeitterm2.dll (bonodll.dll) 
         TServer = 2, // tcserver.exe
         Direct = 3, // zeitterm2.exa (direct device connection)
+        Tcp = 4, // direct TCP connection of the agent
     }
 }

@@ -17,5 +17,6 @@ namespace Brabenia.TimeCard.EntityFramework
         T3Light = 8, // Terminal 3.0 light
         T3Accessbox = 9, // Terminal 3.0 passage
         TerminalApp = 10,
+        AAHHT = 11, // Assa Abloy handheld terminal
     }
 }

@@ -449,6 +449,11 @@ namespace Brabenia.TimeCard.EntityFramework
     
     public class tblAPPLICATIONMESSAGE
     {
+        /// <summary>The values of eType (as MessageType).</summary>
+        public enum MessageEType { Error = MessageType.Error }
+        /// <summary>The values of eState (as MessageState).</summary>
+        public enum MessageEState { NotRead = MessageState.Created }
+
         public int Id { get; set; }
         public System.DateTime Date { get; set; }
         public string Text { get; set; }
@@ -532,6 +537,9 @@ namespace Brabenia.TimeCard.EntityFramework
     
     public class tblBOOKING
     {
+        /// <summary>The values of eType that the core's checks look for (further to BookingType).</summary>
+        public enum eTypes { PostingCorrection = 34 }
+
         public tblBOOKING()
         {
             this.tblABSENCE_BOOKING = new HashSet<tblABSENCE_BOOKING>();

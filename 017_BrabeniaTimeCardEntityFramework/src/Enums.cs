@@ -205,6 +205,9 @@ namespace Brabenia.TimeCard.EntityFramework
         Header = 901,
         Footer = 902,
         Logo = 903,
+        HEADERDEFAULT = Header,
+        FOOTERDEFAULT = Footer,
+        LOGODEFAULT = Logo,
     };
 
     /// <summary>
@@ -220,6 +223,8 @@ namespace Brabenia.TimeCard.EntityFramework
         Created = 0,
         SentOK = 1,
         SentFaild = 2,
+        SENDED = SentOK,
+        ERROR = SentFaild,
     };
 
     /// <summary>
@@ -457,6 +462,7 @@ namespace Brabenia.TimeCard.EntityFramework
         /// Ein Eintrag kommt von AppOffline
         /// </summary>
         AppOffline = 11,
+        Timecard = BrabeniaDevice,
 
     }
 
@@ -888,7 +894,8 @@ namespace Brabenia.TimeCard.EntityFramework
         /// <summary>
         /// Die vom Anwender unter Einstellung \ BrabeNia Controller \ Untergerät verwaltete Öffner \ Unistring Ausgang (Türöffner).
         /// </summary>
-        Buzzer = 6
+        Buzzer = 6,
+        Reader = 7
 
     }
     /// <summary>
@@ -919,17 +926,17 @@ namespace Brabenia.TimeCard.EntityFramework
     /// MailGender has no explicit numbers, so Female is 0, Male 1, Divers 2 and Neutral 3.
     /// Reordering or inserting a member shifts every stored value after it.
     /// </summary>
-    public enum MailGender { Female, Male, Divers,  Neutral,}
+    public enum MailGender { Female, Male, Divers,  Neutral, WOMAN = Female, MAN = Male, OTHER = Divers, ALL = Neutral, }
     /// <summary>
     /// MailType starts at 1, and the following members count on from there: Plain is 2 and Html is
     /// 3. Inserting a member before Html would renumber it.
     /// </summary>
-    public enum MailType { Subject=1, Plain, Html, }
+    public enum MailType { Subject=1, Plain, Html, PLAIN = Plain, HTML = Html, }
     /// <summary>
     /// NotificationType counts implicitly from Subject, which is 1: Body is 2, Push 3, BodyMale 4,
     /// BodyFemale 5, BodyDiveers 6 and BodySelf 7. Only appending keeps these numbers stable.
     /// </summary>
-    public enum NotificationType { Subject=1, Body, Push, BodyMale, BodyFemale, BodyDiveers, BodySelf }
+    public enum NotificationType { Subject=1, Body, Push, BodyMale, BodyFemale, BodyDiveers, BodySelf, IllnessStateChange = 14 }
     #endregion
     #region OfflineEntityState States
     /// <summary>
@@ -943,7 +950,9 @@ namespace Brabenia.TimeCard.EntityFramework
         Upload = 1,
         Install = 2,
         Failed = 3,
-        Success = 4
+        Success = 4,
+        IdleOrCompleted = 5,
+        Downloading = 6
     }
     #endregion
 }

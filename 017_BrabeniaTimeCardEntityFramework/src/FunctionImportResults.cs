@@ -302,4 +302,50 @@ namespace Brabenia.TimeCard.EntityFramework
     public partial class uspGetGroupByName_Result
     {
     }
+
+    // The complex types of the function imports in TIMECARDEntities.6.cs, with the columns their callers read.
+
+    public partial class fctGetAllowedAbsences_Result
+    {
+        public Nullable<int> Id { get; set; }
+        public int eType { get; set; }
+        public string Name { get; set; }
+        public string Token { get; set; }
+        public Nullable<bool> AllowedAbsApp { get; set; }
+        public Nullable<bool> AllowedAbsBooking { get; set; }
+    }
+
+    public partial class fctGetAllowedProjects_Result
+    {
+        public Nullable<int> Id { get; set; }
+    }
+
+    public partial class fctGetAllowedWorkoperationsAndProjects_Result
+    {
+        public Nullable<int> pId { get; set; }
+        public Nullable<bool> pDeleted { get; set; }
+        public Nullable<System.DateTime> pCreate { get; set; }
+        public Nullable<bool> pActive { get; set; }
+        public Nullable<System.DateTime> pEnddate { get; set; }
+        public string pName { get; set; }
+        public Nullable<int> pNumber { get; set; }
+        public string pToken { get; set; }
+        public Nullable<int> wId { get; set; }
+        public Nullable<bool> wDeleted { get; set; }
+        public Nullable<bool> wActive { get; set; }
+        public string wName { get; set; }
+        public Nullable<int> wNumber { get; set; }
+    }
+
+    public partial class uspGetAbsencePresenceForPerson_Result
+    {
+        public int personID { get; set; }
+        public string Firstname { get; set; }
+        public string Surename { get; set; }
+        public Nullable<long> PersonalNo { get; set; }
+        public Nullable<int> DepartmentId { get; set; }
+        public string DepartmentName { get; set; }
+        public Nullable<bool> Present { get; set; }
+        public Nullable<System.DateTime> LastBooking { get; set; }
+    }
 }

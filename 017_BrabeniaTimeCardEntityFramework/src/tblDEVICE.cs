@@ -116,6 +116,10 @@ namespace Brabenia.TimeCard.EntityFramework
             LoadPersons = 7,
             LoadAccData = 8,
             SendAccData = 9,
+            ResetHostIsOnline = 10, // terminal: queue the reset of its host-online flag
+            Rellaistest = 11,       // terminal: switch relay Param_1 for Param_2 seconds
+            Time = 12,              // AA hub: ask for its time
+            DEVICE_INFO = 13,       // AA hub: device list received (no command of its own)
         }
     }
 }

@@ -9,6 +9,9 @@ namespace Brabenia.TimeCard.EntityFramework
     /// </summary>
     public class tblNOTIFICATION_EVENT
     {
+        /// <summary>The values of eType that the nightly check raises.</summary>
+        public enum eTypes { MissingCorrectionAlert = 1, WorkingTimeAlert = 2 }
+
         public tblNOTIFICATION_EVENT()
         {
             this.ltblNOTIFICATION_EMAIL = new HashSet<ltblNOTIFICATION_EMAIL>();

@@ -46,7 +46,7 @@ namespace WebTerminalLoginEntraID
         {
             try
             {
-                using (ContextTIMECARD contextTIMECARD = new ContextTIMECARD(ConnectionString: base.ConnectionString, configProxy: true))
+                using (ContextTIMECARD contextTIMECARD = new ContextTIMECARD(base.ConnectionString, true))
                 {
                     contextTIMECARD.LazyLoading = true;
                     contextTIMECARD.ProxyCreation = false;
@@ -66,7 +66,7 @@ namespace WebTerminalLoginEntraID
         {
             try
             {
-                ContextTIMECARD ctx = new ContextTIMECARD(ConnectionString: base.ConnectionString, configProxy: true);
+                ContextTIMECARD ctx = new ContextTIMECARD(base.ConnectionString, true);
                 ctx.LazyLoading = true;
                 ctx.ProxyCreation = true;
                 return ctx;
@@ -83,7 +83,7 @@ namespace WebTerminalLoginEntraID
         {
             try
             {
-                CtxTcPublic ctx = new CtxTcPublic(ConnectionString: base.ConnectionString, configProxy: true);
+                CtxTcPublic ctx = new CtxTcPublic(base.ConnectionString, true);
                 ctx.LazyLoading = true;
                 ctx.ProxyCreation = true;
                 return ctx;

@@ -40,7 +40,7 @@ namespace SeltaVia.Connection
         private void LogSecurityLevel(SslStream stream)
         {
             Log.Debug("Cipher: {0} strength {1}", stream.CipherAlgorithm, stream.CipherStrength);
-            Log.Debug("Hash: {0} strength {1}", stream.HashAlgorithm, stream.HashStrength);
+            Log.Debug("Hash: {0} strength {1}", stream.HashAlgorithm, stream.HashAlgorithm == HashAlgorithmType.None ? 0 : stream.HashStrength); // Mono throws for an AEAD cipher's HashStrength
             Log.Debug("Key exchange: {0} strength {1}", stream.KeyExchangeAlgorithm, stream.KeyExchangeStrength);
             Log.Debug("Protocol: {0}", stream.SslProtocol);
         }

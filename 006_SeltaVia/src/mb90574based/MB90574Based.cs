@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using SeltaVia.Exceptions;
 using Brabenia.TimeCard.EntityFramework;
 namespace SeltaVia.mb90574based
 {
@@ -117,15 +116,15 @@ namespace SeltaVia.mb90574based
                 // otherwise Parse throws.
                 if (parts.Length >= 3)
                 {
-                    if (parts[0].Equals(Device.DeviceTypeName(DeviceType.ZetBBa_RO)))
+                    if (parts[0].Equals(SeltaVia.Device.DeviceTypeName(DeviceType.ZetBBa_RO)))
                         DevType = DeviceType.ZetBBa_RO;
-                    else if (parts[0].Equals(Device.DeviceTypeName(DeviceType.ZetBBa_CA)))
+                    else if (parts[0].Equals(SeltaVia.Device.DeviceTypeName(DeviceType.ZetBBa_CA)))
                         DevType = DeviceType.ZetBBa_CA;
-                    else if (parts[0].Equals(Device.DeviceTypeName(DeviceType.ABOX1)))
+                    else if (parts[0].Equals(SeltaVia.Device.DeviceTypeName(DeviceType.ABOX1)))
                         DevType = DeviceType.ABOX1;
-                    else if (parts[0].Equals(Device.DeviceTypeName(DeviceType.MTTime)))
+                    else if (parts[0].Equals(SeltaVia.Device.DeviceTypeName(DeviceType.MTTime)))
                         DevType = DeviceType.Select;
-                    else if (parts[0].Equals(Device.DeviceTypeName(DeviceType.ZetBBa_DS)) || parts[0].Equals("ZET-BBA"))
+                    else if (parts[0].Equals(SeltaVia.Device.DeviceTypeName(DeviceType.ZetBBa_DS)) || parts[0].Equals("ZET-BBA"))
                         DevType = DeviceType.ZetBBa_DS;
                     else
                         throw new ArgumentException(string.Format("Unkonw terminal type {0}", parts[0]));
@@ -140,7 +139,7 @@ namespace SeltaVia.mb90574based
                     if (DevType == DeviceType.ZetBBa_DS && parts.Length >= 4)
                         VersionRFIDIntern = new Version(parts[3]);
                 }
-                else if (parts[0].Equals(Device.DeviceTypeName(DeviceType.MTTime)))
+                else if (parts[0].Equals(SeltaVia.Device.DeviceTypeName(DeviceType.MTTime)))
                 {
                     // This short form needs at least two parts, because parts[1] is read; the
                     // application version becomes 0.0.
@@ -159,7 +158,7 @@ namespace SeltaVia.mb90574based
         {
             // When DevType is None the raw message is returned; the RFID version is appended only
             // for ZetBBa_DS.
-            return DevType != DeviceType.None ? string.Format("{0} Version {1}{2}", Device.DeviceTypeName(DevType), VersionApplication,
+            return DevType != DeviceType.None ? string.Format("{0} Version {1}{2}", SeltaVia.Device.DeviceTypeName(DevType), VersionApplication,
                 DevType == DeviceType.ZetBBa_DS ? ", RFID " + VersionRFIDIntern : "") : VersionMessage;
         }
     }

@@ -93,6 +93,8 @@ namespace SeltaVia.mb90574based
         Message = 0x05,
         AccessControl = 0x06,
         System = 0x07,
+        // A project booking with a new project (project change).
+        ProjectBooking = PrjChange,
     }
 
     public enum BookingReceiveState

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Brabenia.TimeCard.DBOperation;
 using Brabenia.TimeCard.EntityFramework;
 
 namespace SeltaVia.mb90574based
@@ -32,8 +31,8 @@ namespace SeltaVia.mb90574based
                     Log.Debug("System message...");
                     state = ReceiveSystemBooking(request.Booking);
                     break;
-                // All types that are not message, access or system are person bookings. PrjBegin
-                // and ProjectBooking are passed on as project bookings.
+                // All types that are not message, access or system are person bookings. Comming,
+                // PrjBegin and ProjectBooking are passed on as coming, the others as going.
                 default:
                     Log.Debug("Person booking...");
                     state = ReceiveBooking(request.Booking);
@@ -119,7 +118,7 @@ namespace SeltaVia.mb90574based
             {
                 Log.Info("Buchung wird übernommen...");
 
-                this.Device.DevApp.AddBooking(this.Device, msg.CardNo, msg.Time, msg.ProjectNo, msg.Reason, msg.Value, msg.Type == BookingType.PrjBegin || msg.Type == BookingType.ProjectBooking);
+                this.Device.DevApp.AddBooking(this.Device, msg.CardNo, msg.Time, msg.ProjectNo, msg.Reason, msg.Value, msg.Type == BookingType.Comming || msg.Type == BookingType.PrjBegin || msg.Type == BookingType.ProjectBooking);
                 return BookingReceiveState.Ok;
             }
             catch(Exception e )

@@ -5,6 +5,7 @@ using System.Text;
 
 namespace SeltaVia.mb90574based
 {
+#if REQUESTMB90574_COPY // a second copy of RequestMB90574<T>, left out: the build uses the one in MB90574Based.cs
   /// <summary>
   /// specific TelegramMB90574 Request
   /// </summary>
@@ -60,6 +61,7 @@ namespace SeltaVia.mb90574based
       return result.ToArray();
     }
   }
+#endif
 
   /// <summary>
   /// One booking record of 30 bytes: transaction, card, a 14-digit timestamp, type, reason,

@@ -326,7 +326,7 @@ namespace SeltaVia.mb90574based
                                     if (wasSuccessful)
                                     {
                                         enforceZuko = false;
-                                        DeleteZukoCommand((int)tblDEVICE.Action.SendZukoFile);
+                                        DeleteZukoCommand((int)tblDEVICE.Action.SendAccData);
                                     }
                                 }
                                 catch (SignatureErrorException exp)
@@ -666,7 +666,7 @@ namespace SeltaVia.mb90574based
                 case tblDEVICE.Action.Rellaistest:
                     EnqueCommand(new OnlineCmdRelaisTest(this, (int)obj_1, (int)obj_2));
                     break;
-                case tblDEVICE.Action.SendZukoFile:
+                case tblDEVICE.Action.SendAccData:
 
                     if (EnqueCommand(new OnlineCmdResetHostIsOnline(this)))
                     {

@@ -267,7 +267,7 @@ namespace Brabenia.TimeCard.Core {
                 using (SqlConnection connection = new SqlConnection("Data Source=" + h_Instance +
                     ";Initial Catalog=" + database + ";Integrated Security=false;" + "Password=" + password + ";User Id=" + p.Get(Settings.Username))) {
                     connection.Open();
-                    Server server = new Server(new ServerConnection(connection));
+                    Server server = new Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connection.ConnectionString)));
                     try {
                         if (!string.IsNullOrWhiteSpace(WrapupScript)) {
                             server.ConnectionContext.ExecuteNonQuery(WrapupScript);
@@ -311,7 +311,7 @@ namespace Brabenia.TimeCard.Core {
                 using (SqlConnection connection = new SqlConnection("Data Source=" + h_Instance +
                     ";Initial Catalog=" + database + ";Integrated Security=false;" + "Password=" + password + ";User Id=" + p.Get(Settings.Username))) {
                     connection.Open();
-                    Server server = new Server(new ServerConnection(connection));
+                    Server server = new Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connection.ConnectionString)));
                     try {
                         if (!string.IsNullOrWhiteSpace(WrapLic)) {
                             server.ConnectionContext.ExecuteNonQuery(WrapLic);
@@ -355,7 +355,7 @@ namespace Brabenia.TimeCard.Core {
                 using (SqlConnection connection = new SqlConnection("Data Source=" + h_Instance +
                     ";Initial Catalog=" + database + ";Integrated Security=false;" + "Password=" + password + ";User Id=" + p.Get(Settings.Username))) {
                     connection.Open();
-                    Server server = new Server(new ServerConnection(connection));
+                    Server server = new Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connection.ConnectionString)));
                     try {
                         //tell server that we user should be admin (sa)
                         using (IDbCommand setSaSessionVar = connection.CreateCommand()) {

@@ -1,4 +1,3 @@
-using Brabenia.TimeCard.Core.Security;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data.SqlClient;

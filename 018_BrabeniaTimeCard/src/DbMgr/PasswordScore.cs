@@ -1,4 +1,3 @@
-using Brabenia.TimeCard.Core.Security;
 using System.ComponentModel.DataAnnotations;
 
 namespace Brabenia.TimeCard.DbMgr

@@ -1,5 +1,4 @@
 using System;
-using TcDbMgr;
 
 namespace SeltaVia.Alternativ.AssaAbloy
 {

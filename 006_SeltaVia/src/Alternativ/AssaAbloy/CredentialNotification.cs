@@ -84,7 +84,7 @@ namespace SeltaVia.Alternativ.AssaAbloy
             if (Device.EndDevices.ContainsKey(GroupID.Value))
             {
               EndDevice ed = Device.EndDevices[GroupID.Value];
-              AccessCode ret = Device.DevApp.IsAccessAllowed(Device, no, ed);
+              AccessCode ret = ((IAccDeviceApplication)Device.DevApp).IsAccessAllowed(Device, no, ed);
               IsAllowed = (ret == AccessCode.PermittedByCard) || 
                           (ret == AccessCode.DoubleClick);
               // DoubleClick grants access and also selects open mode 2 in place of 1.

@@ -23,6 +23,9 @@ namespace SeltaVia.Alternativ.AssaAbloy
         BeaconSignal,
         BurglaryAlarm,
         PanicAlarm,
-        Acknowledge
+        Acknowledge,
+        // The names the access decisions use for Granted and Denied.
+        Success = Granted,
+        Failure = Denied
     }
 }

@@ -378,7 +378,7 @@ namespace SeltaVia.Alternativ.AssaAbloy
         }
 
         // Konstruktoren
-        public DeviceID(byte[] data, int startindex)
+        public DeviceID(byte[] data, int startindex = 0)
         {
             if (data == null || (data.Length - startindex) < Length)
             {

@@ -1,6 +1,5 @@
 using NLog;
 using Brabenia.TimeCard.EntityFramework;
-using Brabenia.TimeCard.EventLog;
 using System;
 using System.Configuration;
 using System.IO;

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using Brabenia.TimeCard.Core.Cache;
 using Brabenia.TimeCard.Core.Terminal.Terminal3;
 
 namespace TcCore.import

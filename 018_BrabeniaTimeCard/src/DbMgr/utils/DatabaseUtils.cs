@@ -27,7 +27,7 @@ namespace Brabenia.TimeCard.DbMgr.utils
             try
             {
                 var isPop = false;
-                using (ContextTIMECARD cc = new ContextTIMECARD(connectionString, ASPSessionContext: true))
+                using (ContextTIMECARD cc = new ContextTIMECARD(connectionString, true))
                 {
                     try
                     {
@@ -62,7 +62,7 @@ namespace Brabenia.TimeCard.DbMgr.utils
             try
             {
                 bool result = false;
-                using (ContextTIMECARD ctx = new ContextTIMECARD(connectionString, ASPSessionContext: true))
+                using (ContextTIMECARD ctx = new ContextTIMECARD(connectionString, true))
                 {
                     try
                     {
@@ -98,7 +98,7 @@ namespace Brabenia.TimeCard.DbMgr.utils
             string result = null;
             try
             {
-                using (ContextTIMECARD ctx = new ContextTIMECARD(connectionString, ASPSessionContext: true))
+                using (ContextTIMECARD ctx = new ContextTIMECARD(connectionString, true))
                 {
                     try
                     {
@@ -155,7 +155,7 @@ namespace Brabenia.TimeCard.DbMgr.utils
 
                 // The script goes through SMO instead of SqlCommand, so a file containing GO batch
                 // separators can be executed as a whole.
-                Microsoft.SqlServer.Management.Smo.Server server = new Microsoft.SqlServer.Management.Smo.Server(new ServerConnection(connectionToMaster));
+                Microsoft.SqlServer.Management.Smo.Server server = new Microsoft.SqlServer.Management.Smo.Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connectionToMaster.ConnectionString)));
                 try
                 {
                     string query = System.IO.File.ReadAllText(sqlFile);

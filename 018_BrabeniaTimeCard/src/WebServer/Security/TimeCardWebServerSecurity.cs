@@ -1,5 +1,4 @@
 using System;
-using Brabenia.TimeCard.Core.Security;
 
 namespace Brabenia.TimeCard.WebServer.Security
 {
@@ -74,6 +73,7 @@ namespace Brabenia.TimeCard.WebServer.Security
         Reports = 170,
         Messages = 171,
         PresenceDisplay = 172,
+        AbwesenheitsUebersicht = PresenceDisplay, // Anwesenheits-/Abwesenheitsübersicht am Terminal
         FileAttachment = 173,
         //=====================================
 
@@ -184,6 +184,10 @@ namespace Brabenia.TimeCard.WebServer.Security
         /// combined with the data operation bits.
         /// </summary>
         OnlySelfEntries = 0x10,
-        OnlyInferiorEntries = 0x20
+        OnlyInferiorEntries = 0x20,
+        // Die Rechte der Übersicht am Terminal: ansehen, die eigene Gruppe ansehen, alle ansehen.
+        Ansehen = Select,
+        AnsehenGruppe = Select | OnlyInferiorEntries,
+        AnsehenAlle = 0x40
     }
 }

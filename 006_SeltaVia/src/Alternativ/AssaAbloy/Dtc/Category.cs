@@ -1,7 +1,7 @@
 namespace SeltaVia.Alternativ.AssaAbloy.Dtc
 {
     /// <summary>
-    /// Values 0 to 11, then 14; 12 and 13 are unused.
+    /// Values 0 to 14.
     /// </summary>
     public enum Category
     {
@@ -17,6 +17,8 @@ namespace SeltaVia.Alternativ.AssaAbloy.Dtc
         HMI,
         Security,
         InputOutput,
+        Application = 12,
+        Reserved = 13,
         ManufacturerSpecific = 14
     }
 }

@@ -127,7 +127,7 @@ namespace Brabenia.TimeCard.Core {
                 case Settings.RemotePort:
                     return DefaultValues.RemotePort;
                 case Settings.RemoteType:
-                    return DefaultValues.RemotePort;
+                    return DefaultValues.RemoteType;
                 case Settings.CallbackPort:
                     return DefaultValues.CallbackPort;
                 case Settings.SQLHost:

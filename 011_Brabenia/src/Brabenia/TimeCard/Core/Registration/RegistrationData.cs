@@ -7,7 +7,6 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Licence;
-using Licence.Enums;
 using Licence.Responses;
 using Newtonsoft.Json;
 using NLog;
@@ -15,7 +14,6 @@ using PublicActivationWebApi.Requests;
 using PublicActivationWebApi.Responses;
 using Brabenia.TimeCard.Core.Licence;
 using Brabenia.TimeCard.EntityFramework;
-using Brabenia.TimeCard.EntityFramework.Enums;
 
 namespace Brabenia.TimeCard.Core.Registration
 {
@@ -302,7 +300,7 @@ namespace Brabenia.TimeCard.Core.Registration
 							// Set Partner Data
 							if (result.pPData != null)
 								ctx.SetPartner(new tblPARTNER() { PartnerToken = result.pPData.PartnerCode ?? string.Empty, UserName = partnerUserName, Password = partnerPassword, License = partnerLicense, Website = result.pPData.WebsiteURL ?? string.Empty },
-								new tblREGISTRATIONDATA() { CompanyName = result.pPData.Name ?? string.Empty, Firstname = result.pPData.Firstname ?? string.Empty, Surname = result.pPData.Surname ?? string.Empty, Street = result.pPData.Street ?? string.Empty, City = result.pPData.City ?? string.Empty, Country = result.pPData.Country ?? string.Empty, Email = result.pPData.Email ?? string.Empty, PostCode = result.pPData.PostalCode ?? string.Empty, eRegistrationDataType = (int)eRegistrationDataType.Server });
+								new tblREGISTRATIONDATA() { CompanyName = result.pPData.Name ?? string.Empty, Firstname = result.pPData.Firstname ?? string.Empty, Surname = result.pPData.Surname ?? string.Empty, Street = result.pPData.Street ?? string.Empty, City = result.pPData.City ?? string.Empty, Country = result.pPData.Country ?? string.Empty, Email = result.pPData.Email ?? string.Empty, PostCode = result.pPData.PostalCode ?? string.Empty, eRegistrationDataType = (int)RegistrationDataType.Partner });
 
 							log.Fatal("Registrierungsdaten erfolgreich übertragen");
 							await ctx.SaveChangesAsync();

@@ -75,7 +75,7 @@ namespace Brabenia.TimeCard.Core.Rmi
 
 		public string Ip { get; set; }
 
-		public DeviceEvent(EventId id, EventAction action, int deviceId, int subDeviceCount, int subDeviceId = 0, string version = "", Exception ex = null, string ip = null)
+		public DeviceEvent(EventId id, EventAction action, int deviceId = 0, int subDeviceCount = 0, int subDeviceId = 0, string version = "", Exception ex = null, string ip = null)
 			: base(id, action)
 		{
 			DeviceId = deviceId;
