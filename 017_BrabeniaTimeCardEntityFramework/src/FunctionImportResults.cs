@@ -318,6 +318,11 @@ namespace Brabenia.TimeCard.EntityFramework
     public partial class fctGetAllowedProjects_Result
     {
         public Nullable<int> Id { get; set; }
+        public string Name { get; set; }
+        public string Token { get; set; }
+        public Nullable<int> Number { get; set; }
+        public Nullable<System.DateTime> Create { get; set; }
+        public Nullable<System.DateTime> Enddate { get; set; }
     }
 
     public partial class fctGetAllowedWorkoperationsAndProjects_Result
