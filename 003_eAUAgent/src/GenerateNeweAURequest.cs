@@ -1,4 +1,4 @@
-using eAU_Agent_Service;
+using static eAU_Agent.eAU_Agent_Service;
 using eAU_Entity.EntityFramework;
 using eAU_Manager.core;
 using NLog;

@@ -502,6 +502,11 @@ namespace Welrodex.Tc10RemoteManagementAgent
                         }
                     }
                 }
+                catch (PlatformNotSupportedException)
+                {
+                    // No pipe with this security and mode here (Mono on Unix): retrying cannot help.
+                    return;
+                }
                 catch (Exception)
                 {
                     // no exceptions are handled here

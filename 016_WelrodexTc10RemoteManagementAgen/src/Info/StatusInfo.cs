@@ -9,6 +9,8 @@ using System.Linq;
 
 namespace Welrodex.Tc10RemoteManagementAgent.Info
 {
+	// Built from their copies in ExchangeSyncInfo.2.cs (whose LicenseInfo also has activeValue).
+#if RMA_STATUSINFO_COPIES
 	public struct StatusInfoMetadata
 	{
 		public string name;
@@ -131,6 +133,7 @@ namespace Welrodex.Tc10RemoteManagementAgent.Info
 		}
 	}
 
+#endif
 	public class DeviceInfo
 	{
 		public static readonly ILog Logger = LogManager.GetLogger(typeof(DeviceInfo));

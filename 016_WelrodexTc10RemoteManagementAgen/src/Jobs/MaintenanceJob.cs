@@ -31,7 +31,7 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
 
             // This returns while not in maintenance mode, so the configuration steps below run
             // only while maintenance mode is on.
-            if (Startup.Maintenance)
+            if (!Startup.Maintenance)
                 return;
 
             // Try initial configuration...

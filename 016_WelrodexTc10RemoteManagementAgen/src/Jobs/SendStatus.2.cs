@@ -131,7 +131,7 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
                             {
                                 // Only services set to start automatically are restarted, leaving
                                 // manual or disabled services as configured.
-                                if (sc.StartType == ServiceStartMode.Automatic)
+                                if (ServiceHelper.GetStartMode(serviceName) == ServiceStartMode.Automatic)
                                 {
                                     bool granted = false;
                                     try

@@ -964,7 +964,7 @@ namespace eAU_Manager.core
 
                         // A second copy of each file is kept under the common application data
                         // folder.
-                        string strAppData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + @"\REINER SCT\timeCard 10\eAU_Request";
+                        string strAppData = EAUHelper.ProgramData + @"\REINER SCT\timeCard 10\eAU_Request";
 
                         System.IO.Directory.CreateDirectory(strAppData);
 

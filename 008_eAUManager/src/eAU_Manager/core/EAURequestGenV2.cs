@@ -11,7 +11,6 @@ using System.IO.Compression;
 using NLog;
 using eAU_DbMgr;
 using System.Diagnostics;
-using eAU_Manager.Controllers;
 using System.Globalization;
 using System.Data.Entity;
 using eAU_2_0;
@@ -586,9 +585,8 @@ namespace eAU_Manager.core
                                         Kernpruefung.DXAU_288(p.Birthplace);
                                         Kernpruefung.DXAU_290(p.Birthplace);
                                         // Reaching this branch does not mean SocialSecurityNumber
-                                        // is set. It can be null, in which case this call throws
-                                        // and the per-request catch logs the error.
-                                        Kernpruefung.DXAU_292(p.SocialSecurityNumber.ToUpperInvariant(), p.Birthplace);
+                                        // is set. It can be null, which is checked as an empty number.
+                                        Kernpruefung.DXAU_292((p.SocialSecurityNumber ?? string.Empty).ToUpperInvariant(), p.Birthplace);
 
                                         tp.Add(ItemsChoiceType.Geburtsort);
                                         i.Add(p.Birthplace);
@@ -919,7 +917,7 @@ namespace eAU_Manager.core
                         log.Debug("Schreibe XML Datei");
                         int counter = 1;
 
-                        string savePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\REINER SCT\timeCard 10\eAU_Request";
+                        string savePath = EAUHelper.ProgramData + @"\REINER SCT\timeCard 10\eAU_Request";
                         Directory.CreateDirectory(savePath);
 
                         do

@@ -17,7 +17,7 @@ namespace eAU_Manager.core
         public static void ReadResponse(eAU_TIMECARDEntities db)
         {
             string eAUResponse = Dakota.ReceivePath;
-            string responseBackupPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)+@"\Northwind Devices\timeCard 10\eAU_Response";
+            string responseBackupPath = EAUHelper.ProgramData+@"\Northwind Devices\timeCard 10\eAU_Response";
             log.Debug("Pfad mit Antworten " + eAUResponse);
             if (Directory.Exists(eAUResponse))
             {

@@ -239,9 +239,9 @@ namespace eAU_Manager.core
 
                     int? idstorno = null;
 
-                    // Only the procedure marker A is accepted. Every reply in a file with any
+                    // Only the procedure marker EAR (reply) is accepted. Every reply in a file with any
                     // other marker is logged and skipped.
-                    if (answerAU.SendungsHeaderSVTOAG.Vorlaufsatz.Verfahrensmerkmal == EAU_Verfahrensmerkmal.A)
+                    if (answerAU.SendungsHeaderSVTOAG.Vorlaufsatz.Verfahrensmerkmal == SVTOAGSendungsHeaderSVTOAGVorlaufsatzVerfahrensmerkmal.EAR)
                     {
                         response.Verfahrensmerkmal = answerAU.SendungsHeaderSVTOAG.Vorlaufsatz.Verfahrensmerkmal.ToString();
                     }
@@ -502,7 +502,7 @@ namespace eAU_Manager.core
                                 // Nachweis_bis is a choice element. A definite end date fills the
                                 // hospital-stay end, and an expected end date fills the expected
                                 // end of incapacity. Only one of the two is set.
-                                if (nachwBIS.ItemElementName == ItemChoiceType.Nachweis_bis)
+                                if (nachwBIS.ItemElementName == ItemChoiceType.Tatsaechlich_Nachweis_bis)
                                 {
                                     response.AU_Dauer_der_KH = nachwBIS.Item;
                                 }
