@@ -25,5 +25,9 @@ namespace Brabenia.TimeCard.EntityFramework
         ShortTime_Off = 16, // Kurzarbeit frei
         Sick = ILL,
         TimeCompensation = Time,
+        // Names of the web server's models (005).
+        DaysOff = HOL,
+        BreakOff = Break,
+        Target = 17, // Sollzeit-Abwesenheit
     }
 }

@@ -35,5 +35,37 @@ namespace Brabenia.TimeCard.EntityFramework
         End = GO,
         Working = CO,
         Pause = sysBreak,
+        // Names of the web server's models (005) for the codes above.
+        Come = CO,
+        CoCome = CO,
+        Go = GO,
+        GoHome = GO,
+        Task = Project,
+        Holiday = Absence, // Abwesenheit (Urlaub)
+        IncompleteHoliday = AbsApp, // beantragte, noch nicht genehmigte Abwesenheit
+        AbsenceEnd = AbsGO,
+        IgnoreAutobreak = IgnoreAutoB,
+        Leave = sysGO,
+        Feiertag = sysPH,
+        PauseAuto = sysAutoB,
+        PauseSystem = sysBreak,
+        BreakMinTime = sysMinB,
+        WorkingReport = sysProject,
+        SZTag = Illness, // Krankheitstag
+        IgnoreProfileRecognition = IgnoreProRec,
+        IgnoreEvaluation = IgnoreEval,
+        // Codes of the web server's models (005) that the list above lacks.
+        OfficialBusinessEnd = 34, // Dienstgang Ende
+        BusinessTripCoCome = 35, // Dienstreise kommen
+        BusinessTripGoHome = 36, // Dienstreise gehen
+        BreakCoCome = 37, // Pause Ende (kommen)
+        SickAtWork = 38, // krank gehen
+        Interruption = 39, // Unterbrechung
+        WaitingForPresence = 40, // Warten auf Anwesenheit
+        UrlaubAnspruch = 41, // Urlaubsanspruch
+        AZUrlaubBEG = 42, // Arbeitszeit Urlaub (BEG)
+        UrlaubSonderBEG = 43, // Sonderurlaub (BEG)
+        AbsentBEG = 44, // abwesend (BEG)
+        // 45: tblBOOKING.eTypes.PostingCorrection (Buchungskorrektur)
     }
 }

@@ -18,5 +18,6 @@ namespace Brabenia.TimeCard.EntityFramework
         T3Accessbox = 9, // Terminal 3.0 passage
         TerminalApp = 10,
         AAHHT = 11, // Assa Abloy handheld terminal
+        SeltaVia = ZetBBa, // the web server's name (005) of the SeltaVia terminal
     }
 }

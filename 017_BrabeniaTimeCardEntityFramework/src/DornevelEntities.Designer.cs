@@ -538,7 +538,7 @@ namespace Brabenia.TimeCard.EntityFramework
     public class tblBOOKING
     {
         /// <summary>The values of eType that the core's checks look for (further to BookingType).</summary>
-        public enum eTypes { PostingCorrection = 34 }
+        public enum eTypes { PostingCorrection = 45 }
 
         public tblBOOKING()
         {

@@ -548,6 +548,15 @@ namespace Brabenia.TimeCard.EntityFramework
         // Zusammenfassung:
         //     Alle Tage.
         All = 127,
+        // The German names of the web server's models (005), and its spelling of Friday.
+        Sonntag = Sunday,
+        Montag = Monday,
+        Dienstag = Tuesday,
+        Mittwoch = Wednesday,
+        Donnerstag = Thursday,
+        Freitag = Friday,
+        Samstag = Saturday,
+        Frinday = Friday,
     }
     //
     // Zusammenfassung:
@@ -673,7 +682,7 @@ namespace Brabenia.TimeCard.EntityFramework
         Year = 6,
     }
     /// <summary>
-    /// IllnessState numbers are stored and run from 1 to 14 with no gaps. Zero is not a defined
+    /// IllnessState numbers are stored and run from 1 to 24 with no gaps. Zero is not a defined
     /// value, so default(IllnessState) does not match any named state.
     /// </summary>
     public enum IllnessState
@@ -691,7 +700,23 @@ namespace Brabenia.TimeCard.EntityFramework
         KrankenhausTeilstationaer = 11,
         InPruefung = 12,
         AndererNachweis = 13,
-        Weiterleitungsverfahren = 14
+        Weiterleitungsverfahren = 14,
+        // Names of the sick-leave transfer of the web server (005 EAUResponse): the dated
+        // certificates (first and follow-up, told apart by FollowUp) and the hospital stays.
+        FirstStatement = eAUConfirmation,
+        Hospitalisierung1 = Krankenhaus,
+        Hospitalisierung2 = Reha,
+        // States of that transfer that the eAU answers above do not carry.
+        FollowingStatement = 15,
+        Still = 16,
+        Further = 17,
+        NonWorking = 18,
+        NonWorkingConfirm = 19,
+        NextMonthState = 20,
+        StillConfirm = 21,
+        FurtherConfirm = 22,
+        Fit = 23,
+        Nachbescheinigung = 24,
     }
     /// <summary>
     /// Art des Standard Tasks.

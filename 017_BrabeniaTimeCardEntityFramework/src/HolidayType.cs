@@ -14,5 +14,11 @@ namespace Brabenia.TimeCard.EntityFramework
         Event = 5, // Ereignis
         PartPublic = 6, // teilweiser Feiertag
         Tax = 7, // Taxwert
+        // Names of the web server's models (005): the holidays that make a day non-working.
+        PublicHoliday = Public,
+        SpecialHoliday = 8, // besonderer Feiertag
+        Onice = 9, // einmaliger Feiertag
+        Holiday = 10, // Urlaubstag des Profils
+        CorporateHoliday = 11, // Betriebsurlaub
     }
 }

@@ -10,8 +10,8 @@ using Brabenia.TimeCard.DbMgr;
 using Brabenia.TimeCard.EntityFramework;
 using Brabenia.TimeCard.WebServer.Data.Models;
 using System.Collections.Generic;
-using Brabenia.TimeCard.Entity;
 using eAU_Entity;
+using IllnessState = Brabenia.TimeCard.EntityFramework.IllnessState;
 
 namespace Brabenia.TimeCard.WebServer.EAU
 {
@@ -586,7 +586,7 @@ namespace Brabenia.TimeCard.WebServer.EAU
         /// working profile marks that weekday as not off. percent returns what remains, starting
         /// from 100.
         /// </summary>
-        private static bool IsWorkingDay(ContextTIMECARD db, tblPERSON person, DateTime day, out int percent)
+        private static bool IsWorkingDay(ContextTIMECARD db, Brabenia.TimeCard.EntityFramework.tblPERSON person, DateTime day, out int percent)
         {
             percent = 100;
 

@@ -10,7 +10,7 @@ using System.Data.Entity.Core.Objects;
 
 namespace Brabenia.TimeCard.WebServer.Models
 {
-    public class AbsenceApplicationDetailsView
+    public partial class AbsenceApplicationDetailsView
     {
         #region Fields
 
@@ -268,7 +268,7 @@ namespace Brabenia.TimeCard.WebServer.Models
             List<DateTime?> bookings = new List<DateTime?>();
             if (book == null)
             {
-                List<uspGenerateAbsAppBookings_Result> apps = tblABSAPP.GetTempAbsAppBookings(entity, PersonId, AbsenceId, From, To, GetWeekMask(), GetDurationInSec(), Factor, OnHolidays, OnLeisureTime);
+                List<uspGenerateAbsAppBookings_Result> apps = tblABSAPP.GetTempAbsAppBookings(entity, PersonId, AbsenceId, From, To, GetWeekMask(), GetDurationInSec(), Factor, OnHolidays, OnLeisureTime).ToList();
 
                 foreach (uspGenerateAbsAppBookings_Result item in apps)
                     bookings.Add(item.BookingTime);

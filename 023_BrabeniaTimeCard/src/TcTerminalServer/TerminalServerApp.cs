@@ -19,11 +19,11 @@ namespace Brabenia.TimeCard.TcTerminalServer {
 
 		public string ConnectionString =>
 			ContextTIMECARD.CreateConnection(
-				Config.Get(Settings.CONNECTION_DB_SERVER),
+				Config.Get(Settings.CONNECTION_DB_USER),
 				Config.Get(SecretSettings.CONNECTION_DB_PASSWORD),
-				Config.Get(Settings.CONNECTION_DB_NAME),
+				Config.Get(Settings.CONNECTION_DB_SERVER),
 				Config.Get(Settings.CONNECTION_DB_INSTANCE),
-				Config.Get(Settings.CONNECTION_DB_USER));
+				Config.Get(Settings.CONNECTION_DB_NAME));
 
 		/// <summary>
 		/// Lazily created singleton. The null check is not locked, so two threads racing on first
@@ -44,7 +44,7 @@ namespace Brabenia.TimeCard.TcTerminalServer {
 		public static ContextTIMECARD Entities {
 			get {
 				var c = new ContextTIMECARD(App.ConnectionString, true);
-				c.SetCurrentUser(null);
+				c.SetCurrentUser((string)null);
 				return c;
 			}
 		}
@@ -55,7 +55,7 @@ namespace Brabenia.TimeCard.TcTerminalServer {
 		/// Uses a fixed login name and falls back to the placeholder password when the setting is
 		/// absent.
 		/// </summary>
-		public override string InitConnection() => ContextTIMECARD.CreateConnection("BrabeniaAgent", Config.Get(SecretSettings.CONNECTION_DB_AGENT_PASSWORD, "<DB_PASSWORD>"), Config.Get(Settings.CONNECTION_DB_NAME), Config.Get(Settings.CONNECTION_DB_USER));
+		public override string InitConnection() => ContextTIMECARD.CreateConnection("BrabeniaAgent", Config.Get(SecretSettings.CONNECTION_DB_AGENT_PASSWORD, "<DB_PASSWORD>"), Config.Get(Settings.CONNECTION_DB_SERVER), Config.Get(Settings.CONNECTION_DB_INSTANCE), Config.Get(Settings.CONNECTION_DB_NAME));
 
 		/// <summary>
 		/// If reading the logger throws, the exception is written to the Windows Application event

@@ -3,11 +3,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Http;
 using System.Web.Routing;
-using Brabenia.TimeCard.TimeCardEncryption;
-using Brabenia.TimeCard.Common.Client;
-using Brabenia.TimeCard.Config;
-using Brabenia.TimeCard.Log;
-using Brabenia.TimeCard.NLog;
 
 namespace Brabenia.TimeCard.TerminalServer
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using NLog;
 using System.Data.Entity.Core.Objects;
 using System.Collections.Generic;
-using Brabenia.TimeCard.Entity;
 using Brabenia.TimeCard.WebServer.Helper;
 
 #pragma warning disable CS0618 // Typ oder Element ist veraltet

@@ -1,5 +1,4 @@
 using Brabenia.TimeCard.EntityFramework;
-using Brabenia.TimeCard.TimeCardEncryption;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

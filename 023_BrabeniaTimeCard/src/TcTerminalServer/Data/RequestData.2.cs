@@ -6,7 +6,7 @@ namespace Brabenia.TimeCard.TcTerminalServer.Data
     /// -1 and empty strings mean not supplied.
     /// </summary>
     [DataContract]
-    public class RequestData
+    public partial class RequestData
     {
         [DataMember]
         public int UserID { get; set; } = -1;

@@ -9,8 +9,7 @@ namespace Brabenia.TimeCard.TcTerminalServer.Data
   /// Common fields sent with every terminal request.
   /// </summary>
   [KnownType(typeof(string))]
-  [DataContract]
-  public class RequestData
+  public partial class RequestData
   {
     protected static NLog.ILogger log = NLog.LogManager.GetCurrentClassLogger();
     [DataMember]
@@ -33,9 +32,6 @@ namespace Brabenia.TimeCard.TcTerminalServer.Data
 
     [DataMember]
     public string ReferenceIP { get; set; }
-
-    [DataMember]
-    public string AlternativeTime { get; set; }
 
     [DataMember]
     public string Name { get; set; }

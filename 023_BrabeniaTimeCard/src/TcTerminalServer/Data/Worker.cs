@@ -7,8 +7,6 @@ using System.Web;
 namespace Brabenia.TimeCard.TcTerminalServer.Data
 {
     using DbMgr;
-    using Entity;
-    using Brabenia.TimeCard.EntityFramework.DbAccess;
     using Brabenia.TimeCard.TerminalServer;
     using Brabenia.TimeCard.TerminalServer.Models;
     using WebServer.Models;

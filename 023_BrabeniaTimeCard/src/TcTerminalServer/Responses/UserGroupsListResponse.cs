@@ -8,6 +8,6 @@ namespace Brabenia.TimeCard.TcTerminalServer.Responses
   public sealed class UserGroupsListResponse : Response
   {
     [DataMember]
-    public IList<Group> UserGroups { get; set; }
+    public IList<Data.Group> UserGroups { get; set; }
   }
 }

@@ -25,7 +25,7 @@ namespace Brabenia.TimeCard.TerminalServer.Filter
 
         public override void OnActionExecuted(HttpActionExecutedContext filterContext)
         {
-            if (log.IsInfoEnabled)
+            if (log.IsInfoEnabled && stopWatch != null)
             {
                 stopWatch.Stop();
                 var time = stopWatch.ElapsedMilliseconds;

@@ -1,5 +1,4 @@
 using Brabenia.TimeCard.TcTerminalServer.Data;
-using Brabenia.TimeCard.TimeCardEncryption;
 using System.Runtime.Serialization;
 
 namespace Brabenia.TimeCard.TerminalServer.Reqests

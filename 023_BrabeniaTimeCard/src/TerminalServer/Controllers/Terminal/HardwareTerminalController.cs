@@ -17,12 +17,12 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Http;
 using System.Web.Http.Cors;
-using Microsoft.Ajax.Utilities;
+using static MoreLinq.Extensions.DistinctByExtension;
 using Brabenia.TimeCard.EntityFramework;
 using Brabenia.TimeCard.Agent;
 using Brabenia.TimeCard.Core.Contracts.Models;
-using Brabenia.TimeCard.Core.Terminal.Terminal3.Models;
 using Brabenia.TimeCard.DbMgr;
+using Brabenia.TimeCard.TcTerminalServer;
 using Brabenia.TimeCard.TcTerminalServer.Data;
 using Brabenia.TimeCard.TcTerminalServer.Reqests;
 using Brabenia.TimeCard.TcTerminalServer.Responses;
@@ -32,20 +32,16 @@ using Brabenia.TimeCard.WebServer.Security;
 using TcCore.terminal;
 using TcCore.terminal.terminal3;
 using TcCore.utils;
-using TerminalServerDrei.Controllers.Terminal;
 using Microsoft.Web.Administration;
 using Brabenia.TimeCard.WebServer.Data.Models;
 using Brabenia.TimeCard.Core.Terminal.Terminal3;
 using Brabenia.TimeCard.EntityFramework.other;
 using Brabenia.TimeCard.TerminalServer.Models.Terminal.Reqests;
 using Brabenia.TimeCard.TerminalServer.Models.Terminal.Data;
+using DeviceType = Brabenia.TimeCard.TerminalServer.Models.Terminal.Data.DeviceType;
 using Brabenia.TimeCard.TerminalServer.Models.Terminal.Responses;
-using Brabenia.TimeCard.TerminalServer.Models.Terminal.Devices;
-using Brabenia.TimeCard.TcTerminalServer.Data.Resources;
 using Brabenia.TimeCard.TerminalServer.Filter;
 using Brabenia.TimeCard.TerminalServer.Models.Terminal;
-using Brabenia.TimeCard.Agent.TerminalServer.Contracts.Models;
-using Brabenia.TimeCard.Agent.TerminalServer.Contracts.Reqests;
 
 namespace Brabenia.TimeCard.TerminalServer.Controllers.Terminal
 {
@@ -2053,28 +2049,28 @@ namespace Brabenia.TimeCard.TerminalServer.Controllers.Terminal
                         tdevice.Deleted = false;
                         tdevice.Language = "de-DE";
                         tdevice.Version = header.TerminalFirmwareVersion;
-                        tdevice.eInterface = (byte)eDeviceInterface.TCP;
+                        tdevice.eInterface = (byte)DeviceInterface.Tcp;
                         tdevice.PoolingTimeInSec = 3;
                         tdevice.MaxInterruptionTimeInSec = 10;
 
                         if (header.DeviceType == DeviceType.T3)
                         {
-                            tdevice.eType = (byte)eDeviceType.Terminal3;
+                            tdevice.eType = (byte)EntityFramework.DeviceType.Terminal3;
                             tdevice.Name = header.TerminalName == null ? "Terminal 3" : header.TerminalName;
                         }
                         else if (header.DeviceType == DeviceType.T3_LIGHT)
                         {
-                            tdevice.eType = (byte)eDeviceType.Terminal3Mini;
+                            tdevice.eType = (byte)EntityFramework.DeviceType.T3Light;
                             tdevice.Name = header.TerminalName == null ? "Terminal 3 Mini" : header.TerminalName;
                         }
                         else if (header.DeviceType == DeviceType.T3Accessbox)
                         {
-                            tdevice.eType = (byte)eDeviceType.T3Accessbox;
+                            tdevice.eType = (byte)EntityFramework.DeviceType.T3Accessbox;
                             tdevice.Name = header.TerminalName == null ? "T3Accessbox" : header.TerminalName;
                         }
                         else if (header.DeviceType == DeviceType.TerminalApp)
                         {
-                            tdevice.eType = (byte)eDeviceType.TerminalApp;
+                            tdevice.eType = (byte)EntityFramework.DeviceType.TerminalApp;
                             tdevice.Name = header.TerminalName == null ? "TerminalApp" : header.TerminalName;
                             tdevice.tblDEVICE_LICENSING.Add(new tblDEVICE_LICENSING { Licensed = false });
                         }

@@ -1,4 +1,3 @@
-using Brabenia.TimeCard.Common.CustomExceptions;
 using System;
 
 namespace Brabenia.TimeCard.TerminalServer.Models.Terminal

@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="Brabenia.TimeCard.TerminalServer.WebApiApplication" %>
