@@ -27,6 +27,7 @@ using System.Windows.Navigation;
 using System.Windows.Threading;
 using System.Xml.Serialization;
 using TcCore.utils;
+using Application = System.Windows.Application;
 
 namespace Installer
 {

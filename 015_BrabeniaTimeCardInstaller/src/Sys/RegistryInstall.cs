@@ -7,17 +7,17 @@ using TcCore.utils;
 namespace Brabenia.TimeCard.Installer.Sys {
 public class RegistryInstall {
     /// <summary>
-    /// Both defaults are read from MainWindow.Config before any member of this class runs, so that
+    /// Both defaults are read from InstallerNew.Config before any member of this class runs, so that
     /// config must exist by then.
     /// </summary>
-    public static readonly string INSTALLPATH = global::Installer.MainWindow.Config.GetDefaultValue(Settings.InstallPath);
-    public static readonly string WORKINGDIREKTORY = global::Installer.MainWindow.Config.GetDefaultValue(Settings.WorkingPath);
+    public static readonly string INSTALLPATH = global::Brabenia.TimeCard.InstallerLib.InstallerNew.Config.GetDefaultValue(Settings.InstallPath);
+    public static readonly string WORKINGDIREKTORY = global::Brabenia.TimeCard.InstallerLib.InstallerNew.Config.GetDefaultValue(Settings.WorkingPath);
 
     public static void GenerateUninstallEntry() {
         var installpath = RegistryUtils.ReadString(Settings.InstallPath.ToString());
         string registryUninstallKeyName = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
         // Opening HKLM for writing requires the installer to run elevated.
-        using (RegistryKey hklmRegKey = Registry.LocalMachine.OpenSubKey(registryUninstallKeyName, true)) {
+        using (RegistryKey hklmRegKey = Registry.LocalMachine.CreateSubKey(registryUninstallKeyName)) {
             var         uninstallkeySubkey    = hklmRegKey.CreateSubKey("timeCard 10");
             uninstallkeySubkey.SetValue("DisplayName", "timeCard 10");
             uninstallkeySubkey.SetValue("Publisher",   "Example Vendor");
@@ -44,7 +44,7 @@ public class RegistryInstall {
     }
 
     public static void GenerateTimeCardReg() {
-        global::Installer.MainWindow.Config.Add(Settings.InstallState, "0");
+        global::Brabenia.TimeCard.InstallerLib.InstallerNew.Config.Add(Settings.InstallState, "0");
     }
 
     /// <summary>
@@ -58,13 +58,13 @@ public class RegistryInstall {
             if (path == null) {
                 path = INSTALLPATH;
             }
-            global::Installer.MainWindow.Config.Add(Settings.InstallPath, path);
-            global::Installer.MainWindow.Config.Add(Settings.WorkingPath, WORKINGDIREKTORY);
-            if(string.IsNullOrEmpty(global::Installer.MainWindow.Config.Get(Settings.BackupPath, string.Empty))) {
-                global::Installer.MainWindow.Config.Add(Settings.BackupPath, DefaultValues.BackupPath);
+            global::Brabenia.TimeCard.InstallerLib.InstallerNew.Config.Add(Settings.InstallPath, path);
+            global::Brabenia.TimeCard.InstallerLib.InstallerNew.Config.Add(Settings.WorkingPath, WORKINGDIREKTORY);
+            if(string.IsNullOrEmpty(global::Brabenia.TimeCard.InstallerLib.InstallerNew.Config.Get(Settings.BackupPath, string.Empty))) {
+                global::Brabenia.TimeCard.InstallerLib.InstallerNew.Config.Add(Settings.BackupPath, DefaultValues.BackupPath);
             }
-            if(string.IsNullOrEmpty(global::Installer.MainWindow.Config.Get(SecretSettings.AppId, string.Empty))) {
-                global::Installer.MainWindow.Config.Add(SecretSettings.AppId, RandomDomainsavePasswordGenerator.GetSavePassword(32));
+            if(string.IsNullOrEmpty(global::Brabenia.TimeCard.InstallerLib.InstallerNew.Config.Get(SecretSettings.AppId, string.Empty))) {
+                global::Brabenia.TimeCard.InstallerLib.InstallerNew.Config.Add(SecretSettings.AppId, RandomDomainsavePasswordGenerator.GetSavePassword(32));
             }
         }
     }
@@ -74,7 +74,7 @@ public class RegistryInstall {
     /// child key itself is absent.
     /// </summary>
     public static void DeleteTimeCardRegistryEntries() {
-        string softwareRegKeyName = @"SOFTWARE\DALTAVIK SCT";
+        string softwareRegKeyName = @"SOFTWARE\Northwind Systems";
         using (RegistryKey hklmRegKey = Registry.LocalMachine.OpenSubKey(softwareRegKeyName, true)) {
             if (hklmRegKey != null)
                 hklmRegKey.DeleteSubKey("timeCard");
@@ -88,7 +88,7 @@ public class RegistryInstall {
     }
 
     public static void SetInstallState(int state) {
-        global::Installer.MainWindow.Config.Add(Settings.InstallState, state.ToString());
+        global::Brabenia.TimeCard.InstallerLib.InstallerNew.Config.Add(Settings.InstallState, state.ToString());
     }
 
 }

@@ -1,5 +1,4 @@
 using Installer;
-using InstallerLib.Extensions;
 using Newtonsoft.Json;
 using Brabenia.TimeCard.Core;
 using Brabenia.TimeCard.DbMgr.Direct;
@@ -13,6 +12,8 @@ using System.Windows.Controls;
 
 namespace Brabenia.TimeCard.Installer.UI
 {
+    using InstallerLib = global::InstallerLib;
+
     public partial class CustomSQLServer : UserControl
     {
         /// <summary>
@@ -97,9 +98,9 @@ namespace Brabenia.TimeCard.Installer.UI
 
                 // Reached only after every check passed; the password is stored under the AppId
                 // secret key.
-                MainWindow.Config.Add(Settings.SQLHost, ip);
-                MainWindow.Config.Add(Settings.SQLServer, serverName);
-                MainWindow.Config.Add(Settings.SQLDbUser, userName);
+                MainWindow.Config.Add(Core.Settings.SQLHost, ip);
+                MainWindow.Config.Add(Core.Settings.SQLServer, serverName);
+                MainWindow.Config.Add(Core.Settings.SQLDbUser, userName);
                 MainWindow.Config.Add(SecretSettings.AppId, password);
 
                 Finished?.Invoke(this, new Utils.FinishedEventArgs { isSuccessFull = true });

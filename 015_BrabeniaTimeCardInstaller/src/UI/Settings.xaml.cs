@@ -31,6 +31,7 @@ using Brabenia.TimeCard.TcDbMgr;
 using TcCore.Licence.Export;
 using TcCore.utils;
 using Path = System.IO.Path;
+using Application = System.Windows.Application;
 
 namespace Brabenia.TimeCard.Installer.UI
 {
@@ -145,7 +146,7 @@ namespace Brabenia.TimeCard.Installer.UI
 					// All data is cleared before the demo data is loaded, as the warning texts
 					// tell the user.
 					DemoDbUtils.ResetDB();
-					if (DemoDbUtils.SetupDemoSmallEarth())
+					if (DemoDbUtils.SetupDemoMiddleEarth())
 					{
 						HideSpinner();
 						MainWindow.DisplayMessage(new MessageRequestData

@@ -17,6 +17,7 @@ using System.ServiceProcess;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using System.Xml;
+using Application = Microsoft.Web.Administration.Application;
 
 namespace Brabenia.TimeCard.Installer.Installation.IIS
 {

@@ -1,7 +1,5 @@
-using Installer;
 using Brabenia.TimeCard.Installer;
 using Brabenia.TimeCard.Installer.Installation;
-using Brabenia.TimeCard.Installer.Installation.SQL_Server;
 using Brabenia.TimeCard.DatabaseUpdate;
 
 using System;
@@ -13,16 +11,15 @@ using System.Linq;
 using System.Management;
 using System.ServiceProcess;
 using System.Threading;
-using System.Windows.Controls;
 using System.IO;
 using NLog;
 
-namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
+namespace Brabenia.TimeCard.InstallerLib.Installation.SQL_Server
 {
     /// <summary>
     /// Static helpers that install the SQL Server instance and create, upgrade, version and remove
     /// the TIMECARD and eAU_TIMECARD databases. Instance name, install path and connection strings
-    /// come from MainWindow.
+    /// come from InstallerNew.
     /// </summary>
     public class SQLServerInstaller
     {
@@ -36,13 +33,13 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
         public static bool InstallSQL(out string text, bool ignore_warnings = false)
         {
 
-            string instancename = MainWindow.Config.Get (Brabenia.TimeCard.Core.Settings.SQLServer);
+            string instancename = InstallerNew.Config.Get (Brabenia.TimeCard.Core.Settings.SQLServer);
             text = "";
             bool found = false;
 
 
             Microsoft.Win32.RegistryKey key;
-            key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Microsoft SQL Server\\");
+            key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Microsoft SQL Server");
 
             try
             {
@@ -123,11 +120,11 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
             try
             {
                 //Create a command line for setup.exe
-                string instancename = MainWindow.Config.Get(Brabenia.TimeCard.Core.Settings.SQLServer);
-                string sapwd = MainWindow.Config.Get(Brabenia.TimeCard.Core.SecretSettings.AppId);
+                string instancename = InstallerNew.Config.Get(Brabenia.TimeCard.Core.Settings.SQLServer);
+                string sapwd = InstallerNew.Config.Get(Brabenia.TimeCard.Core.SecretSettings.AppId);
                 
                 // setup.exe is expected in the Database folder below the configured install path.
-                string setupPath = Path.Combine(MainWindow.Config.Get(Brabenia.TimeCard.Core.Settings.InstallPath) + @"\Database\", "setup.exe");
+                string setupPath = Path.Combine(InstallerNew.Config.Get(Brabenia.TimeCard.Core.Settings.InstallPath) + @"\Database\", "setup.exe");
 	            // Unattended install with SQL authentication, the configured sa password, local
 	            // Administrators as sysadmin and TCP enabled. Instance name and password are
 	            // wrapped in double quotes, so neither may contain one.
@@ -150,7 +147,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
         {
             try
             {
-                using (var con = new SqlConnection(MainWindow.plainconnection))
+                using (var con = new SqlConnection(InstallerNew.PlainConnection))
                 {
                     con.Open();
                     try
@@ -172,7 +169,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
                     {
                         // Failures are only logged, so callers cannot tell whether the database is
                         // gone.
-                        MainWindow.Instance.NLog.Fatal(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
+                        Log.Fatal(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
                     }
                     con.Close();
                 }
@@ -180,7 +177,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
             }
             catch (Exception ex)
             {
-                MainWindow.Instance.NLog.Fatal(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
+                Log.Fatal(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
 
             }
         }
@@ -189,7 +186,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
         {
             try
             {
-                using (var con = new SqlConnection(MainWindow.plainconnection))
+                using (var con = new SqlConnection(InstallerNew.PlainConnection))
                 {
                     con.Open();
                     try
@@ -206,7 +203,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
                     }
                     catch (Exception ex)
                     {
-                        MainWindow.Instance.NLog.Fatal(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
+                        Log.Fatal(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
                     }
                     con.Close();
                 }
@@ -214,7 +211,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
             }
             catch (Exception ex)
             {
-                MainWindow.Instance.NLog.Fatal(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
+                Log.Fatal(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
             }
         }
 
@@ -222,7 +219,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
         {
             try
             {
-                using (var con = new SqlConnection(MainWindow.plainconnection))
+                using (var con = new SqlConnection(InstallerNew.PlainConnection))
                 {
                     con.Open();
                     using (var command = new SqlCommand("IF EXISTS " +
@@ -254,7 +251,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
             {
                 // Any failure, an unreachable server included, also returns false and is logged
                 // only at debug level.
-                MainWindow.Instance.NLog.Debug(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
+                Log.Debug(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
                 return false;
             }
         }
@@ -362,7 +359,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
             {
                 bool result = false;
           
-                using (var ctx = new DbMgr.ContextTIMECARD(MainWindow.connection))
+                using (var ctx = new DbMgr.ContextTIMECARD(InstallerNew.Connection))
                 {
                     try
                     {
@@ -377,7 +374,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
                     }
                     catch (Exception ex)
                     {
-                        MainWindow.Instance.NLog.Warn(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
+                        Log.Warn(Newtonsoft.Json.JsonConvert.SerializeObject(ex));
 
                         return false;
                     }
@@ -399,7 +396,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
             {
                 bool result = false;
 
-                using (var ctx = new DbMgr.ContextTIMECARD(MainWindow.connection))
+                using (var ctx = new DbMgr.ContextTIMECARD(InstallerNew.Connection))
                 {
                     try
                     {
@@ -437,7 +434,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
             {
                 bool result = false;
 
-                using (var ctx = new eAU_DbMgr.ContextEAU(MainWindow.eAUconnection))
+                using (var ctx = new eAU_DbMgr.ContextEAU(InstallerNew.EAUconnection))
                 {
                     try
                     {
@@ -472,10 +469,10 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
             string result = null;
             try
             {
-                var tcdbm = new DbMgr.Direct.TcDbRequestManager(MainWindow.plainconnection);
-                if (tcdbm.DbExists(MainWindow.Config.Get(Brabenia.TimeCard.Core.Settings.SQLDatabase)))
+                var tcdbm = new DbMgr.Direct.TcDbRequestManager(InstallerNew.PlainConnection);
+                if (tcdbm.DbExists(InstallerNew.Config.Get(Brabenia.TimeCard.Core.Settings.SQLDatabase)))
                 {
-                    using (var ctx = new DbMgr.ContextTIMECARD(MainWindow.connection))
+                    using (var ctx = new DbMgr.ContextTIMECARD(InstallerNew.Connection))
                     {
                         try
                         {
@@ -577,7 +574,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
                 // Database and config get the new version only after every update script has
                 // succeeded. On failure neither is written.
                 DbMgr.utils.DatabaseUtils.UpdateDatabaseVersion(currentVersion, connection);
-                MainWindow.Config.Add(Brabenia.TimeCard.Core.Settings.Version, TcCore.utils.Versioning.Version);
+                InstallerNew.Config.Add(Brabenia.TimeCard.Core.Settings.Version, TcCore.utils.Versioning.Version);
             }
             catch (Exception e)
             {
@@ -625,7 +622,7 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
 
                     eAU_DatabaseUpdate.EAUGenerateUpdateSkripts.Instance().StartUpdate(dbVersion, currentVersion, ctx);
                     eAU_DbMgr.DatabaseUtils.UpdateEAUDatabaseVersion(eAU_Manager.core.Versioning.Version, connection);
-                    MainWindow.Config.Add(Brabenia.TimeCard.Core.Settings.Version_eAU, eAU_Manager.core.Versioning.Version);
+                    InstallerNew.Config.Add(Brabenia.TimeCard.Core.Settings.Version_eAU, eAU_Manager.core.Versioning.Version);
                 }
             }
             catch (Exception e)
@@ -639,18 +636,18 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
 
         private static bool DeployTcDatabase()
         {
-            var sqlfilepath = Path.Combine(MainWindow.Config.Get(Brabenia.TimeCard.Core.Settings.InstallPath) + "\\Database\\", "TIMECARD_Create.sql");
+            var sqlfilepath = Path.Combine(InstallerNew.Config.Get(Brabenia.TimeCard.Core.Settings.InstallPath) + "\\Database\\", "TIMECARD_Create.sql");
 
             // A missing script throws here, and the calling method catches it and returns false.
             if (!File.Exists(sqlfilepath))
                 throw new Exception("sqlfile missing");
 
-            return DbMgr.utils.DatabaseUtils.DeployTcDatabase(MainWindow.plainconnection, sqlfilepath);
+            return DbMgr.utils.DatabaseUtils.DeployTcDatabase(InstallerNew.PlainConnection, sqlfilepath);
         }
 
         private static bool DeployeAUDatabase()
         {
-            return eAU_DbMgr.DatabaseUtils.DeployEAUDatabase(MainWindow.plainconnection);
+            return eAU_DbMgr.DatabaseUtils.DeployEAUDatabase(InstallerNew.PlainConnection);
         }
 
         public static string GeteAUDatabaseVersion()
@@ -658,9 +655,9 @@ namespace Brabenia.TimeCard.Installer.Installation.SQL_Server
             string result = null;
             try
             {
-                string nmCon = MainWindow.eAUconnection;
+                string nmCon = InstallerNew.EAUconnection;
 
-                var eauDbm = new eAU_DbMgr.Direct.EAUDbRequestManager(MainWindow.plainconnection);
+                var eauDbm = new eAU_DbMgr.Direct.EAUDbRequestManager(InstallerNew.PlainConnection);
                 // The eAU database name is fixed here, while the time-tracking database name comes
                 // from config.
                 if (eauDbm.DbExists("eAU_TIMECARD"))
