@@ -1,6 +1,5 @@
 using DevExtreme.AspNet.Data;
 using DevExtreme.AspNet.Mvc;
-using eAU_Entity.Entity;
 using eAU_Entity.EntityFramework;
 using eAU_Manager.Filter;
 using eAU_Manager.Models;

@@ -68,6 +68,27 @@ namespace eAU_Manager.Controllers
         }
 
         /// <summary>
+        /// The page EAUdbController.OnException redirects a page request to, with the innermost
+        /// exception message.
+        /// </summary>
+        public ActionResult Error(string error)
+        {
+            ViewBag.Error = error;
+            return View();
+        }
+
+        /// <summary>
+        /// Where EAUdbController.OnException redirects an AJAX request: the message as a JSON
+        /// string with status 500, so the calling script can tell it from data and show it.
+        /// </summary>
+        public ActionResult ErrorAjax(string error)
+        {
+            Response.StatusCode = 500;
+            Response.TrySkipIisCustomErrors = true;
+            return Content(JsonConvert.SerializeObject(error), "application/json");
+        }
+
+        /// <summary>
         /// Reachable without the auth cookie so the build can be queried.
         /// </summary>
         [AllowAnonymous]

@@ -360,7 +360,7 @@ namespace eAU_Manager.Controllers
       if (disposing)
       {
         // The context is disposed here together with the controller.
-        EAUdb.Dispose();
+        DisposeCtx();
       }
       base.Dispose(disposing);
     }

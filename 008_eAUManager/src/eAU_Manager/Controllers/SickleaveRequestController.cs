@@ -84,7 +84,7 @@ namespace eAU_Manager.Controllers
         // POST: /SickleaveRequest/Create
         [HttpPost]
         [ValidateAntiForgeryToken]
-        public ActionResult Create([Bind(Include = "Id,PersonalNo,Begin,Created,EAURequestGenerated,EAURequestGeneratedDate")] eAU_Entity.EntityFramework.ltblSICKLEAVE_REQUEST slr)
+        public ActionResult Create([Bind(Include = "Id,PersonalNo,Begin,Created,refSickleave,refEAURequest,refStorno,PersonalNoAlpha")] eAU_Entity.EntityFramework.ltblSICKLEAVE_REQUEST slr)
         {
             if (ModelState.IsValid)
             {
@@ -116,13 +116,12 @@ namespace eAU_Manager.Controllers
         // POST: /SickleaveRequest/Edit/5
         [HttpPost]
         [ValidateAntiForgeryToken]
-        public ActionResult Edit([Bind(Include = "Id,PersonalNo,Begin,Created,EAURequestGenerated,EAURequestGeneratedDate")] ltblSICKLEAVE_REQUEST slr)
+        public ActionResult Edit([Bind(Include = "Id,PersonalNo,Begin,Created,refSickleave,refEAURequest,refStorno,PersonalNoAlpha")] ltblSICKLEAVE_REQUEST slr)
         {
             // An invalid model redisplays the form with the posted values.
             if (ModelState.IsValid)
             {
-                // Marks every mapped column modified, so each is written from the posted object,
-                // including properties not in the Bind list.
+                // Marks every mapped column modified, so each is written from the posted object.
                 EAUdb.Entry(slr).State = EntityState.Modified;
                 EAUdb.SaveChanges();
                 return RedirectToAction("Index");
@@ -166,7 +165,7 @@ namespace eAU_Manager.Controllers
         {
             if (disposing)
             {
-                EAUdb.Dispose();
+                DisposeCtx();
             }
 
             base.Dispose(disposing);

@@ -16,6 +16,8 @@ namespace eAU_Manager.Filter
             if (filterContext.HttpContext.Request.IsAjaxRequest())
             {
                 filterContext.Result = new HttpStatusCodeResult(401, "Request is not authenticated.");
+                // Otherwise forms authentication turns the 401 into the redirect to the login page.
+                filterContext.HttpContext.Response.SuppressFormsAuthenticationRedirect = true;
             }
             else
             {

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="eAU_Manager.MvcApplication" Language="C#" %>
