@@ -87,7 +87,7 @@ namespace Brabenia.TimeCard.Agent
                      {
                       
                         // A failed pass is logged, and the loop carries on with the next one.
-                        App.log.Error(ex);
+                        Agent.App.log.Error(ex);
                      }
                      try
                      {
@@ -111,7 +111,9 @@ namespace Brabenia.TimeCard.Agent
             // This runs once per service start. It inserts only system tasks whose type is not yet
             // in the database, so restarts add no duplicates and tasks added by an update appear
             // automatically.
-            using (CtxTcPublic con = App.CreatePublicCtx())
+            // An unreachable database is logged: thrown out of this async void it would end the service.
+            try {
+            using (CtxTcPublic con = Agent.App.CreatePublicCtx())
             {
                 log.Debug("Init Scedule into Database");
                 // The array is read once before the loop. Rows inserted below are not in it, so
@@ -155,6 +157,7 @@ namespace Brabenia.TimeCard.Agent
 
                 }
             }
+            } catch (Exception ex) { log.Fatal(ex); }
 
           
         }
@@ -165,7 +168,7 @@ namespace Brabenia.TimeCard.Agent
         {
             try
             {
-                using (CtxTcPublic con = App.CreatePublicCtx())
+                using (CtxTcPublic con = Agent.App.CreatePublicCtx())
                 {
 
                     // ToList materialises the rows before Execute queries and saves on the same
@@ -190,7 +193,7 @@ namespace Brabenia.TimeCard.Agent
             catch (Exception ex)
             {
                 // A failure of the whole pass is logged at Debug level only.
-                App.log.Debug("Scheduler failed to LoadSceduleFromDatabase " + ex.ToString());
+                Agent.App.log.Debug("Scheduler failed to LoadSceduleFromDatabase " + ex.ToString());
             }
         }
 

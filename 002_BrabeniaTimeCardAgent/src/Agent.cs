@@ -4,7 +4,6 @@ using NLog.Layouts;
 using NLog.Targets;
 using Brabenia.TimeCard.Agent.Rmi;
 using Brabenia.TimeCard.Core;
-using Brabenia.TimeCard.Core.Exceptions;
 using Brabenia.TimeCard.Core.Rmi;
 using Brabenia.TimeCard.DatabaseUpdate;
 using Brabenia.TimeCard.DbMgr;

@@ -1,4 +1,3 @@
-using Agent;
 using System;
 using System.Linq;
 using Brabenia.TimeCard.EntityFramework;

@@ -1,4 +1,3 @@
-using Agent;
 using Microsoft.Web.Administration;
 using System;
 using System.Linq;
@@ -72,7 +71,7 @@ namespace Brabenia.TimeCard.Agent.Task
             }
             catch(Exception ex) 
             {
-                App.log.Error("Restart SQL Server failed" + ex.ToString());
+                Agent.App.log.Error("Restart SQL Server failed" + ex.ToString());
             }
         }
     }

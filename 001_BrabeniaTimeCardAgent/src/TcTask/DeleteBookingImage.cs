@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Agent;
 using Brabenia.TimeCard.Core;
 using Brabenia.TimeCard.DbMgr;
 using TcCore.TaskScheduler;

@@ -11,7 +11,6 @@ using System.Net.Http;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
-using Brabenia.TimeCard.Agent.UpdateTask;
 using System.IO;
 using System.Net;
 using System.IO.Compression;
@@ -49,7 +48,7 @@ namespace Brabenia.TimeCard.Agent.TcTask
             }
         }
 
-        public async Task StartUpdate()
+        public async System.Threading.Tasks.Task StartUpdate()
         {
             try { Log.Debug($"Device UpdateTask {ipaddress}"); }
             catch (Exception e) { Log.Debug(e); }
@@ -67,7 +66,7 @@ namespace Brabenia.TimeCard.Agent.TcTask
                 {
                     try { Log.Debug($" != currentrun {currentRun}, index {index}"); }
                     catch (Exception e) { Log.Debug(e); }
-                    await Task.Delay(2000);
+                    await System.Threading.Tasks.Task.Delay(2000);
                     continue;
                 }
 
@@ -122,7 +121,7 @@ namespace Brabenia.TimeCard.Agent.TcTask
                     Log.Error(e, "Error installing app.");
                 }
 
-                await Task.Delay(2000);
+                await System.Threading.Tasks.Task.Delay(2000);
             }
         }
 
@@ -138,7 +137,7 @@ namespace Brabenia.TimeCard.Agent.TcTask
         {
             try
             {
-                using (var ctx = App.CreateCtx())
+                using (var ctx = Agent.App.CreateCtx())
                 {
                     string password = "admin";
                     if (refDevice != null)
@@ -286,7 +285,7 @@ namespace Brabenia.TimeCard.Agent.TcTask
         {
             try
             {
-                await Task.Delay(2500);
+                await System.Threading.Tasks.Task.Delay(2500);
 
                 try
                 {
@@ -302,7 +301,7 @@ namespace Brabenia.TimeCard.Agent.TcTask
                 {
                     try
                     {
-                        await Task.Delay(300000);
+                        await System.Threading.Tasks.Task.Delay(300000);
                         var portal = await GetDevicePortal(ipaddress, refDevice);
                         await portal.RebootAsync();
                     }
@@ -322,7 +321,7 @@ namespace Brabenia.TimeCard.Agent.TcTask
         {
             try
             {
-                using (var ctx = App.CreateCtx())
+                using (var ctx = Agent.App.CreateCtx())
                 {
                     var scheduledupdates = ctx.tblSCHEDULEDUPDATES.FirstOrDefault(u => u.IPAddress.Equals(ipaddress));
                     if (scheduledupdates != null)

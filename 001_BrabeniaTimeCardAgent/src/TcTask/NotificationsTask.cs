@@ -1,9 +1,7 @@
 using System;
 using System.Net.Mail;
-using Agent;
 using NLog;
 using Brabenia.TimeCard.DbMgr;
-using Brabenia.TimeCard.DbMgr.components;
 using Brabenia.TimeCard.EntityFramework;
 using TcCore;
 using TcCore.Mail;

@@ -1,6 +1,5 @@
 using System;
 using System.Net.Mail;
-using Agent;
 using Brabenia.TimeCard.Core;
 using Brabenia.TimeCard.DbMgr;
 using TcCore;

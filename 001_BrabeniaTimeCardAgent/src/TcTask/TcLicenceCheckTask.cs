@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Agent;
 using NLog;
 using Brabenia.TimeCard.Core;
 using Brabenia.TimeCard.DatabaseUpdate;
@@ -48,11 +47,11 @@ namespace Brabenia.TimeCard.Agent.TcTask
 
             try
             {
-                App.log.Debug("Begin Check");
+                Agent.App.log.Debug("Begin Check");
 
                 // The wrap step runs on a worker thread and finishes before the licence check
                 // starts.
-                await Task.Run(() =>
+                await System.Threading.Tasks.Task.Run(() =>
                         {
                             TCGenerateUpdateSkripts.Instance().ExecuteWrapLics();
                         }
@@ -60,11 +59,11 @@ namespace Brabenia.TimeCard.Agent.TcTask
 
                 // Each parameter gets its own context. Because ExecuteTask is async void, the
                 // scheduler does not wait for this check to finish.
-                await LicenceCheck.Check(App.CreateCtx(), App.CreateCtx(), App.CreateCtx(), App.CreateCtx()
-                                                , alllics, new eAU_DbMgr.ContextEAU(App.InitConnectionEAU()), App.CreateCtx()
+                await LicenceCheck.Check(Agent.App.CreateCtx(), Agent.App.CreateCtx(), Agent.App.CreateCtx(), Agent.App.CreateCtx()
+                                                , alllics, new eAU_DbMgr.ContextEAU(Agent.App.InitConnectionEAU()), Agent.App.CreateCtx()
                                                 );
 
-                App.log.Fatal("LicenseTask finished.");
+                Agent.App.log.Fatal("LicenseTask finished.");
             }
             catch (Exception ex)
             {

@@ -35,7 +35,7 @@ namespace Brabenia.TimeCard.Agent.TcTask
                 int valmilseconds = 20000;
 
                 Log.Info("Verbindung zur Datenbank wird aufgebaut...");
-                using (var ctx = App.CreateCtx())
+                using (var ctx = Agent.App.CreateCtx())
                 {
                     List<tblDEVICE> devices = ctx.tblDEVICE.Where(t => (t.eType == (byte)eDEVICETYPE.BDE || t.eType == (byte)eDEVICETYPE.UniversalTerminal) && !t.Deleted && t.Active).ToList();
                     int commandUpdateZukoDataZbba = 9;
@@ -90,7 +90,7 @@ namespace Brabenia.TimeCard.Agent.TcTask
                         command = null;
                     }
 
-                    await Task.Delay(5 * 60000 + (valmilseconds * devices.Count()));
+                    await System.Threading.Tasks.Task.Delay(5 * 60000 + (valmilseconds * devices.Count()));
 
                     List<tblDEVICE_COMMAND> dateUpdateDeviceCommands = await ctx.tblDEVICE_COMMAND
                     .Where(d => ids.Contains(d.refDevice) && d.Command == commandUpdateZukoDataZbba)

@@ -10,10 +10,10 @@ using Newtonsoft.Json;
 using NLog;
 using Brabenia.TimeCard.DbMgr;
 using Brabenia.TimeCard.EntityFramework;
-using Brabenia.TimeCard.EntityFramework.terminal.webapi;
 using Brabenia.TimeCard.WebServer.Data.Models;
 using Brabenia.TimeCard.WebServer.Models;
 using SeltaVia;
+using Device = SeltaVia.Device;
 using TcCore.terminal;
 using TcCore.Utilities;
 
@@ -434,7 +434,7 @@ namespace Brabenia.TimeCard.Agent.rmi
                     ctx.SaveChangesWithoutNotify();
                     // The caller does not wait for this. A fresh context is used because ctx is
                     // disposed when the method returns, and failures are only logged.
-                    Task.Run(() =>
+                    System.Threading.Tasks.Task.Run(() =>
                     {
                         try
                         {

@@ -92,7 +92,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo GetAgentInfo()
         {
-            CheckCallableApplication(AllowedIdentity.All);
+            CheckCallableApplication(Agent.AllowedIdentity.All);
 
             // The entry assembly's name and version describe the running agent process, not this
             // library.
@@ -107,7 +107,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo GetSQLInfo()
         {
-            CheckCallableApplication(AllowedIdentity.All);
+            CheckCallableApplication(Agent.AllowedIdentity.All);
 
             string SQLServer = Agent.App.Config.Get(Settings.SQLServer);
             string curr_version = RegistryUtils.ReadString(string.Format(REG_CURR_VERSION, SQLServer), "CurrentVersion");
@@ -143,7 +143,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo GetDBInfo()
         {
-            CheckCallableApplication(AllowedIdentity.All);
+            CheckCallableApplication(Agent.AllowedIdentity.All);
 
 
             SystemInfo sql = null;
@@ -189,7 +189,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo GetWEBInfo()
         {
-            CheckCallableApplication(AllowedIdentity.All);
+            CheckCallableApplication(Agent.AllowedIdentity.All);
 
 			string setup_string = RegistryUtils.ReadString(REG_IIS_KEY, "SetupString");
 			if (setup_string == null)
@@ -275,7 +275,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public void DeleteSQL()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             // The start event is logged and sent before the lock, so a caller waiting on a running
             // operation still reports that it has started.
@@ -357,7 +357,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo InstallDB()
         {
-            CheckCallableApplication(AllowedIdentity.Launcher);
+            CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.DB, EventAction.Install, "Datenbank TIMECARD wird neu installiert...", 0);
             LogAndNotify(e);
@@ -409,7 +409,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public void DeleteDB()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.DB, EventAction.Delete, "Datenbank TIMECARD wird gelöscht...", 0);
             LogAndNotify(e);
@@ -440,7 +440,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo InstallWebServerEndpoint()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.WebServer, EventAction.Install, "Endpunkte für Webanwendungen werden neu installiert...", 0);
             LogAndNotify(e);
@@ -464,7 +464,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public void DeleteWebServerEndpoint()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.WebServer, EventAction.Delete, "Endpunkte für Webanwendungen werden gelöscht...", 0);
             LogAndNotify(e);
@@ -486,7 +486,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo InstallTerminalServer()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.TerminalServer, EventAction.Install, "Terminalserver wird neu installiert...", 0);
             LogAndNotify(e);
@@ -511,7 +511,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public void DeleteTerminalServer()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.TerminalServer, EventAction.Delete, "Terminalserver wird gelöscht...", 0);
             LogAndNotify(e);
@@ -533,7 +533,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo InstallAppServer()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.AppServer, EventAction.Install, "Appserver wird neu installiert...", 0);
             LogAndNotify(e);
@@ -558,7 +558,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public void DeleteAppServer()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.AppServer, EventAction.Delete, "Appserver wird gelöscht...", 0);
             LogAndNotify(e);
@@ -580,7 +580,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo UpdateTimeCard()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.timeCard, EventAction.Update, "timeCard wird aktualisiert...", 0);
             LogAndNotify(e);
@@ -603,7 +603,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo UpdateSQL()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.SQL, EventAction.Update, "SQL Instanz wird aktualisiert...", 0);
             LogAndNotify(e);
@@ -625,7 +625,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo UpdateDB()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.DB, EventAction.Update, "Datenbank wird aktualisiert...", 0);
             LogAndNotify(e);
@@ -647,7 +647,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public SystemInfo UpdateWebEndpoints()
         {
-			CheckCallableApplication(AllowedIdentity.Launcher);
+			CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.WebServer, EventAction.Update, "Endpunkte / Webserver werden aktualisiert...", 0);
             LogAndNotify(e);
@@ -671,7 +671,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         {
             // Any identity may create a backup, while both restore methods accept only the
             // launcher.
-            CheckCallableApplication(AllowedIdentity.All);
+            CheckCallableApplication(Agent.AllowedIdentity.All);
 
             Event e = new Event(EventId.DB, EventAction.Calculate, "Datenbanksicherung wird erstellt...", 0);
             LogAndNotify(e);
@@ -742,7 +742,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public void RestoreBackup(string backupFile)
         {
-		    CheckCallableApplication(AllowedIdentity.Launcher);
+		    CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.DB, EventAction.Calculate, "Datenbanksicherung wird wiederhergestellt...", 0);
             LogAndNotify(e);
@@ -764,7 +764,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
         [PermissionSet(SecurityAction.LinkDemand)]
         public void RestoreBackupAsDB(string backupFile, string dbName)
         {
-            CheckCallableApplication(AllowedIdentity.Launcher);
+            CheckCallableApplication(Agent.AllowedIdentity.Launcher);
 
             Event e = new Event(EventId.DB, EventAction.Calculate, string.Format("Datenbanksicherung wird als DB {0} wiederhergestellt...", dbName), 0);
             LogAndNotify(e);

@@ -23,7 +23,7 @@ namespace Brabenia.TimeCard.Agent.Task
         {
             try
             {
-                using (ContextTIMECARD db = App.CreateCtx())
+                using (ContextTIMECARD db = Agent.App.CreateCtx())
                 {
                     SendMessageUpdate(db, this.OldLastExecution);
                 }
@@ -107,7 +107,7 @@ namespace Brabenia.TimeCard.Agent.Task
             if (foundsomeA)
             {
                 //  Websocketupdate anstoßen
-                db.NotifyClients(typeof(tblAPPLICATIONMESSAGE));
+                db.NotifyClients(typeof(tblAPPLICATIONMESSAGE), 0);
                 Log.Fatal("Send Websocketnotification for tblAPPLICATIONMESSAGE performed");
                 rellog[0] = true;
             }

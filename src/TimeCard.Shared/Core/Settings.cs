@@ -84,6 +84,9 @@ namespace Brabenia.TimeCard.Core
         ProxyPort,
         ProxyUsername,
         ProxyPassword,
+
+        // The address of the licence server (LicenceHttpClient.baseurl when not set).
+        LicenceServerUrl,
     }
 
     /// <summary>

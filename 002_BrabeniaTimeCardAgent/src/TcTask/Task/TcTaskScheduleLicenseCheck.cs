@@ -1,14 +1,11 @@
 using Brabenia.TimeCard.Core;
-using Brabenia.TimeCard.Core.SystemInformationGatherers;
 using Brabenia.TimeCard.DbMgr;
 using Brabenia.TimeCard.EntityFramework;
-using Brabenia.TimeCard.License;
 using System;
 using Newtonsoft.Json;
 using NLog;
 using System.Linq;
 using TcCore.TaskScheduler;
-using SeltaVia.Exceptions;
 using System.Security.Cryptography;
 
 namespace Brabenia.TimeCard.Agent.TcTask.Task
@@ -53,7 +50,7 @@ namespace Brabenia.TimeCard.Agent.TcTask.Task
                         }
                         catch (Exception e)
                         {
-                           App.log.Fatal(e, JsonConvert.SerializeObject(e));
+                           Agent.App.log.Fatal(e, JsonConvert.SerializeObject(e));
                         }
 
                         if (withRandDelay)
@@ -68,7 +65,7 @@ namespace Brabenia.TimeCard.Agent.TcTask.Task
                                 // example, 3600 gives 04:35.
                                 var randomSeconds = (int)(BitConverter.ToUInt32(buffer, 0) % timespan.TotalSeconds);
 
-                                App.log.Debug("RandomSeconds: {0} seconds", randomSeconds);
+                                Agent.App.log.Debug("RandomSeconds: {0} seconds", randomSeconds);
 
                                 DateTime nextExecution = licTask.Date;
 
@@ -83,7 +80,7 @@ namespace Brabenia.TimeCard.Agent.TcTask.Task
                             }
                             catch (Exception e)
                             {
-                                App.log.Fatal(e, JsonConvert.SerializeObject(e));
+                                Agent.App.log.Fatal(e, JsonConvert.SerializeObject(e));
                             }
                         }
                         else

@@ -31,6 +31,11 @@ namespace TcDbMgr.Utils
             HttpMessageHandler handler = base.CreateHandler();
             if (handler is WebRequestHandler webRequestHandler)
                 webRequestHandler.ServerCertificateValidationCallback = ValidateServerCertificate;
+            // Mono's WebRequestHandler does not call its own callback, only the process-wide one;
+            // the check lets nothing through that the default check refuses, but the binding's
+            // certificates on the binding's port.
+            if (Type.GetType("Mono.Runtime") != null)
+                ServicePointManager.ServerCertificateValidationCallback = ValidateServerCertificate;
             return handler;
         }
 

@@ -73,7 +73,7 @@ namespace Brabenia.TimeCard.Core.Licence
                 // Relative paths such as "DefaultApi/Activation/Activate4" resolve against this
                 // base. The trailing slash on baseurl makes them append to it rather than replace
                 // its last segment.
-                res.BaseAddress = new Uri(baseurl);
+                res.BaseAddress = new Uri(applicationProperties.Get(Settings.LicenceServerUrl, baseurl));
                 // 10 min
                 res.Timeout = TimeSpan.FromMinutes(10);
 
