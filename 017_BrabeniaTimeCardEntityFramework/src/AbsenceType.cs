@@ -29,5 +29,10 @@ namespace Brabenia.TimeCard.EntityFramework
         DaysOff = HOL,
         BreakOff = Break,
         Target = 17, // Sollzeit-Abwesenheit
+        // Names of the demo data (018 DemoDb) for the codes above.
+        Holiday = HOL,
+        Illness = ILL,
+        ShortTerm = BW,
+        Arzt = MED,
     }
 }

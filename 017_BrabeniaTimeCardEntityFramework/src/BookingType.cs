@@ -67,5 +67,9 @@ namespace Brabenia.TimeCard.EntityFramework
         UrlaubSonderBEG = 43, // Sonderurlaub (BEG)
         AbsentBEG = 44, // abwesend (BEG)
         // 45: tblBOOKING.eTypes.PostingCorrection (Buchungskorrektur)
+        // Names of the demo data (018 DemoDb) for the codes above.
+        Comming = CO,
+        Leaving = GO,
+        ProjectRecording = Project,
     }
 }

@@ -463,6 +463,8 @@ namespace Brabenia.TimeCard.EntityFramework
         /// </summary>
         AppOffline = 11,
         Timecard = BrabeniaDevice,
+        // The demo data (018 DemoDb) books as the PC user (Windows client).
+        TDCWIN = WebClient,
 
     }
 
@@ -479,6 +481,8 @@ namespace Brabenia.TimeCard.EntityFramework
         // Zusammenfassung:
         //     Attendance and departure is defined in whole days.
         Day = 2,
+        // The demo data (018 DemoDb): a leave entitlement counted in working days.
+        WorkingDays = Day,
     }
     //
     // Zusammenfassung:
@@ -667,6 +671,8 @@ namespace Brabenia.TimeCard.EntityFramework
         Specialday = 1,
         Weekday = 2,
         Holiday = 3,
+        // The demo data (018 DemoDb): a surcharge on one date (tblSURCHARGE.Day).
+        SpecificDate = Specialday,
     }
     /// <summary>
     /// PeriodType values go up with the length of the period, from Day at 1 to Year at 6. A
@@ -761,7 +767,12 @@ namespace Brabenia.TimeCard.EntityFramework
         /// HolidayProfile has no comment of its own but is stored as 9. New tasks should take 10
         /// and higher.
         /// </summary>
-        HolidayProfile = 9
+        HolidayProfile = 9,
+        // Names of the demo data (018 DemoDb) for the tasks above.
+        WorkingTimeAccount = WorkingProfile,
+        Holiday = HolidayProfile,
+        MonthOfYear = FirstDayOfMonth,
+        Vacation = Leave,
     }
     //
     // Zusammenfassung:

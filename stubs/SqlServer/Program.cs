@@ -1,9 +1,11 @@
 // Stand-in for SQL Server (stubs/SqlServer): a TDS 7.4 server on 127.0.0.1 that Mono's SqlClient (and so
 // EF6's SQL Server provider) talks to; it hands each statement on to PostgreSQL after translating it.
 //
-//   mono SqlServer.exe [--port 1433] [--listen 127.0.0.1] [--pg-host 127.0.0.1] [--pg-port 5432] [--log]
+//   mono SqlServer.exe [--port 1433] [--listen 127.0.0.1] [--pg-host 127.0.0.1] [--pg-port 5432] [--drive-root /] [--pg-bin DIR] [--log]
 //
-// Environment: SQLSTANDIN_PORT, SQLSTANDIN_LISTEN, SQLSTANDIN_PG_HOST, SQLSTANDIN_PG_PORT, SQLSTANDIN_LOG=1.
+// Environment: SQLSTANDIN_PORT, SQLSTANDIN_LISTEN, SQLSTANDIN_PG_HOST, SQLSTANDIN_PG_PORT, SQLSTANDIN_DRIVE_ROOT
+// (the directory that a drive letter of a BACKUP/RESTORE file stands for), SQLSTANDIN_PG_BIN (where pg_dump and
+// pg_restore are; else the PATH's), SQLSTANDIN_LOG=1.
 using System;
 using System.Globalization;
 using System.Net;
@@ -22,6 +24,10 @@ namespace SqlServerStandIn
         /// <summary>PostgreSQL session time zone; null keeps the server's (the machine's) zone.</summary>
         public string TimeZone = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TZ")) ? null : Environment.GetEnvironmentVariable("TZ");
         public bool Log;
+        /// <summary>The directory that a drive letter ("C:") of a backup file's path stands for.</summary>
+        public string DriveRoot = "/";
+        /// <summary>Directory of pg_dump and pg_restore; null: found on the PATH.</summary>
+        public string PgBin;
 
         public static ServerOptions FromEnvironmentAndArgs(string[] args)
         {
@@ -32,6 +38,8 @@ namespace SqlServerStandIn
             if (!string.IsNullOrEmpty(Env("SQLSTANDIN_PG_HOST"))) o.PgHost = Env("SQLSTANDIN_PG_HOST");
             if (int.TryParse(Env("SQLSTANDIN_PG_PORT"), NumberStyles.None, CultureInfo.InvariantCulture, out int pgPort)) o.PgPort = pgPort;
             o.Log = Env("SQLSTANDIN_LOG") == "1";
+            if (!string.IsNullOrEmpty(Env("SQLSTANDIN_DRIVE_ROOT"))) o.DriveRoot = Env("SQLSTANDIN_DRIVE_ROOT");
+            if (!string.IsNullOrEmpty(Env("SQLSTANDIN_PG_BIN"))) o.PgBin = Env("SQLSTANDIN_PG_BIN");
             for (int i = 0; i < args.Length; i++)
             {
                 string Next() => i + 1 < args.Length ? args[++i] : throw new ArgumentException("missing value for " + args[i]);
@@ -42,6 +50,8 @@ namespace SqlServerStandIn
                     case "--pg-host": o.PgHost = Next(); break;
                     case "--pg-port": o.PgPort = int.Parse(Next(), CultureInfo.InvariantCulture); break;
                     case "--log": o.Log = true; break;
+                    case "--drive-root": o.DriveRoot = Next(); break;
+                    case "--pg-bin": o.PgBin = Next(); break;
                     default: throw new ArgumentException("unknown option " + args[i]);
                 }
             }
@@ -61,7 +71,7 @@ namespace SqlServerStandIn
             catch (Exception e) when (e is ArgumentException || e is FormatException)
             {
                 Console.Error.WriteLine(e.Message);
-                Console.Error.WriteLine("usage: mono SqlServer.exe [--port 1433] [--listen 127.0.0.1] [--pg-host 127.0.0.1] [--pg-port 5432] [--log]");
+                Console.Error.WriteLine("usage: mono SqlServer.exe [--port 1433] [--listen 127.0.0.1] [--pg-host 127.0.0.1] [--pg-port 5432] [--drive-root /] [--pg-bin DIR] [--log]");
                 return 2;
             }
             var server = new TdsServer(options);

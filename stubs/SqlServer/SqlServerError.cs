@@ -69,6 +69,10 @@ namespace SqlServerStandIn
                 case "22007":
                 case "22008":
                     return new SqlServerError(241, 16, "Conversion failed when converting date and/or time from character string: " + msg);
+                case "57P01":
+                case "57P02":
+                    // the backend was ended (ALTER DATABASE ... WITH ROLLBACK IMMEDIATE): the session is killed
+                    return new SqlServerError(596, 21, "Cannot continue the execution because the session is in the kill state.") { AbortsBatch = true };
                 case "57014":
                     return new SqlServerError(3617, 25, "The query was cancelled.");
                 case "P0001":

@@ -2,7 +2,8 @@
 # Stand-in for SQL Server (stubs/SqlServer): starts the PostgreSQL server that the stand-in hands its
 # statements to, and creates what the stand-in itself and its tests need:
 #   - the database "master" (the catalog of a login that names none, and of `USE master`);
-#   - the login role "standin_test" and its database "standin_test" (schema dbo), used by
+#   - the login role "standin_test" (which may create databases: the tests restore backups) and its database
+#     "standin_test" (schema dbo), and the role "standin_test_role" that it is a member of, used by
 #     tests/SqlServer.Tests only.
 # The product's databases (timecard, eau_timecard, timecoll) come from stubs/SqlServer/databases/.
 # Uses Debian's cluster (pg_ctlcluster VERSION main); run as root. Idempotent.
@@ -33,6 +34,11 @@ BEGIN
     IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = 'standin_test') THEN
         CREATE ROLE standin_test LOGIN PASSWORD 'Standin#Test1';
     END IF;
+    ALTER ROLE standin_test CREATEDB;
+    IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = 'standin_test_role') THEN
+        CREATE ROLE standin_test_role NOLOGIN;
+    END IF;
+    GRANT standin_test_role TO standin_test;
 END $$;
 SQL
 for db in master standin_test; do

@@ -136,6 +136,27 @@ namespace SqlServerStandIn.Tests
         }
 
         [PgFact]
+        public void EF6_aggregates_over_tinyint_and_datetime_columns_read_as_byte_and_DateTime()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var ctx = new BlogContext(_s.ConnectionString()))
+            {
+                ctx.Blogs.Add(new Blog { Name = tag + "a", Active = true, Level = 2, Created = new DateTime(2024, 1, 2) });
+                ctx.Blogs.Add(new Blog { Name = tag + "b", Active = true, Level = 9, Created = new DateTime(2024, 3, 4, 5, 6, 7) });
+                ctx.SaveChanges();
+            }
+            using (var ctx = new BlogContext(_s.ConnectionString()))
+            {
+                var mine = ctx.Blogs.Where(b => b.Name.StartsWith(tag));
+                Assert.Equal((byte)9, mine.Max(b => b.Level));
+                Assert.Equal((byte)2, mine.Min(b => b.Level));
+                var g = mine.GroupBy(b => b.Active).Select(x => new { x.Key, Top = x.Max(b => b.Level), Last = x.Max(b => (DateTime?)b.Created) }).Single();
+                Assert.Equal((byte)9, g.Top);
+                Assert.Equal(new DateTime(2024, 3, 4, 5, 6, 7), g.Last);
+            }
+        }
+
+        [PgFact]
         public void EF6_queries_inserts_updates_and_deletes_through_the_stand_in()
         {
             int id;
@@ -161,7 +182,7 @@ namespace SqlServerStandIn.Tests
                                  .Select(x => new { x.Name, Count = x.Posts.Count(), Sum = x.Posts.Sum(p => p.Id) }).Single();
                 Assert.Equal(2, summary.Count);
 
-                Assert.Equal("Second", ctx.Blogs.OrderBy(x => x.Id).Skip(1).Take(1).Single().Name);
+                Assert.Equal("Second", ctx.Blogs.Where(x => x.Id >= id).OrderBy(x => x.Id).Skip(1).Take(1).Single().Name);
                 Assert.Equal(1, ctx.Blogs.Count(x => x.Created.Year == 2024 && DbFunctions.TruncateTime(x.Created) == new DateTime(2024, 5, 6)));
 
                 var first = ctx.Blogs.Include(x => x.Posts).Single(x => x.Id == id);

@@ -21,6 +21,9 @@ namespace SqlServerStandIn.Tests
             public string SystemFunction(string f, List<string> args, List<List<Node>> raw) => f == "SCOPE_IDENTITY" ? "<identity>" : null;
             public IList<string> FunctionArgumentTypes(string schema, string name, int argCount) =>
                 schema == "dbo" && name == "fctminutes" && argCount == 2 ? new[] { "integer", "date" } : null;
+            public string ColumnDomain(string table, string column) =>
+                table == "dbo.person" && column.ToLowerInvariant() == "level" ? "tinyint" :
+                table == "dbo.booking" && column.ToLowerInvariant() == "at" ? "datetime" : null;
         }
 
         static string Tr(string tsql) => new Translator(new Host()).Translate(Lexer.Tokenize(tsql)).Sql;
@@ -90,10 +93,46 @@ namespace SqlServerStandIn.Tests
         [Fact]
         public void Names_of_another_catalog_are_refused_and_of_the_current_one_dropped()
         {
-            var e = Assert.Throws<SqlServerError>(() => Tr("SELECT NAME FROM [master].[sys].[syslogins] WHERE NAME = @p0"));
+            var e = Assert.Throws<SqlServerError>(() => Tr("SELECT [Key] FROM [master].[dbo].[tblSETTINGS]"));
             Assert.Equal(40515, e.Number);
-            Assert.Equal("SELECT name AS \"NAME\" FROM sys.sysusers WHERE name = @v_p0", Tr("SELECT NAME FROM [TESTDB].[sys].[sysusers] WHERE NAME = @p0"));
+            Assert.Equal("SELECT name AS \"Name\" FROM dbo.person WHERE id = @v_p0", Tr("SELECT Name FROM [TESTDB].[dbo].[Person] WHERE Id = @p0"));
+            // the product's schema brabenia is dbo (018 TimeCardDatabase.LoadDatabaseVersion)
+            Assert.Equal("SELECT * FROM dbo.tblsettings WHERE key ILIKE 'timecard.database.version'",
+                         Tr("Select * From brabenia.tblSETTINGS WHERE [Key] like 'timecard.database.version'"));
         }
+
+        [Fact]
+        public void System_views_become_subqueries_over_the_postgres_catalogs_also_of_another_catalog()
+        {
+            // 018 ContextTIMECARD.IsLoginOrUserNameExists, sent from the TIMECARD catalog
+            var logins = new Translator(new Host()).Translate(Lexer.Tokenize("SELECT NAME FROM [master].[sys].[syslogins] WHERE NAME = @p0"));
+            Assert.True(logins.NeedsHelpers);
+            Assert.StartsWith("SELECT name AS \"NAME\" FROM (SELECT CAST(r.rolname AS text) COLLATE pg_temp.tsql_ci AS name", logins.Sql);
+            Assert.EndsWith("FROM pg_roles r WHERE r.rolcanlogin AND r.rolname !~ '^pg_') AS syslogins WHERE name = @v_p0", logins.Sql);
+            // a database's own principals: those of the catalog named
+            Assert.Contains("JOIN pg_database d ON d.datname = 'timecard'", Tr("SELECT NAME FROM [TIMECARD].[sys].[sysusers] WHERE NAME = @p0"));
+            Assert.Contains("JOIN pg_database d ON d.datname = 'testdb'", Tr("SELECT name FROM sys.database_principals WHERE name = @loginname"));
+            // the query's own alias names the subquery (018 CreateUserRW); no system view, no subquery
+            Assert.EndsWith(") AS log WHERE log.name = 'x'", Tr("select loginname from master.dbo.syslogins as [log] where [log].[name] = 'x'"));
+            Assert.EndsWith(") AS syslogins WHERE name = 'x'", Tr("SELECT name FROM master..syslogins WHERE name = 'x'"));
+            Assert.Equal("SELECT * FROM sys.objects", Tr("SELECT * FROM sys.objects"));
+        }
+
+        static List<string> Types(string tsql) => new Translator(new Host()).Translate(Lexer.Tokenize(tsql)).ResultTypes;
+
+        [Theory]
+        // EF's Max(x => x.Level) over a tinyint column: through the aggregate and the derived table
+        [InlineData("SELECT [GroupBy1].[A1] AS [C1] FROM ( SELECT MAX([Extent1].[Level]) AS [A1] FROM [dbo].[Person] AS [Extent1] ) AS [GroupBy1]", "tinyint")]
+        // EF's UNION ALL of an Include: CAST(NULL AS tinyint) in one branch, the column in the other
+        [InlineData("SELECT [UnionAll1].[C1] AS [C1], [UnionAll1].[Level] AS [C2] FROM (SELECT 1 AS [C1], CAST(NULL AS tinyint) AS [Level] FROM [dbo].[Booking] AS [Extent1] " +
+                    "UNION ALL SELECT 2 AS [C1], [Extent2].[Level] AS [Level] FROM [dbo].[Person] AS [Extent2]) AS [UnionAll1]", "-|tinyint")]
+        // ISNULL and CASE keep a datetime; COUNT and arithmetic don't keep a type; an unqualified column of the only table
+        [InlineData("SELECT ISNULL(MAX(b.At), GETDATE()) AS LastAt, COUNT(*) n, CASE WHEN Minutes > 0 THEN At END, Level + 1 FROM dbo.Booking b JOIN dbo.Person p ON p.Id = b.PersonId", "datetime|-|datetime|-")]
+        [InlineData("SELECT MIN(Level) FROM dbo.Person WHERE Id > 3", "tinyint")]
+        // SELECT *: PostgreSQL's columns stand
+        [InlineData("SELECT *, MAX(Level) FROM dbo.Person", "")]
+        public void Infers_the_result_types_that_PostgreSQL_cannot_report(string tsql, string types) =>
+            Assert.Equal(types, string.Join("|", Types(tsql).Select(t => t ?? "-")));
 
         [Fact]
         public void Session_context_keys_map_to_postgres_settings()
@@ -110,6 +149,8 @@ namespace SqlServerStandIn.Tests
         [InlineData("INSERT INTO t (a) SELECT b FROM u UPDATE t SET a = 1 SET @x = 2", "INSERT|UPDATE|SET")]
         // ALTER ROLE ... DROP MEMBER is one statement; IF/ELSE with blocks (018 CtxTcLogin)
         [InlineData("IF EXISTS (SELECT name FROM sys.database_principals WHERE name = @n) BEGIN ALTER ROLE [r] DROP MEMBER [x]; DROP USER [x] END ELSE PRINT 'no'", "IF(ALTER|DROP)ELSE(PRINT)")]
+        // WITH ROLLBACK IMMEDIATE belongs to the ALTER DATABASE (018 TcDbRequestManager.LoadBak)
+        [InlineData("IF EXISTS (SELECT name FROM master.dbo.sysdatabases WHERE name = N'X') alter database [X] set offline with rollback immediate", "IF(ALTER)")]
         // the CASE's END and ELSE don't end anything; UNION's SELECT continues
         [InlineData("SELECT CASE WHEN a = 1 THEN 2 ELSE 3 END FROM t UNION ALL SELECT 4 use x", "SELECT|USE")]
         public void Splits_batches_into_statements(string batch, string shape)

@@ -19,7 +19,6 @@ using Brabenia.TimeCard.DbMgr;
 
 using TcCore.utils;
 
-using TcDbMgr.Utils;
 
 
 namespace Brabenia.TimeCard.DbMgr

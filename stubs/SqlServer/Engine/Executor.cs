@@ -206,6 +206,15 @@ namespace SqlServerStandIn.Engine
                         return Flow.Next;
                     }
                     throw SqlServerError.NotSupported("This WAITFOR");
+                case "BACKUP":
+                    RunBackup(t, resp);
+                    return Flow.Next;
+                case "RESTORE":
+                    RunRestore(t, resp);
+                    return Flow.Next;
+                case "ALTER" when t.Count > 1 && t[1].IsWord("DATABASE"):
+                    RunAlterDatabase(t, resp);
+                    return Flow.Next;
                 case "CREATE":
                 case "ALTER":
                 case "DROP":
@@ -324,7 +333,7 @@ namespace SqlServerStandIn.Engine
             long count = 0;
             foreach (var set in result.Sets)
             {
-                if (!SendSet(set, resp, null)) return;
+                if (!SendSet(set, resp, null, result.Sets.Count == 1 ? tr.ResultTypes : null)) return;
                 count = set.Rows.Count;
                 if (cmd == CurCmd.Select || cmd == CurCmd.None)
                     resp.Done(NoCount ? DoneStatus.Final : DoneStatus.Count, CurCmd.Select, set.Rows.Count);
@@ -343,11 +352,11 @@ namespace SqlServerStandIn.Engine
         }
 
         /// <summary>Sends one result set; false when the client cancelled meanwhile.</summary>
-        bool SendSet(ResultSet set, TdsResponse resp, PgFunction origin)
+        bool SendSet(ResultSet set, TdsResponse resp, PgFunction origin, IList<string> inferred = null)
         {
             var cols = new List<ColumnInfo>();
             for (int k = 0; k < set.Schema.Count; k++)
-                cols.Add(new ColumnInfo(set.Schema[k].ColumnName, ResultType(set, k, origin)));
+                cols.Add(new ColumnInfo(set.Schema[k].ColumnName, ResultType(set, k, origin, inferred != null && k < inferred.Count && inferred.Count == set.Schema.Count ? inferred[k] : null)));
             resp.ColMetadata(cols);
             int n = 0;
             foreach (var row in set.Rows)
@@ -360,7 +369,7 @@ namespace SqlServerStandIn.Engine
 
         // ================================================================ result types
 
-        TdsType ResultType(ResultSet set, int k, PgFunction origin)
+        TdsType ResultType(ResultSet set, int k, PgFunction origin, string inferred = null)
         {
             var c = set.Schema[k];
             string declared = null;
@@ -375,6 +384,10 @@ namespace SqlServerStandIn.Engine
                     if (a != null) { declared = a.Type; break; }
                 }
             }
+            // the type the translator inferred, where PostgreSQL's base type agrees with it
+            if (declared == null && inferred != null &&
+                (inferred == "tinyint" ? c.TypeOID == 21 : inferred == "money" || inferred == "smallmoney" ? c.TypeOID == 1700 : c.TypeOID == 1114))
+                declared = inferred;
             if (declared != null)
             {
                 int dot = declared.LastIndexOf('.');

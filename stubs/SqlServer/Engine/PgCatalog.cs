@@ -1,6 +1,8 @@
 // Stand-in for SQL Server (stubs/SqlServer): what the stand-in reads from PostgreSQL's catalog, once per
 // connection: function signatures (procedures, table-valued and scalar functions), the identity column of
-// a table (for SCOPE_IDENTITY()), and the declared domain types of table columns (tinyint, datetime ...).
+// a table (for SCOPE_IDENTITY()), and the declared domain types of table columns (tinyint, datetime ...),
+// by column number (result columns that PostgreSQL traces to a table) and by name (the translator's
+// type inference).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,12 +35,14 @@ namespace SqlServerStandIn.Engine
         readonly Dictionary<string, List<PgFunction>> _functions = new Dictionary<string, List<PgFunction>>();
         readonly Dictionary<string, string> _identity = new Dictionary<string, string>();
         readonly Dictionary<uint, Dictionary<int, string>> _domains = new Dictionary<uint, Dictionary<int, string>>();
+        readonly Dictionary<string, Dictionary<string, string>> _columnDomains = new Dictionary<string, Dictionary<string, string>>();
 
         public void Clear()
         {
             _functions.Clear();
             _identity.Clear();
             _domains.Clear();
+            _columnDomains.Clear();
         }
 
         /// <summary>Overloads of schema.name (schema null: dbo, then public).</summary>
@@ -115,6 +119,26 @@ namespace SqlServerStandIn.Engine
             }
             _identity[table] = col;
             return col;
+        }
+
+        /// <summary>The domain type name of a column of a table or view (name as emitted: dbo.person), or null.</summary>
+        public string ColumnDomain(NpgsqlConnection conn, string table, string column)
+        {
+            if (!_columnDomains.TryGetValue(table, out var map))
+            {
+                map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                const string sql =
+                    "SELECT a.attname::text, t.typname::text FROM pg_attribute a JOIN pg_type t ON t.oid = a.atttypid " +
+                    "WHERE a.attrelid = to_regclass(@t) AND a.attnum > 0 AND NOT a.attisdropped AND t.typtype = 'd'";
+                using (var cmd = new NpgsqlCommand(sql, conn))
+                {
+                    cmd.Parameters.AddWithValue("t", table);
+                    using (var r = cmd.ExecuteReader())
+                        while (r.Read()) map[r.GetString(0)] = r.GetString(1);
+                }
+                _columnDomains[table] = map;
+            }
+            return map.TryGetValue(column.Trim('"'), out var domain) ? domain : null;
         }
 
         /// <summary>Domain type names of the columns of a table or view (attnum -> name), for the ones declared with a domain.</summary>

@@ -110,6 +110,10 @@ namespace SqlServerStandIn.Engine
             {
                 throw new SqlServerError(4060, 11, $"Cannot open database \"{LoginDatabase}\" requested by the login. The login failed.");
             }
+            catch (PostgresException e) when (e.SqlState == "55000")
+            {
+                throw new SqlServerError(942, 14, $"Database '{LoginDatabase}' cannot be opened because it is offline.");
+            }
             catch (Exception e) when (e is NpgsqlException || e is System.Net.Sockets.SocketException || e is TimeoutException)
             {
                 throw LoginFailed(login, "The stand-in could not reach PostgreSQL at " + _options.PgHost + ":" + _options.PgPort + " (" + e.Message + ")");
@@ -145,6 +149,10 @@ namespace SqlServerStandIn.Engine
             catch (PostgresException e) when (e.SqlState == "3D000")
             {
                 throw new SqlServerError(911, 16, $"Database '{catalog}' does not exist. Make sure that the name is entered correctly.");
+            }
+            catch (PostgresException e) when (e.SqlState == "55000")
+            {
+                throw new SqlServerError(942, 14, $"Database '{catalog}' cannot be opened because it is offline.");
             }
             catch (PostgresException e) when (e.SqlState == "28000" || e.SqlState == "28P01" || e.SqlState == "42501")
             {
@@ -194,6 +202,9 @@ namespace SqlServerStandIn.Engine
         }
 
         public NpgsqlConnection Pg => _pg;
+
+        /// <summary>The PostgreSQL connection is gone (its backend ended, as ALTER DATABASE ... WITH ROLLBACK IMMEDIATE ends others).</summary>
+        public bool PgBroken => _pg == null || _pg.FullState == System.Data.ConnectionState.Broken || _pg.FullState == System.Data.ConnectionState.Closed;
 
         /// <summary>Status 0x08 of a request: sp_reset_connection.</summary>
         public void Reset(bool keepTransaction, TdsResponse resp)
@@ -371,6 +382,8 @@ namespace SqlServerStandIn.Engine
         // ================================================================ helper functions (pg_temp)
 
         const string HelperSql =
+            // case-insensitive comparison of the names in the system views (SystemViews.cs)
+            "CREATE COLLATION pg_temp.tsql_ci (provider = icu, locale = 'und-u-ks-level2', deterministic = false);" +
             "CREATE FUNCTION pg_temp.tsql_sum_i2(integer, smallint) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT coalesce($1, 0) + $2';" +
             "CREATE AGGREGATE pg_temp.tsql_sum(smallint) (sfunc = pg_temp.tsql_sum_i2, stype = integer, combinefunc = int4pl);" +
             "CREATE AGGREGATE pg_temp.tsql_sum(integer) (sfunc = int4pl, stype = integer, combinefunc = int4pl);" +
@@ -564,7 +577,8 @@ namespace SqlServerStandIn.Engine
                 case "SCOPE_IDENTITY": return IdentityLiteral();
                 case "DB_NAME":
                     if (args.Count == 0) return Translator.Literal(Database);
-                    return "(SELECT CAST(datname AS text) FROM pg_database WHERE CAST(oid AS bigint) = " + args[0] + ")";
+                    // the default collation, which gives way to the system views' case-insensitive one (sys.master_files)
+                    return "(SELECT CAST(datname AS text) COLLATE \"default\" FROM pg_database WHERE CAST(oid AS bigint) = " + args[0] + ")";
                 case "DB_ID":
                     if (args.Count == 0) return "(SELECT CAST(CAST(oid AS bigint) AS integer) FROM pg_database WHERE datname = current_database())";
                     return "(SELECT CAST(CAST(oid AS bigint) AS integer) FROM pg_database WHERE datname = lower(" + args[0] + "))";
@@ -627,6 +641,9 @@ namespace SqlServerStandIn.Engine
                 case "computernamephysicalnetbios":
                     return Translator.Literal(_options.ServerName);
                 case "collation": return "'SQL_Latin1_General_CP1_CI_AS'";
+                // PostgreSQL's data directory, where the login may read it (RESTORE ... MOVE targets mean nothing here)
+                case "instancedefaultdatapath": return "(" + SystemViews.DataDir + " || '/')";
+                case "instancedefaultlogpath": return "(" + SystemViews.DataDir + " || '/pg_wal/')";
                 case "isclustered":
                 case "isintegratedsecurityonly":
                 case "isfulltextinstalled":
@@ -637,6 +654,8 @@ namespace SqlServerStandIn.Engine
                 default: return "CAST(NULL AS text)";
             }
         }
+
+        public string ColumnDomain(string table, string column) => Catalog.ColumnDomain(_pg, table, column);
 
         public IList<string> FunctionArgumentTypes(string schema, string name, int argCount)
         {

@@ -171,6 +171,11 @@ namespace SqlServerStandIn.TSql
                     {
                         if (first == "DROP" || first == "CREATE") boundary = false;
                     }
+                    else if (w == "ROLLBACK")
+                    {
+                        // ALTER DATABASE ... SET OFFLINE WITH ROLLBACK IMMEDIATE
+                        if (first == "ALTER" && prev.IsWord("WITH")) boundary = false;
+                    }
                     else if (w == "FETCH")
                     {
                         if (prev.IsWord("ROWS") || prev.IsWord("ROW")) boundary = false;

@@ -9,6 +9,8 @@
 //   PostgreSQL ([From], [User], [Order], [End] ...) or that is no plain identifier is emitted in lower
 //   case in double quotes ("from"): create such columns quoted in lower case.
 //   db.schema.object drops the database part when it names the current catalog; #temp -> pg_temp.temp.
+//   The schema brabenia is dbo. The system views that the code reads (sys.databases ...) are subqueries over
+//   PostgreSQL's catalogs (SystemViews.cs), also under another catalog's name ([master].[sys].[syslogins]).
 // - Column aliases of the statement's own select list (AS [Name], AS Name, AS 'Name') are emitted quoted
 //   with their original case, so result metadata keeps the case that EF and the code expect. Aliases
 //   inside subqueries and derived tables, and table aliases, fold to lower case like every other name.
@@ -30,6 +32,8 @@
 //   char(n) -> nchar(n), bytea -> varbinary(max), uuid -> uniqueidentifier. A table or view column declared
 //   with a domain named tinyint, datetime, smalldatetime, smallmoney or money goes back as that type (EF
 //   reads a tinyint only as byte): CREATE DOMAIN tinyint AS smallint, CREATE DOMAIN datetime AS timestamp(3).
+//   So do expressions that keep such a column's type (MAX, MIN, ISNULL, CASE, derived tables, UNION branches,
+//   CAST(... AS tinyint)): the translator infers them (TypeInference.cs).
 // - bit columns are boolean. Integer literals 0 and 1 compared with, assigned to or inserted into a column
 //   are sent as untyped literals ('1'), which PostgreSQL reads as the column's type, so [Flag] = 1 works
 //   on a boolean as on an integer column.
@@ -73,6 +77,8 @@ namespace SqlServerStandIn.TSql
         string SystemFunction(string upperName, List<string> args, List<List<Node>> rawArgs);
         /// <summary>Declared input parameter types of a function (schema and name in lower case), or null.</summary>
         IList<string> FunctionArgumentTypes(string schema, string name, int argCount);
+        /// <summary>The domain a column of a table (as emitted: dbo.person) is declared with (tinyint, datetime ...), or null.</summary>
+        string ColumnDomain(string table, string column);
     }
 
     /// <summary>A token or a parenthesized group of nodes.</summary>
@@ -122,9 +128,11 @@ namespace SqlServerStandIn.TSql
         public bool HasReturning;
         /// <summary>Uses the stand-in's helper functions (pg_temp.tsql_*).</summary>
         public bool NeedsHelpers;
+        /// <summary>Of a query: per result column, the SQL Server type that PostgreSQL can't report (tinyint, datetime ...) or null.</summary>
+        public List<string> ResultTypes = new List<string>();
     }
 
-    sealed class Translator
+    sealed partial class Translator
     {
         readonly ITranslatorHost _host;
         bool _needsHelpers;
@@ -218,6 +226,7 @@ namespace SqlServerStandIn.TSql
             }
             result.Sql = sql;
             result.NeedsHelpers = _needsHelpers;
+            if (result.Verb == "SELECT") result.ResultTypes = ResultTypes(items);
             return result;
         }
 
@@ -943,6 +952,15 @@ namespace SqlServerStandIn.TSql
                 outp.Add(QuoteAlways(scope.Aliases.First(a => string.Equals(a, parts[0].Text, StringComparison.OrdinalIgnoreCase))));
                 return j - 1;
             }
+            // a system view (sys.databases, master.dbo.sysdatabases ...): a subquery, named like the view unless an alias follows
+            var view = SystemViews.Expand(parts, _host.Database);
+            if (view != null)
+            {
+                _needsHelpers = true;
+                bool aliased = j < n && (items[j].IsWord("AS") || (items[j].Tok != null && items[j].Tok.IsName && !TsqlKeywords.Contains(items[j].Tok.Text)));
+                outp.Add("(" + view + ")" + (aliased ? "" : " AS " + Ident(parts[parts.Count - 1].Text)));
+                return j - 1;
+            }
             outp.Add(QualifiedName(parts));
             // a plain column as a whole item of the statement's own select list keeps its spelling
             var last = parts[parts.Count - 1];
@@ -984,6 +1002,9 @@ namespace SqlServerStandIn.TSql
                 parts = parts.Skip(1).ToList();
                 if (parts[0] == null) parts[0] = new Token(TokKind.Word, "dbo", 0);
             }
+            // the product's schema name brabenia (018's LoadDatabaseVersion) is dbo
+            if (parts.Count == 2 && parts[0] != null && parts[0].Text.Equals("brabenia", StringComparison.OrdinalIgnoreCase))
+                parts = new List<Token> { new Token(TokKind.Word, "dbo", 0), parts[1] };
             return string.Join(".", parts.Select(p => p.IsOp("*") ? "*" : Ident(p.Text)));
         }
 

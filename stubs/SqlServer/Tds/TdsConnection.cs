@@ -1,5 +1,8 @@
-// Stand-in for SQL Server (stubs/SqlServer): TDS packets on one client socket ([MS-TDS] 2.2.3).
+// Stand-in for SQL Server (stubs/SqlServer): TDS packets on one client socket ([MS-TDS] 2.2.3), and the
+// request/response stream (channel) that a response is written to: the socket itself, or one session of
+// a MARS connection (Smp.cs).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 
@@ -26,14 +29,58 @@ namespace SqlServerStandIn.Tds
         public byte[] Payload;
     }
 
-    sealed class TdsConnection
+    /// <summary>One TDS request/response stream: a plain connection, or one SMP session of a MARS connection.</summary>
+    abstract class TdsChannel
+    {
+        byte _packetId;
+        public ushort Spid;
+
+        /// <summary>Set when the client sent an attention on this stream; no more rows are written then.</summary>
+        public volatile bool Attention;
+        /// <summary>Attention acknowledgements sent before their ATTENTION message was taken from the queue.</summary>
+        public int EarlyAcks;
+
+        public abstract int PacketSize { get; }
+
+        /// <summary>Sends bytes as packets of the negotiated size; the last one carries end-of-message when <paramref name="endOfMessage"/>.</summary>
+        public abstract void Send(byte type, byte[] data, int count, bool endOfMessage);
+
+        /// <summary>Cuts bytes into TDS packets (8-byte header and at most PacketSize bytes in all).</summary>
+        protected List<byte[]> Packets(byte type, byte[] data, int count, bool endOfMessage)
+        {
+            var list = new List<byte[]>();
+            int max = PacketSize - 8;
+            int off = 0;
+            do
+            {
+                int n = Math.Min(max, count - off);
+                bool last = off + n >= count;
+                var packet = new byte[n + 8];
+                packet[0] = type;
+                packet[1] = (byte)(last && endOfMessage ? 0x01 : 0x00);
+                packet[2] = (byte)((n + 8) >> 8);
+                packet[3] = (byte)(n + 8);
+                packet[4] = (byte)(Spid >> 8);
+                packet[5] = (byte)Spid;
+                packet[6] = ++_packetId;
+                packet[7] = 0;
+                Buffer.BlockCopy(data, off, packet, 8, n);
+                list.Add(packet);
+                off += n;
+            } while (off < count);
+            return list;
+        }
+    }
+
+    sealed class TdsConnection : TdsChannel
     {
         readonly Stream _stream;
         readonly object _sendLock = new object();
-        byte _packetId;
+        int _packetSize = 4096;
 
-        public int PacketSize = 4096;
-        public ushort Spid;
+        public override int PacketSize => _packetSize;
+
+        public void SetPacketSize(int size) => _packetSize = size;
 
         public TdsConnection(Socket socket)
         {
@@ -62,7 +109,8 @@ namespace SqlServerStandIn.Tds
             return msg;
         }
 
-        bool ReadExactly(byte[] buf, int count)
+        /// <summary>Reads exactly <paramref name="count"/> bytes; false when the client has gone.</summary>
+        public bool ReadExactly(byte[] buf, int count)
         {
             int off = 0;
             while (off < count)
@@ -77,30 +125,22 @@ namespace SqlServerStandIn.Tds
             return true;
         }
 
-        /// <summary>Sends bytes as packets of the negotiated size; the last one carries end-of-message when <paramref name="endOfMessage"/>.</summary>
-        public void Send(byte type, byte[] data, int count, bool endOfMessage)
+        public override void Send(byte type, byte[] data, int count, bool endOfMessage)
         {
             lock (_sendLock)
             {
-                int max = PacketSize - 8;
-                int off = 0;
-                do
-                {
-                    int n = Math.Min(max, count - off);
-                    bool last = off + n >= count;
-                    var packet = new byte[n + 8];
-                    packet[0] = type;
-                    packet[1] = (byte)(last && endOfMessage ? 0x01 : 0x00);
-                    packet[2] = (byte)((n + 8) >> 8);
-                    packet[3] = (byte)(n + 8);
-                    packet[4] = (byte)(Spid >> 8);
-                    packet[5] = (byte)Spid;
-                    packet[6] = ++_packetId;
-                    packet[7] = 0;
-                    Buffer.BlockCopy(data, off, packet, 8, n);
+                foreach (var packet in Packets(type, data, count, endOfMessage))
                     _stream.Write(packet, 0, packet.Length);
-                    off += n;
-                } while (off < count);
+                _stream.Flush();
+            }
+        }
+
+        /// <summary>Writes bytes as they are (the SMP packets of a MARS connection).</summary>
+        public void WriteRaw(byte[] data)
+        {
+            lock (_sendLock)
+            {
+                _stream.Write(data, 0, data.Length);
                 _stream.Flush();
             }
         }

@@ -43,7 +43,7 @@ namespace SqlServerStandIn.Tds
     {
         const byte TokDone = 0xFD, TokDoneProc = 0xFE, TokDoneInProc = 0xFF;
 
-        readonly TdsConnection _conn;
+        readonly TdsChannel _conn;
         readonly TdsWriter _w = new TdsWriter();
         readonly string _serverName;
         byte _pendingToken;
@@ -52,7 +52,7 @@ namespace SqlServerStandIn.Tds
         bool _hasPending;
         bool _anyDone;
 
-        public TdsResponse(TdsConnection conn, string serverName)
+        public TdsResponse(TdsChannel conn, string serverName)
         {
             _conn = conn;
             _serverName = serverName;

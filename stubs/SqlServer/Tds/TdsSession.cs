@@ -1,5 +1,9 @@
 // Stand-in for SQL Server (stubs/SqlServer): one client connection: PRELOGIN, LOGIN7, then requests
-// (SQL batch, RPC, transaction manager) and attention signals.
+// (SQL batch, RPC, transaction manager) and attention signals. With MARS (Smp.cs) the requests come on
+// several SMP sessions; one thread runs them in the order they arrive, all on the connection's one
+// Session (one PostgreSQL connection, one transaction, session context, current database), and each
+// response goes back on the stream its request came on. A result is read whole from PostgreSQL before it
+// is sent, so a reader that the client keeps open holds nothing on the PostgreSQL connection.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -13,9 +17,10 @@ namespace SqlServerStandIn.Tds
         readonly ServerOptions _options;
         readonly int _spid;
         Session _session;
-        readonly BlockingCollection<TdsMessage> _queue = new BlockingCollection<TdsMessage>();
-        volatile bool _attention;
-        int _earlyAcks;
+        readonly BlockingCollection<(TdsChannel channel, TdsMessage msg)> _queue = new BlockingCollection<(TdsChannel, TdsMessage)>();
+        bool _mars;
+        /// <summary>The stream whose request is running.</summary>
+        volatile TdsChannel _running;
 
         public TdsSession(TdsConnection conn, ServerOptions options, int spid)
         {
@@ -32,6 +37,7 @@ namespace SqlServerStandIn.Tds
                 var pre = _conn.ReadMessage();
                 if (pre == null) return;
                 if (pre.Type != PacketType.PreLogin) return;
+                _mars = ClientAsksForMars(pre.Payload);
                 SendPreLogin();
                 var login = _conn.ReadMessage();
                 if (login == null || login.Type != PacketType.Login7) return;
@@ -39,16 +45,18 @@ namespace SqlServerStandIn.Tds
 
                 var reader = new Thread(ReadLoop) { IsBackground = true, Name = "tds-read-" + _spid };
                 reader.Start();
-                foreach (var msg in _queue.GetConsumingEnumerable())
+                foreach (var (channel, msg) in _queue.GetConsumingEnumerable())
                 {
                     if (msg.Type == PacketType.Attention)
                     {
-                        if (_earlyAcks > 0) { _earlyAcks--; continue; }
-                        _attention = false;
-                        new TdsResponse(_conn, _options.ServerName).Finish(attentionAck: true);
+                        if (channel.EarlyAcks > 0) { channel.EarlyAcks--; continue; }
+                        channel.Attention = false;
+                        new TdsResponse(channel, _options.ServerName).Finish(attentionAck: true);
                         continue;
                     }
-                    Handle(msg);
+                    Handle(channel, msg);
+                    // the PostgreSQL connection was ended (ALTER DATABASE ... WITH ROLLBACK IMMEDIATE): so is this one, as SQL Server ends a killed session
+                    if (_session.PgBroken) break;
                 }
             }
             catch (Exception e) when (e is System.IO.IOException || e is System.Net.Sockets.SocketException || e is ObjectDisposedException)
@@ -69,21 +77,21 @@ namespace SqlServerStandIn.Tds
         {
             try
             {
-                while (true)
+                if (_mars)
+                    new SmpConnection(_conn).ReadLoop(Received);
+                else
                 {
-                    var msg = _conn.ReadMessage();
-                    if (msg == null) break;
-                    if (msg.Type == PacketType.Attention)
+                    while (true)
                     {
-                        if (_options.Log) Console.Error.WriteLine($"[{_spid}] {DateTime.Now:HH:mm:ss.fff} attention (running: {_session?.Running != null})");
-                        _attention = true;
-                        try { _session?.Running?.Cancel(); } catch (Exception e) { if (_options.Log) Console.Error.WriteLine($"[{_spid}] cancel failed: {e.Message}"); }
+                        var msg = _conn.ReadMessage();
+                        if (msg == null) break;
+                        Received(_conn, msg);
                     }
-                    _queue.Add(msg);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                if (_options.Log && !(e is System.IO.IOException || e is ObjectDisposedException)) Console.Error.WriteLine($"[{_spid}] connection ended: {e.Message}");
             }
             finally
             {
@@ -91,9 +99,25 @@ namespace SqlServerStandIn.Tds
             }
         }
 
-        void Handle(TdsMessage msg)
+        /// <summary>A request or attention of the client; an attention stops the stream's running statement at once.</summary>
+        void Received(TdsChannel channel, TdsMessage msg)
         {
-            var resp = new TdsResponse(_conn, _options.ServerName) { Cancelled = () => _attention };
+            if (msg.Type == PacketType.Attention)
+            {
+                if (_options.Log) Console.Error.WriteLine($"[{_spid}] {DateTime.Now:HH:mm:ss.fff} attention{(channel is SmpSession s ? " on session " + s.Id : "")} (running: {_running == channel && _session?.Running != null})");
+                channel.Attention = true;
+                if (_running == channel)
+                {
+                    try { _session?.Running?.Cancel(); } catch (Exception e) { if (_options.Log) Console.Error.WriteLine($"[{_spid}] cancel failed: {e.Message}"); }
+                }
+            }
+            _queue.Add((channel, msg));
+        }
+
+        void Handle(TdsChannel channel, TdsMessage msg)
+        {
+            var resp = new TdsResponse(channel, _options.ServerName) { Cancelled = () => channel.Attention };
+            _running = channel;
             try
             {
                 if ((msg.Status & 0x18) != 0)
@@ -125,10 +149,14 @@ namespace SqlServerStandIn.Tds
                 resp.Error(err);
                 resp.Done(DoneStatus.Error, CurCmd.None, 0);
             }
-            if (_attention)
+            finally
             {
-                _attention = false;
-                _earlyAcks++;
+                _running = null;
+            }
+            if (channel.Attention)
+            {
+                channel.Attention = false;
+                channel.EarlyAcks++;
                 resp.Finish(attentionAck: true);
             }
             else resp.Finish();
@@ -187,17 +215,28 @@ namespace SqlServerStandIn.Tds
 
         // ---------------------------------------------------------------- PRELOGIN, LOGIN7
 
+        /// <summary>The MARS option (token 4) of the client's PRELOGIN.</summary>
+        static bool ClientAsksForMars(byte[] p)
+        {
+            for (int k = 0; k + 5 <= p.Length && p[k] != 0xFF; k += 5)
+            {
+                int off = (p[k + 1] << 8) | p[k + 2], len = (p[k + 3] << 8) | p[k + 4];
+                if (p[k] == 4) return len >= 1 && off < p.Length && p[off] == 1;
+            }
+            return false;
+        }
+
         void SendPreLogin()
         {
             var w = new TdsWriter();
-            // option table: VERSION, ENCRYPTION (not supported), INSTOPT, THREADID, MARS (off)
+            // option table: VERSION, ENCRYPTION (not supported), INSTOPT, THREADID, MARS (on when the client asks for it)
             byte[][] data =
             {
                 new byte[] { 15, 0, 0x07, 0xD0, 0, 0 },
                 new byte[] { 0x02 },
                 new byte[] { 0x00 },
                 BitConverter.GetBytes(_spid),
-                new byte[] { 0x00 }
+                new byte[] { (byte)(_mars ? 1 : 0) }
             };
             int offset = data.Length * 5 + 1;
             for (int k = 0; k < data.Length; k++)
@@ -248,7 +287,7 @@ namespace SqlServerStandIn.Tds
             {
                 if (_options.Log) Console.Error.WriteLine($"[{_spid}] login of '{user}' refused: {e.Message}");
                 resp.Error(e);
-                if (e.Number == 4060) resp.Error(new SqlServerError(18456, 14, $"Login failed for user '{user}'."));
+                if (e.Number == 4060 || e.Number == 942) resp.Error(new SqlServerError(18456, 14, $"Login failed for user '{user}'."));
                 resp.Done(DoneStatus.Error, CurCmd.None, 0);
                 resp.Finish();
                 return false;
@@ -264,7 +303,7 @@ namespace SqlServerStandIn.Tds
             resp.EnvChange(4, size.ToString(), _conn.PacketSize.ToString());
             resp.Done(DoneStatus.Final, CurCmd.None, 0);
             resp.Finish();
-            _conn.PacketSize = size;
+            _conn.SetPacketSize(size);
             return true;
         }
     }

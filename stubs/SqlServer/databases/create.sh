@@ -49,6 +49,9 @@ ALTER ROLE sa PASSWORD :'sa_pw';
 ALTER ROLE brabeniaagent PASSWORD :'agent_pw';
 \endif
 GRANT eau_user TO sa, brabeniaagent;
+-- sa is SQL Server's sysadmin: it ends other sessions (ALTER DATABASE ... WITH ROLLBACK IMMEDIATE before a
+-- RESTORE) and reads the data directory (SERVERPROPERTY('InstanceDefaultDataPath'), sys.master_files)
+GRANT pg_signal_backend, pg_read_all_settings TO sa;
 SQL
 
 # ---- databases

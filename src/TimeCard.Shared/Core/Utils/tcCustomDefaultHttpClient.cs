@@ -7,7 +7,7 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using Microsoft.AspNet.SignalR.Client.Http;
 
-namespace TcDbMgr.Utils
+namespace Brabenia.TimeCard.TcDbMgr.Utils
 {
     /// <summary>
     /// The SignalR client transport of the change notifications to the local web terminal's hub.

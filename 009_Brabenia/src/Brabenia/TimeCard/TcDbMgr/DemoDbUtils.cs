@@ -7,9 +7,7 @@ using Brabenia.TimeCard.DatabaseUpdate;
 using Brabenia.TimeCard.DbMgr;
 using Brabenia.TimeCard.DbMgr.Direct;
 using Brabenia.TimeCard.EntityFramework;
-#if DEMO_DATA
 using Brabenia.TimeCard.Import;
-#endif
 using Brabenia.TimeCard.InstallerLib;
 using Brabenia.TimeCard.InstallerLib.Installation.SQL_Server;
 using TcCore.Licence.Export;
@@ -177,7 +175,6 @@ namespace Brabenia.TimeCard.TcDbMgr
         }
 
 
-#if DEMO_DATA
         /// <summary>
         /// Stellt die Datenbank auf "Werkszustand" zurück und lädt die Demodaten
         /// </summary>
@@ -199,7 +196,7 @@ namespace Brabenia.TimeCard.TcDbMgr
                     demodb.CreatHolidayProfile(HolidayRegion.DE_BW);
                     demodb.CreateDepartments();
                     demodb.CreateGroups();
-                    demodb.CreateDemoPerson();
+                    demodb.CreateDemoPerson(3);
                     demodb.CreateWorkOperation();
                     demodb.CreateProjects();
                     demodb.CreateSurcharge();
@@ -229,16 +226,6 @@ namespace Brabenia.TimeCard.TcDbMgr
                 throw ex;
             }
         }
-#else
-        /// <summary>
-        /// The demo data come from 018's DemoDb, which is not in this build (it needs the import
-        /// library Brabenia.TimeCard.Import and the demo data files); the demo button shows this.
-        /// </summary>
-        public static bool SetupDemoMiddleEarth()
-        {
-            throw new NotSupportedException("Die Demodaten brauchen DemoDb (018) mit der Importbibliothek; beide fehlen in diesem Build.");
-        }
-#endif
 
     }
 }
