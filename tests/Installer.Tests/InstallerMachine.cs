@@ -9,6 +9,7 @@ using System.Threading;
 using Brabenia.TimeCard.Core;
 using Brabenia.TimeCard.InstallerLib;
 using Microsoft.Win32;
+using TimeCard.Tests.Shared;
 using Xunit;
 
 namespace Installer.Tests
@@ -22,7 +23,7 @@ namespace Installer.Tests
     /// The machine the installer works on in these tests: Mono's registry, the IIS configuration and
     /// the host stand-ins' state (sc.exe, dism.exe, SQL Server setup.exe of stubs/InstallerHosts, on
     /// the PATH) in a temporary folder; the SQL Server is 127.0.0.1 on a port that closes every
-    /// connection, so the database steps fail at once (until the SQL Server stand-in is there).
+    /// connection, so the database steps fail at once; the database tests point it at Sql.
     /// </summary>
     public sealed class InstallerMachine : IDisposable
     {
@@ -33,6 +34,7 @@ namespace Installer.Tests
 
         private readonly string path;
         private readonly TcpListener noSqlServer;
+        private readonly Lazy<TimeCardSqlServer> sql = new Lazy<TimeCardSqlServer>(() => new TimeCardSqlServer(demo: false));
         private readonly HashSet<string> certificatesBefore;
         /// <summary>Where Mono keeps the LocalMachine store "Webhosting" (and whether it was there before).</summary>
         private readonly string storeFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), ".mono", "certs", "Webhosting");
@@ -75,6 +77,12 @@ namespace Installer.Tests
         }
 
         public int NoSqlServerPort => ((IPEndPoint)noSqlServer.LocalEndpoint).Port;
+
+        /// <summary>
+        /// The SQL Server that answers, started when a test first asks for it: the SQL Server stand-in
+        /// over the databases and the login sa that stubs/SqlServer/databases/create.sh makes (tests/Shared).
+        /// </summary>
+        public TimeCardSqlServer Sql => sql.Value;
 
         /// <summary>
         /// A machine without timeCard: no settings but the SQL Server's, no IIS configuration, no
@@ -167,6 +175,8 @@ namespace Installer.Tests
         public void Dispose()
         {
             noSqlServer.Stop();
+            if (sql.IsValueCreated)
+                sql.Value.Dispose();
             // The certificates the installations made go again (Mono keeps LocalMachine's stores machine-wide).
             var store = new X509Store("Webhosting", StoreLocation.LocalMachine);
             try

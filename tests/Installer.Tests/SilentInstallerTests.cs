@@ -23,7 +23,7 @@ namespace Installer.Tests
             this.machine = machine;
         }
 
-        private static int Run(out string output, params string[] args)
+        internal static int Run(out string output, params string[] args)
         {
             MethodInfo main = Assembly.Load("SilentInstaller").GetType("SilentInstaller.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             TextWriter console = Console.Out;
@@ -47,8 +47,7 @@ namespace Installer.Tests
 
             int code = Run(out string output, "install", "-path", path, "-ignore-2-month-error");
 
-            // The databases need the SQL Server stand-in (stubs/SqlServer); without it the run ends
-            // there, with every step before it done.
+            // No SQL Server answers: the run ends at the databases, with every step before it done.
             Assert.Equal((int)EInstallerErrorCode.DatabaseFailed, code);
             Assert.True(File.Exists(Path.Combine(path, "readme.txt")));
             Assert.Equal(path, InstallerMachine.ReadSetting("InstallPath"));

@@ -224,10 +224,10 @@ namespace Brabenia.TimeCard.Core {
             get {
                 Assembly asm = GetAssembly();
                 var res = asm.GetManifestResourceNames();
-                // Uses the first resource whose name contains "Wrapup". If there is none, the name
-                // is null and the stream lookup fails. Each read of this property loads the
-                // resource again.
+                // Uses the first resource whose name contains "Wrapup"; if there is none, there is
+                // no wrap-up script (null). Each read of this property loads the resource again.
                 string ret = res.Where(x => x.Contains("Wrapup")).FirstOrDefault();
+                if (ret == null) return null;
                 using (Stream stream = asm.GetManifestResourceStream(ret))
                 using (StreamReader reader = new StreamReader(stream)) {
                     return reader.ReadToEnd();
@@ -240,6 +240,7 @@ namespace Brabenia.TimeCard.Core {
                 var res = asm.GetManifestResourceNames();
                 // Same lookup as WrapupScript, but for the resource containing "WrapLic".
                 string ret = res.Where(x => x.Contains("WrapLic")).FirstOrDefault();
+                if (ret == null) return null;
                 using (Stream stream = asm.GetManifestResourceStream(ret))
                 using (StreamReader reader = new StreamReader(stream)) {
                     return reader.ReadToEnd();
@@ -267,7 +268,7 @@ namespace Brabenia.TimeCard.Core {
                 using (SqlConnection connection = new SqlConnection("Data Source=" + h_Instance +
                     ";Initial Catalog=" + database + ";Integrated Security=false;" + "Password=" + password + ";User Id=" + p.Get(Settings.Username))) {
                     connection.Open();
-                    Server server = new Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connection.ConnectionString)));
+                    Server server = new Server(new ServerConnection(connection));
                     try {
                         if (!string.IsNullOrWhiteSpace(WrapupScript)) {
                             server.ConnectionContext.ExecuteNonQuery(WrapupScript);
@@ -311,7 +312,7 @@ namespace Brabenia.TimeCard.Core {
                 using (SqlConnection connection = new SqlConnection("Data Source=" + h_Instance +
                     ";Initial Catalog=" + database + ";Integrated Security=false;" + "Password=" + password + ";User Id=" + p.Get(Settings.Username))) {
                     connection.Open();
-                    Server server = new Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connection.ConnectionString)));
+                    Server server = new Server(new ServerConnection(connection));
                     try {
                         if (!string.IsNullOrWhiteSpace(WrapLic)) {
                             server.ConnectionContext.ExecuteNonQuery(WrapLic);
@@ -355,7 +356,7 @@ namespace Brabenia.TimeCard.Core {
                 using (SqlConnection connection = new SqlConnection("Data Source=" + h_Instance +
                     ";Initial Catalog=" + database + ";Integrated Security=false;" + "Password=" + password + ";User Id=" + p.Get(Settings.Username))) {
                     connection.Open();
-                    Server server = new Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connection.ConnectionString)));
+                    Server server = new Server(new ServerConnection(connection));
                     try {
                         //tell server that we user should be admin (sa)
                         using (IDbCommand setSaSessionVar = connection.CreateCommand()) {

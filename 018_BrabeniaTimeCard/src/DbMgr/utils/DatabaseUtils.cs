@@ -155,7 +155,7 @@ namespace Brabenia.TimeCard.DbMgr.utils
 
                 // The script goes through SMO instead of SqlCommand, so a file containing GO batch
                 // separators can be executed as a whole.
-                Microsoft.SqlServer.Management.Smo.Server server = new Microsoft.SqlServer.Management.Smo.Server(new ServerConnection(new Microsoft.Data.SqlClient.SqlConnection(connectionToMaster.ConnectionString)));
+                Microsoft.SqlServer.Management.Smo.Server server = new Microsoft.SqlServer.Management.Smo.Server(new ServerConnection(connectionToMaster));
                 try
                 {
                     string query = System.IO.File.ReadAllText(sqlFile);

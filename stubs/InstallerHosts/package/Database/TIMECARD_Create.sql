@@ -1,0 +1,7 @@
+-- Stand-in for the TIMECARD create script of the setup folder's Database folder, which this repository
+-- lacks. The installer runs it on master when the server has no TIMECARD database yet, after its own
+-- CREATE DATABASE TIMECARD (018 DatabaseUtils.DeployTcDatabase), and then the update scripts.
+-- Behind the SQL Server stand-in (stubs/SqlServer) the databases, with their tables, views, procedures
+-- and functions, are made by stubs/SqlServer/databases/create.sh from its *.sql: the stand-in takes no
+-- CREATE DATABASE and keeps T-SQL modules as PostgreSQL functions. So in its plainest working form this
+-- script has nothing left to create.

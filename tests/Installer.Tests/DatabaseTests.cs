@@ -1,0 +1,94 @@
+using System.IO;
+using Brabenia.TimeCard.Core;
+using Microsoft.Win32;
+using TimeCard.Tests.Shared;
+using Xunit;
+
+namespace Installer.Tests
+{
+    /// <summary>
+    /// The SilentInstaller with a SQL Server that answers (InstallerMachine.Sql), as the README's
+    /// commands run it: the settings point at the SQL Server stand-in, with sa's password as AppId.
+    /// </summary>
+    [Collection("Registry")]
+    public class DatabaseTests
+    {
+        private readonly InstallerMachine machine;
+        private readonly TimeCardSqlServer sql;
+
+        public DatabaseTests(InstallerMachine machine)
+        {
+            this.machine = machine;
+            if (TimeCardSqlServer.Unavailable != null)
+                return;
+            sql = machine.Sql;
+            sql.Check();
+        }
+
+        /// <summary>
+        /// A machine without timeCard whose registry points the installer at the stand-in, with sa's
+        /// password as AppId; the setup folder holds the stand-in package (stubs/InstallerHosts/package).
+        /// </summary>
+        private string Reset()
+        {
+            string path = machine.Reset();
+            string package = Path.Combine(machine.HostStandIns, "package");
+            foreach (string file in Directory.GetFiles(package, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(machine.SetupFolder, file.Substring(package.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy, true);
+            }
+            var config = new ApplicationProperties();
+            config.Add(Settings.SQLPort, sql.Port.ToString());
+            config.Add(SecretSettings.AppId, sql.SaPassword);
+            return path;
+        }
+
+        [DatabaseFact]
+        public void Install_UpdatesBothDatabasesAndStoresTheirVersions_EndsWith0()
+        {
+            string path = Reset();
+            // The databases as create.sh leaves them: no version stored yet.
+            sql.Query("timecard", "DELETE FROM tblsettings WHERE key = @key", ("key", "timecard.database.version"));
+            sql.Query("eau_timecard", "DELETE FROM tblconfiguration WHERE key = @key", ("key", "eau.database.version"));
+
+            int code = SilentInstallerTests.Run(out string output, "install", "-path", path, "-ignore-2-month-error");
+
+            Assert.True(code == 0, output);
+            Assert.Equal(TcCore.utils.Versioning.Version, sql.Scalar("timecard", "SELECT stringvalue FROM tblsettings WHERE key = @key", ("key", "timecard.database.version")));
+            Assert.Equal(eAU_Manager.core.Versioning.Version, sql.Scalar("eau_timecard", "SELECT stringvalue FROM tblconfiguration WHERE key = @key", ("key", "eau.database.version")));
+            Assert.Equal(TcCore.utils.Versioning.Version, InstallerMachine.ReadSetting("Version"));
+            Assert.Equal(eAU_Manager.core.Versioning.Version, InstallerMachine.ReadSetting("Version_eAU"));
+            Assert.Equal("1", InstallerMachine.ReadSetting("InstallState"));
+            // The update scripts log in as sa, the administrator of a typical installation.
+            Assert.Equal("sa", InstallerMachine.ReadSetting("Username"));
+        }
+
+        [DatabaseFact]
+        public void UninstallRemoveDb_WithTheServerReachable_RemovesTheInstallation_EndsWith0()
+        {
+            string path = Reset();
+            Assert.Equal(0, SilentInstallerTests.Run(out _, "install", "-path", path, "-ignore-2-month-error"));
+
+            int code = SilentInstallerTests.Run(out string output, "uninstall", "-remove-db");
+
+            // The drops reach the server, which refuses them (the stand-in takes no ALTER DATABASE ...
+            // SET SINGLE_USER and no DROP DATABASE): the installer only logs that, the databases stay.
+            Assert.True(code == 0, output);
+            Assert.Contains("Die Datenbanken werden gelöscht", output);
+            Assert.False(Directory.Exists(path));
+            Assert.Null(Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Northwind Systems\timeCard"));
+        }
+    }
+
+    /// <summary>A fact that needs the run's databases; skipped with the reason when they can't be had.</summary>
+    public sealed class DatabaseFactAttribute : FactAttribute
+    {
+        public DatabaseFactAttribute()
+        {
+            if (TimeCardSqlServer.Unavailable != null)
+                Skip = TimeCardSqlServer.Unavailable;
+        }
+    }
+}
