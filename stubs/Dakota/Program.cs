@@ -16,6 +16,8 @@
 //     processing result (Weiterleitungsbestaetigung, or Datensatzabweisung with the error codes of the rejected
 //     records) and, per insurer, its replies (Rueckmeldung_eAU_KK), each as <name> with its marker
 //     <name>.tid.xml in a folder of the receive folder, and its receipt <NAME>.qit.xml in the eXTra folder.
+//     The office's result comes with this transfer, the insurers' replies with the next one (an insurer
+//     answers what the office has forwarded); until then they wait in System\Postfach.
 //     eAU 1.0 requests (Versionsnummer 1.x) get 1.0 replies, 2.0 requests 2.0 replies.
 // /stammdaten copies the master data files of [STAMMDATEN] QUELLE into the master data folder;
 // /sicherung zips the System folder into [SICHERUNG] ZIEL (else %ProgramData%\ITSG\dakota_s).
@@ -172,12 +174,14 @@ namespace DakotaStandIn
         private readonly Folders folders;
         private readonly Ini answers;
         private readonly string inbox;
+        private readonly string pending;
 
         public Transfer(Folders folders, Ini answers)
         {
             this.folders = folders;
             this.answers = answers;
             inbox = Path.Combine(folders.Receive, DateTime.Now.ToString("yyyyMMddHHmmssfff"));
+            pending = Path.Combine(folders.System, "Postfach");
         }
 
         public void Run()
@@ -197,6 +201,16 @@ namespace DakotaStandIn
             {
                 File.Delete(receipt);
                 Console.WriteLine("Quittung gesendet: " + Path.GetFileName(receipt));
+            }
+
+            // The insurers' replies to the requests of the last transfer.
+            if (Directory.Exists(pending))
+            {
+                foreach (string reply in Directory.GetFiles(pending).OrderBy(f => f, StringComparer.Ordinal))
+                {
+                    Deliver(Path.GetFileName(reply), Program.Load(reply));
+                    File.Delete(reply);
+                }
             }
 
             string journal = Path.Combine(folders.System, "Journal");
@@ -234,7 +248,6 @@ namespace DakotaStandIn
                 Decide(record);
 
             string name = Path.GetFileNameWithoutExtension(requestFile).ToLowerInvariant();
-            Directory.CreateDirectory(inbox);
 
             // The office's processing result of the file.
             XNamespace sv = G + (v1 ? "XMLSchema/SV_Header_SVTOAG_EAU/1.0" : "XMLSchema/SV_Header_SVTOAG_EAU/2.0");
@@ -258,12 +271,13 @@ namespace DakotaStandIn
                 new XElement(sv + "Verarbeitungsergebnis", new XAttribute("Versionsnummer", v1 ? "1.0.0" : "2.0.0"),
                     new XElement(sv + "Response_ID", Guid.NewGuid().ToString("D")), result)));
 
-            // The insurers' replies, one file per insurer.
+            // The insurers' replies, one file per insurer, for the next transfer.
             foreach (var insurer in records.Where(r => r.Rejection == null && !r.Storno).GroupBy(r => r.Krankenkasse))
             {
                 var replies = insurer.Select(r => v1 ? ReplyV1(r) : ReplyV2(r)).ToList();
-                Deliver(name + "_" + insurer.Key.ToLowerInvariant(), Envelope(sv, v1, "EAR", insurer.Key, employer,
-                    new XElement(sv + "Verfahren", replies)));
+                Directory.CreateDirectory(pending);
+                Program.Save(Envelope(sv, v1, "EAR", insurer.Key, employer, new XElement(sv + "Verfahren", replies)),
+                    Path.Combine(pending, name + "_" + insurer.Key.ToLowerInvariant()));
             }
         }
 
@@ -463,6 +477,7 @@ namespace DakotaStandIn
         /// <summary>The reply with its marker in the receive folder and its receipt in the eXTra folder.</summary>
         private void Deliver(string name, XDocument reply)
         {
+            Directory.CreateDirectory(inbox);
             string file = Path.Combine(inbox, name);
             Program.Save(reply, file);
             Program.Save(new XDocument(new XElement("TID", new XAttribute("Datei", name), new XAttribute("Eingang", Now()))), file + ".tid.xml");

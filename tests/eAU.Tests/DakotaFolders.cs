@@ -7,8 +7,9 @@ namespace eAU.Tests
 {
     /// <summary>
     /// dakota.ag as the eAU core finds it: a fresh set of its folders below the temp folder (lower
-    /// case: the reply reader lowers the paths it finds) and its registry key pointing at them and
-    /// at the stand-in beside the tests. The key's values are put back as they were.
+    /// case: the reply reader lowers the paths it finds) and its registry key (in the tests' registry,
+    /// TestMachine) pointing at them and at the stand-in beside the tests. The key's values are put
+    /// back as they were.
     /// </summary>
     public sealed class DakotaFolders : IDisposable
     {
@@ -24,6 +25,7 @@ namespace eAU.Tests
 
         public DakotaFolders()
         {
+            TestMachine.Use();
             Root = Path.Combine(Path.GetTempPath(), "eau-tests-" + Guid.NewGuid().ToString("N"));
             foreach (string folder in new[] { System, Send, Receive, Extra })
                 Directory.CreateDirectory(folder);

@@ -96,6 +96,9 @@ namespace eAU.Tests
                 Assert.Equal(0, Dakota.ProcessData(null));
 
                 Assert.Empty(Directory.GetFiles(dakota.Send));
+                // The office's result comes with this transfer, the insurer's replies with the next.
+                Assert.EndsWith("_vrb", Assert.Single(Replies(dakota)));
+                Assert.Equal(0, Dakota.ProcessData(null));
                 string[] replies = Replies(dakota);
                 Assert.Equal(2, replies.Length);
                 foreach (string reply in replies)
@@ -192,6 +195,7 @@ namespace eAU.Tests
                 // The generator V2 names its file for dakota without an extension.
                 Write(request, Path.Combine(dakota.Send, "EEAA0001"));
 
+                Assert.Equal(0, Dakota.ProcessData(null));
                 Assert.Equal(0, Dakota.ProcessData(null));
 
                 string[] replies = Replies(dakota);

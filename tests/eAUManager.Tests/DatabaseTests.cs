@@ -44,13 +44,6 @@ namespace eAUManager.Tests
             return JToken.Parse(reply.Body);
         }
 
-        /// <summary>
-        /// These actions read lazily loaded rows while the rows of the outer query are still being read,
-        /// which SQL Server allows with MultipleActiveResultSets (the connection strings ask for it); the
-        /// SQL Server stand-in answers without MARS, so they wait for it there.
-        /// </summary>
-        private const string WaitsForMars = "waits for MARS (several open readers on one connection) in the SQL Server stand-in";
-
         private static string Scalar(string sql) => EauDatabase.Sql(sql).Single()[0];
 
         private const string Insurers = @"INSERT INTO tblHEALTH_INSURANCE (Name1, Kurzbezeichnung, BN, DAVBN, NachfolgeBN, Gueltig_ab) VALUES
@@ -214,7 +207,7 @@ INSERT INTO tblPERSON_HISTORY_HEALTHINSURANCE (HealthInsuranceBN, DateTo, Person
             Assert.Empty(Json(Run(new PERSONController(), "GetEntrydateHistory", "personId=99")));
         }
 
-        [DatabaseFact(Skip = WaitsForMars)]
+        [DatabaseFact]
         public void PersonInsuranceHistoryNamesTheInsurerOrPrivate()
         {
             EauDatabase.Sql(Insurers + Persons + Histories);
@@ -293,7 +286,7 @@ INSERT INTO tblEAU_REQUEST_BODY (Created, refREQUEST_HEADER, Absendernummer, Emp
             Assert.Equal(4, (int)page["data"][1]["AU_Kennzeichen"]);
         }
 
-        [DatabaseFact(Skip = WaitsForMars)]
+        [DatabaseFact]
         public void ErrorGridNamesThePersonOfTheLinkedRequest()
         {
             EauDatabase.Sql(Persons + @"
@@ -313,7 +306,7 @@ INSERT INTO lltblSICKLEAVE_REQUEST_ERRORLOG (refSICKLEAVE_REQUEST, refERRORLOG) 
         private const string SickLeave = @"INSERT INTO tblSICKLEAVE (PersonalNoAlpha) VALUES ('P1');
 INSERT INTO ltblSICKLEAVE_REQUEST (PersonalNo, Begin, Created, refSickleave, PersonalNoAlpha) VALUES (1, '2024-05-30', '2024-06-01 10:00', 1, 'P1');";
 
-        [DatabaseFact(Skip = WaitsForMars)]
+        [DatabaseFact]
         public void SickLeaveRequestGridShowsRequestAndLastResponseNumbers()
         {
             EauDatabase.Sql(Requests + SickLeave + @"

@@ -127,10 +127,11 @@ namespace eAU_Manager.core
                 foreach (tblERRORLOG errorLog in sickLeaveRequest.tblERRORLOGs)
                 {
                     bool found = false;
-                    foreach (ltblSICKLEAVE_RESPONSE sickLeaveResponse in db.ltblSICKLEAVE_RESPONSE.Where(t => t.refSickLeave == sickLeaveRequest.refSickleave && t.eState == 1))
+                    foreach (ltblSICKLEAVE_RESPONSE sickLeaveResponse in db.ltblSICKLEAVE_RESPONSE.Where(t => t.refSickLeave == sickLeaveRequest.refSickleave && (t.eState == 1 || t.eState == 7)))
                     {
-                        // An error counts as answered when a response with state 1 was created
-                        // within 30 seconds of the error, in either direction.
+                        // An error counts as answered when a response with state 1 (written with
+                        // the error) or 7 (written by an earlier check) was created within 30
+                        // seconds of the error, in either direction.
                         if (Math.Abs((sickLeaveResponse.Created - errorLog.ErrorDate).TotalSeconds) < 30)
                         {
                             found = true;
