@@ -19,10 +19,16 @@ namespace Xsp4StandIn
             return null;
         }
 
+        /// <summary>
+        /// Runs the request on a thread of its own in the site's domain, as xsp4 runs it on a thread
+        /// of the site: what the site leaves in the thread's call context (objects of its own types)
+        /// ends with that thread and does not travel back with the answer to the server's domain,
+        /// which can't load the site's assemblies.
+        /// </summary>
         public ResponseData Process(RequestData request)
         {
             var worker = new WorkerRequest(request);
-            HttpRuntime.ProcessRequest(worker);
+            new Thread(() => HttpRuntime.ProcessRequest(worker)) { IsBackground = true }.Start();
             worker.Done.WaitOne();
             return worker.Response;
         }
@@ -147,12 +153,28 @@ namespace Xsp4StandIn
 
         public override void EndOfRequest()
         {
-            Response.Body = body.ToArray();
-            Done.Set();
+            Finish();
         }
 
+        /// <summary>
+        /// System.Web answers a request that failed before its application ran (an error in the
+        /// configuration or at the application's start) by flushing the error page and closing the
+        /// connection, without EndOfRequest: the answer is complete then too.
+        /// </summary>
         public override void CloseConnection()
         {
+            Finish();
+        }
+
+        private void Finish()
+        {
+            lock (body)
+            {
+                if (Done.WaitOne(0))
+                    return;
+                Response.Body = body.ToArray();
+                Done.Set();
+            }
         }
     }
 }

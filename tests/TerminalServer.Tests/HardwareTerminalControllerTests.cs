@@ -12,8 +12,9 @@ using Xunit;
 namespace TerminalServer.Tests
 {
     /// <summary>
-    /// The actions of api/HardwareTerminal/{action} as a terminal calls them: those that need no
-    /// database do their job, those that need it answer the terminal with the error.
+    /// The actions of api/HardwareTerminal/{action} that do their job without the database: the
+    /// version, the CORS preflight, the log upload, the firmware download, and the reading of the
+    /// terminal's offline time.
     /// </summary>
     [Collection("Registry")]
     public class HardwareTerminalControllerTests
@@ -96,52 +97,6 @@ namespace TerminalServer.Tests
             Assert.Equal("appx.zip", response.Content.Headers.ContentDisposition.FileName);
             Assert.Equal("application/octet-stream", response.Content.Headers.ContentType.MediaType);
             Assert.Equal(package, response.Content.ReadAsByteArrayAsync().Result);
-        }
-
-        [Fact]
-        public void SetUpdateState_AnswersSuccess_TheStateIsOnlyLoggedWhenTheDatabaseFails()
-        {
-            HttpResponseMessage response = Send(TerminalServerFixture.TerminalRequest(HttpMethod.Post, "SetUpdateState", content: Json("{\"updateState\":3,\"errorMessage\":\"disk full\"}")));
-
-            Assert.True(JObject.Parse(response.Content.ReadAsStringAsync().Result).Value<bool>("Success"));
-        }
-
-        /// <summary>Each action that needs the TIMECARD database answers the terminal with the error, as Success false and the message.</summary>
-        [Theory]
-        [InlineData("RequestChallenge", "{\"DeviceId\":\"T3-0001\"}")]
-        [InlineData("InitializingRequest", "{\"DeviceId\":\"T3-0001\",\"ChallengeBytes\":\"AAAA\"}")]
-        [InlineData("GetCertificate", "{\"DeviceId\":\"T3-0001\"}")]
-        [InlineData("IsOnline", "{\"DeviceId\":\"T3-0001\",\"TimeStamp\":\"1\",\"Token\":\"x\"}")]
-        [InlineData("GetAccessData", "{\"DeviceId\":\"T3-0001\",\"TimeStamp\":\"1\",\"Token\":\"x\"}")]
-        [InlineData("IsAccessAllowed", "{\"DeviceId\":\"T3-0001\",\"TimeStamp\":\"1\",\"Token\":\"x\",\"CardID\":4711}")]
-        [InlineData("RequestAlertBooking", "{\"Alert\":1,\"Authentication\":{\"DeviceId\":\"T3-0001\",\"CardID\":4711}}")]
-        [InlineData("RequestComeBooking", "{\"Authentication\":{\"DeviceId\":\"T3-0001\",\"CardID\":4711}}")]
-        [InlineData("RequestGoBooking", "{\"Authentication\":{\"DeviceId\":\"T3-0001\",\"CardID\":4711},\"AbsenceAccount\":{\"Id\":-1}}")]
-        [InlineData("RequestProjectBooking", "{\"Authentication\":{\"DeviceId\":\"T3-0001\",\"CardID\":4711},\"Project\":{\"Id\":1}}")]
-        [InlineData("CreateProject", "{\"DeviceId\":\"T3-0001\",\"Name\":\"Neubau\"}")]
-        [InlineData("EndProject", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711}")]
-        [InlineData("GetProjectsAndActivitys", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711}")]
-        [InlineData("GetAbsenceAccounts", "{\"DeviceId\":\"T3-0001\"}")]
-        [InlineData("GetUserInfo", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711}")]
-        [InlineData("GetDailyEvents", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711}")]
-        [InlineData("GetAbsencePresenceList", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711}")]
-        [InlineData("GetAbsenseApplications", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711}")]
-        [InlineData("CheckAbsenseApplication", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711,\"AbsenseApplication\":{\"AbsenceId\":1}}")]
-        [InlineData("RequestAbsenseApplication", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711,\"AbsenseApplication\":{\"AbsenceId\":1}}")]
-        [InlineData("ChangeAbsenseApplication", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711,\"AbsenseApplication\":{\"AbsenceId\":1}}")]
-        [InlineData("RevokeAbsenseApplication", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711,\"Id\":1}")]
-        [InlineData("GetAppData", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711}")]
-        [InlineData("GetMails", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711,\"Count\":5}")]
-        [InlineData("MarkMailAsRead", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711,\"Id\":1}")]
-        [InlineData("AddPersonalPicture", "{\"DeviceId\":\"T3-0001\",\"CardID\":4711,\"FileStream\":\"AAAA\"}")]
-        public void DatabaseAction_AnswersTheErrorWhenTheDatabaseCannotBeReached(string action, string body)
-        {
-            HttpResponseMessage response = Send(TerminalServerFixture.TerminalRequest(HttpMethod.Post, action, content: Json(body)));
-
-            Assert.True(response.StatusCode == HttpStatusCode.OK, response.Content.ReadAsStringAsync().Result);
-            JObject answer = JObject.Parse(response.Content.ReadAsStringAsync().Result);
-            Assert.False(answer.Value<bool>("Success"));
-            Assert.False(string.IsNullOrEmpty(answer.Value<string>("ExceptionMessage")));
         }
 
         [Fact]

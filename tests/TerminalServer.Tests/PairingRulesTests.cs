@@ -1,11 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using Brabenia.TimeCard.TerminalServer.Controllers.Terminal;
-using Microsoft.Web.Administration;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
@@ -18,17 +16,17 @@ using Xunit;
 namespace TerminalServer.Tests
 {
     /// <summary>
-    /// The pairing of a terminal: the terminal answers the server's challenge with it encrypted
+    /// The cipher of the pairing: the terminal answers the server's challenge with it encrypted
     /// by the PIN the administrator entered (AES-CBC without padding, the key the SHA-256 of the
     /// PIN's first 16 bytes, the fixed IV), and pins the server's certificate by its thumbprint
-    /// encrypted the same way.
+    /// encrypted the same way (PairingTests play both through the controller).
     /// </summary>
     public class PairingRulesTests
     {
         private static readonly byte[] Iv = Encoding.ASCII.GetBytes("ichbineininizial");
 
         /// <summary>What a terminal computes with the platform's AES.</summary>
-        private static byte[] TerminalEncrypt(byte[] data, string pin)
+        internal static byte[] TerminalEncrypt(byte[] data, string pin)
         {
             using (var aes = Aes.Create())
             using (var sha = SHA256.Create())
@@ -68,45 +66,7 @@ namespace TerminalServer.Tests
             Assert.Equal(thumb.Concat(new byte[12]), AES.BCDecryptsTATIC(encrypted, Encoding.UTF8.GetBytes("4711")));
         }
 
-        /// <summary>
-        /// GetCertificate's signature: the certificate of the https binding of the IIS site
-        /// "TerminalServer" (through the IIS configuration stand-in), from the machine's store,
-        /// and its thumbprint encrypted with the PIN.
-        /// </summary>
-        [Fact]
-        public void CertificateOfTheTerminalServerSite_IsSentWithItsThumbprintEncryptedByThePin()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "iis-" + Guid.NewGuid().ToString("N"));
-            X509Certificate2 certificate = SelfSigned();
-            var store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
-            store.Open(OpenFlags.ReadWrite);
-            store.Add(certificate);
-            Environment.SetEnvironmentVariable("IIS_CONFIG_DIR", folder);
-            try
-            {
-                using (var manager = new ServerManager())
-                {
-                    manager.Sites.Add("TerminalServer", "*:8443:", "/srv/TerminalServer", certificate.GetCertHash(), "My", SslFlags.None);
-                    manager.CommitChanges();
-                }
-
-                Tuple<string, string> signature = HardwareTerminalController.GetCertAndSignature("4711");
-
-                Assert.Equal(certificate.RawData, Convert.FromBase64String(signature.Item2));
-                byte[] thumb = AES.BCDecryptsTATIC(Convert.FromBase64String(signature.Item1), Encoding.UTF8.GetBytes("4711"));
-                Assert.Equal(certificate.GetCertHash(), thumb.Take(20));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("IIS_CONFIG_DIR", null);
-                store.Remove(certificate);
-                store.Close();
-                if (Directory.Exists(folder))
-                    Directory.Delete(folder, true);
-            }
-        }
-
-        private static X509Certificate2 SelfSigned()
+        internal static X509Certificate2 SelfSigned()
         {
             var keys = new RsaKeyPairGenerator();
             keys.Init(new KeyGenerationParameters(new SecureRandom(), 1024));
