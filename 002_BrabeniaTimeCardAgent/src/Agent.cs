@@ -61,7 +61,7 @@ namespace Brabenia.TimeCard.Agent
         {
             get {
                 if (_deviceMgr == null) {
-                    _deviceMgr = new Rmi.DeviceMgr();
+                    _deviceMgr = (Rmi.DeviceMgr)GetRemoteObject<IDeviceMgr>();
                 }
                 return _deviceMgr;
             }

@@ -10,7 +10,8 @@
 # Environment:
 #   SQL_PORT                    port of the SQL Server stand-in on 127.0.0.1 (default 1433)
 #   TIMECARD_AGENT_DB_PASSWORD  password of the SQL login BrabeniaAgent (required)
-#   TIMECARD_SA_PASSWORD        password of the SQL login sa (backup, install, restore; optional)
+#   TIMECARD_SA_PASSWORD        password of the SQL login sa (backup, install, restore, the licence
+#                               check's script; optional)
 #   LICENCE_SERVER_URL          the licence server (default http://127.0.0.1:8095/, the stand-in)
 #   REMOTE_PORT                 the Agent's remoting port (default 8090)
 #   LOG_LEVEL                   Trace, Debug, Info, Warn, Error, Fatal (default Debug)
@@ -47,7 +48,12 @@ c.Add(Settings.RemotePort, E("TC_REMOTE_PORT"));
 c.Add(Settings.RemoteType, "tcp");
 c.Add(Settings.LicenceServerUrl, E("TC_LICENCE"));
 c.Add(SecretSettings.User_3, E("TIMECARD_AGENT_DB_PASSWORD"));
-if (!string.IsNullOrEmpty(E("TC_SA"))) c.Add(SecretSettings.AppId, E("TC_SA"));
+// The SQL Server as the installer writes it for the update and licence scripts ("Hostname\Instance").
+c.Add(Settings.Hostname, "127.0.0.1");
+c.Add(Settings.Instance, "SQLTIMECARD," + E("TC_SQL_PORT"));
+c.Add(Settings.Database, "TIMECARD");
+c.Add(Settings.Username, "sa");
+if (!string.IsNullOrEmpty(E("TC_SA"))) { c.Add(SecretSettings.AppId, E("TC_SA")); c.Add(SecretSettings.Password, E("TC_SA")); }
 print("timeCard settings written to the registry (" + RegistryUtils.TIMECARD_KEY + ").");
 CS
 MONO_PATH="$bin" csharp -r:"$bin/Brabenia.TimeCard.Shared.dll" "$script"

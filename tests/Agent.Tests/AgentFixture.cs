@@ -2,37 +2,67 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Brabenia.TimeCard.Core;
+using TimeCard.Tests.Shared;
+using Microsoft.Web.Administration;
+using StandIns.Https;
 using Xunit;
 
 namespace Brabenia.TimeCard.Agent.Tests
 {
     /// <summary>
-    /// One Agent for the tests, as the service builds it: its settings in the registry (a data
-    /// folder of its own, a free remoting port, the SQL settings pointing at 127.0.0.1), then the
-    /// Agent's constructor (configuration, logging, connection, remoting objects). The settings
-    /// touched are put back afterwards.
+    /// One Agent for the tests, as the service builds it: the run's databases behind the SQL
+    /// Server stand-in, the web terminal's hub, the settings in a registry of the run's own
+    /// (MONO_REGISTRY_PATH, set before this process first reads the registry: a data folder of
+    /// its own, a free remoting port, the SQL settings pointing at the stand-in), then the Agent's
+    /// constructor (configuration, logging, connection, remoting objects).
     /// </summary>
     public sealed class AgentFixture : IDisposable
     {
-        private readonly Dictionary<string, string> saved = new Dictionary<string, string>();
-
         public string DataDir { get; }
         public int RemotePort { get; }
         public Agent Agent { get; }
 
         private readonly TcpListener noDatabase;
 
+        /// <summary>The run's databases behind the SQL Server stand-in (see tests/Shared).</summary>
+        public TimeCardSqlServer Sql { get; }
+
+        /// <summary>
+        /// The web terminal's SignalR hub (its stand-in, in this process), bound as the IIS site
+        /// WebTerminal of the run's IIS configuration: the Agent connects to it once per process,
+        /// at its first change notification.
+        /// </summary>
+        private readonly HttpsServer hubServer;
+        private readonly List<string> hubCalls = new List<string>();
+
+        /// <summary>The hub's calls received so far ("invoke TimeCardHub.Send [...]").</summary>
+        public string[] HubCalls { get { lock (hubCalls) return hubCalls.ToArray(); } }
+
+        /// <summary>The run's IIS configuration folder (IIS_CONFIG_DIR).</summary>
+        public string IisConfigDir => Path.Combine(DataDir, "iis");
+
         public AgentFixture()
         {
-            // Without the SQL Server stand-in (SQLSTANDIN_PORT), the SQL settings point at a port
-            // that closes every connection at once, so the database calls fail fast instead of
-            // waiting out the connection timeout.
-            string sqlPort = Environment.GetEnvironmentVariable("SQLSTANDIN_PORT");
-            if (string.IsNullOrEmpty(sqlPort))
+            DataDir = Path.Combine(Path.GetTempPath(), "agent-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataDir);
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(DataDir, "registry"));
+            RemotePort = FreePort();
+
+            // The databases of this run, made from the scripts. Where they can't be had, the SQL
+            // settings point at a port that closes every connection at once, so the database
+            // calls fail fast and the database tests are skipped (DatabaseFact).
+            string sqlPort;
+            Sql = new TimeCardSqlServer();
+            if (TimeCardSqlServer.Unavailable == null && Sql.Failure == null)
+            {
+                sqlPort = Sql.Port.ToString();
+            }
+            else
             {
                 noDatabase = new TcpListener(IPAddress.Loopback, 0);
                 noDatabase.Start();
@@ -44,10 +74,6 @@ namespace Brabenia.TimeCard.Agent.Tests
                     catch (ObjectDisposedException) { }
                 }) { IsBackground = true }.Start();
             }
-
-            DataDir = Path.Combine(Path.GetTempPath(), "agent-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(DataDir);
-            RemotePort = FreePort();
 
             var values = new Dictionary<string, string>
             {
@@ -61,28 +87,48 @@ namespace Brabenia.TimeCard.Agent.Tests
                 [Settings.RemotePort.ToString()] = RemotePort.ToString(),
                 [Settings.RemoteType.ToString()] = "tcp",
                 [Settings.SQLHost.ToString()] = "127.0.0.1," + sqlPort,
+                [Settings.SQLPort.ToString()] = sqlPort,
                 [Settings.SQLServer.ToString()] = "SQLTIMECARD",
                 [Settings.SQLDatabase.ToString()] = "TIMECARD",
-                [Settings.LicenceServerUrl.ToString()] = null,
-                [Settings.IntegrationTest.ToString()] = null,
+                [Settings.EAUDatabase.ToString()] = "eAU_TIMECARD",
+                // The SQL Server as the installer writes it for the update and licence scripts.
+                [Settings.Hostname.ToString()] = "127.0.0.1",
+                [Settings.Instance.ToString()] = "SQLTIMECARD," + sqlPort,
+                [Settings.Database.ToString()] = "TIMECARD",
+                [Settings.Username.ToString()] = "sa",
             };
             foreach (var v in values)
+                RegistryUtils.WriteString(v.Key, v.Value);
+            // The folders that the set-up makes (src/Agent/setup-registry.sh).
+            foreach (string folder in new[] { "install/Agent", "install/Terminal", "work/Data", "work/Log", "work/Backup", "work/Terminal/BookingImage" })
+                Directory.CreateDirectory(Path.Combine(DataDir, folder));
+            new ApplicationProperties().Add(SecretSettings.User_3, Sql.AgentPassword);
+            new ApplicationProperties().Add(SecretSettings.AppId, Sql.SaPassword);
+            new ApplicationProperties().Add(SecretSettings.Password, Sql.SaPassword);
+
+            // The access-control key pair (2048 bits, as the terminals take it) that the device manager hands out.
+            if (Sql.Failure == null && TimeCardSqlServer.Unavailable == null)
+                using (var rsa = new System.Security.Cryptography.RSACryptoServiceProvider(2048))
+                    Db("INSERT INTO tblSETTINGS (Key, StringValue) VALUES ('timecard.zuko.privatekey', @x), ('timecard.zuko.publickey', @y)", ("x", rsa.ToXmlString(true)), ("y", rsa.ToXmlString(false)));
+
+            var hub = new TimeCardHubStandIn.Hub { Print = line => { if (line.StartsWith("invoke ")) lock (hubCalls) hubCalls.Add(line); } };
+            var certificate = HttpsServer.LoadOrCreateCertificate(null, "pw");
+            hubServer = new HttpsServer(0, certificate, hub.Handle);
+            hubServer.Start();
+            Directory.CreateDirectory(IisConfigDir);
+            Environment.SetEnvironmentVariable("IIS_CONFIG_DIR", IisConfigDir);
+            using (var manager = new ServerManager())
             {
-                saved[v.Key] = RegistryUtils.ReadString(v.Key);
-                if (v.Value == null) RegistryUtils.DeleteKey(v.Key);
-                else RegistryUtils.WriteString(v.Key, v.Value);
+                manager.Sites.Add("WebTerminal", "*:" + hubServer.Port + ":", IisConfigDir, certificate.GetCertHash(), "My", SslFlags.None);
+                manager.CommitChanges();
             }
-            saved[SecretSettings.User_3.ToString()] = RegistryUtils.ReadString(SecretSettings.User_3.ToString());
-            new ApplicationProperties().Add(SecretSettings.User_3, Environment.GetEnvironmentVariable("TIMECARD_AGENT_DB_PASSWORD") ?? "Agent#Test1");
 
             Agent = new Agent();
         }
 
-        /// <summary>Writes one setting for a test; Dispose puts it back.</summary>
+        /// <summary>Writes (or, with null, deletes) one setting for a test.</summary>
         public void Set(Settings key, string value)
         {
-            if (!saved.ContainsKey(key.ToString()))
-                saved[key.ToString()] = RegistryUtils.ReadString(key.ToString());
             if (value == null) RegistryUtils.DeleteKey(key.ToString());
             else RegistryUtils.WriteString(key.ToString(), value);
             Agent.Config = new ApplicationProperties();
@@ -92,22 +138,60 @@ namespace Brabenia.TimeCard.Agent.Tests
         {
             Agent.OnStop();
             noDatabase?.Stop();
-            foreach (var s in saved)
-            {
-                if (s.Value == null) RegistryUtils.DeleteKey(s.Key);
-                else RegistryUtils.WriteString(s.Key, s.Value);
-            }
-            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+            hubServer.Dispose();
+            Sql.Dispose();
+            if (Environment.GetEnvironmentVariable("AGENT_TESTS_KEEP") == null)
+                try { Directory.Delete(DataDir, true); } catch (IOException) { }
         }
 
-        public static int FreePort()
+        public static int FreePort() => TimeCardSqlServer.FreePort();
+
+        /// <summary>Runs SQL on the run's TIMECARD database (PostgreSQL, as its superuser).</summary>
+        public System.Collections.Generic.List<object[]> Db(string sql, params (string, object)[] parameters) => Sql.Query("timecard", sql, parameters);
+
+        public object DbScalar(string sql, params (string, object)[] parameters) => Sql.Scalar("timecard", sql, parameters);
+
+        /// <summary>
+        /// The seeded system task of that row name, created from its stored type name and run as
+        /// the scheduler runs it (TimeCardScheduler.Execute).
+        /// </summary>
+        public static void RunTask(string name)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            var seed = TimeCardScheduler.timecardSystemTasks.Single(s => s.Task.Name == name);
+            var task = (TcCore.TaskScheduler.TimeCardScheduledTask)Activator.CreateInstance(Type.GetType(seed.SystemTask.Task));
+            task.OldLastExecution = seed.Task.LastExecution;
+            // On a thread-pool task, as Execute starts it: an async task's remainder goes on
+            // there, not on the test's synchronization context (which would wait for it).
+            System.Threading.Tasks.Task.Run(() => task.ExecuteTask()).Wait();
         }
+
+        /// <summary>Waits until the condition holds (true) or the time is up (false).</summary>
+        public static bool WaitUntil(Func<bool> condition, TimeSpan timeout)
+        {
+            DateTime end = DateTime.UtcNow + timeout;
+            while (true)
+            {
+                try { if (condition()) return true; } catch (IOException) { }
+                if (DateTime.UtcNow >= end) return false;
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>
+        /// A person of the demo region (with an employee row, unlicensed as the demo seed's, and
+        /// a Wiegand card, as the ZET-BBa terminals read them, when one is given); returns its id.
+        /// </summary>
+        public int Person(string surname, string card = null)
+        {
+            int person = Convert.ToInt32(DbScalar("INSERT INTO tblPERSON (Firstname, Surname, Deleted, Hidden, refRegion) SELECT 'Test', @n, false, false, min(Id) FROM tblREGION RETURNING Id", ("n", surname)));
+            Db("INSERT INTO tblEMPLOYEE (refPerson, RecordingBegin, DateOfEntry) VALUES (@p, date_trunc('month', now()) - interval '2 months', date_trunc('month', now()) - interval '2 months')", ("p", person));
+            if (card != null)
+                Db("INSERT INTO tblACCESS_KEY (refPerson, eType, AccessKey, State, ValidFrom, Deleted) VALUES (@p, @t, @c, 0, now() - interval '1 year', false)", ("p", person), ("t", (int)EntityFramework.AccessKeyType.Wiegand), ("c", card));
+            return person;
+        }
+
+        /// <summary>Makes sure the run's databases are there (fails the test when they could not be made).</summary>
+        public void RequireDatabase() => Sql.Check();
 
         /// <summary>The repository's root (where timeCard.sln stands).</summary>
         public static string RepoRoot
@@ -150,10 +234,15 @@ namespace Brabenia.TimeCard.Agent.Tests
                 },
             };
             process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) { lines.Add(e.Data); Monitor.PulseAll(lines); } };
+            process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lines) { lines.Add("stderr: " + e.Data); Monitor.PulseAll(lines); } };
             process.Start();
             process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
             Assert.True(WaitFor(l => true, TimeSpan.FromSeconds(30)) != null, exe + " did not start");
         }
+
+        /// <summary>The lines printed so far (stderr's marked so).</summary>
+        public string Output { get { lock (lines) return string.Join("\n", lines); } }
 
         public string WaitFor(Func<string, bool> match, TimeSpan timeout)
         {
@@ -175,6 +264,16 @@ namespace Brabenia.TimeCard.Agent.Tests
         {
             try { if (!process.HasExited) process.Kill(); } catch (InvalidOperationException) { }
             process.Dispose();
+        }
+    }
+
+    /// <summary>A fact that needs the run's databases; skipped with the reason when they can't be had.</summary>
+    public sealed class DatabaseFactAttribute : FactAttribute
+    {
+        public DatabaseFactAttribute()
+        {
+            if (TimeCardSqlServer.Unavailable != null)
+                Skip = TimeCardSqlServer.Unavailable;
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Security.Principal;
@@ -65,12 +66,85 @@ namespace Brabenia.TimeCard.Agent.Tests
             // (GetAgentInfo names the service's own assembly: ServiceTests asks the running service.)
             // No update configuration is loaded: the current version is 0.0.
             Assert.Equal(new Version(), system.GetCurrentVersion(EventId.Agent));
-
-            // This machine has no SQL Server instance in its registry.
-            SystemInfo sql = system.GetSQLInfo();
-            Assert.Equal("SQLTIMECARD", sql.Name);
-            Assert.False(sql.Installed);
             Assert.Null(system.GetAppserverInfo());
+            // No TerminalServer answers on its port here.
+            Assert.Equal(new Version(0, 0, 0, 0), system.GetTerminalserverInfo().Version);
+
+            // This machine has no SQL Server instance in its registry: no database either.
+            Assert.False(system.GetSQLInfo().Installed);
+            Assert.False(system.GetDBInfo().Installed);
+        }
+
+        [DatabaseFact]
+        public void TheSqlServerOfTheRegistryAndTheDatabaseVersionAreReported()
+        {
+            fixture.RequireDatabase();
+            const string Root = @"SOFTWARE\Microsoft\Microsoft SQL Server";
+            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(Root + @"\SQLTIMECARD\MSSQLServer\CurrentVersion"))
+                key.SetValue("CurrentVersion", "15.0.2000.5");
+            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(Root + @"\MSSQL15.SQLTIMECARD\Setup"))
+            {
+                key.SetValue("PatchLevel", "15.0.4236.7");
+                key.SetValue("Edition", "Express Edition");
+                key.SetValue("SQLDataRoot", @"C:\Program Files\Microsoft SQL Server\MSSQL15.SQLTIMECARD\MSSQL");
+            }
+            try
+            {
+                var system = Remote<ISystemMgr>("Webclient");
+
+                SystemInfo sql = system.GetSQLInfo();
+                Assert.Equal(new Version(15, 0, 2000, 5), sql.Version);
+                Assert.Equal("Patch 15.0.4236.7, Express Edition", sql.Info);
+                Assert.Equal(@"C:\Program Files\Microsoft SQL Server\MSSQL15.SQLTIMECARD\MSSQL\DATA", sql.Path);
+                // The version the database keeps in its settings.
+                SystemInfo db = system.GetDBInfo();
+                Assert.Equal("timeCard Datenbank", db.Name);
+                Assert.Equal(new Version(26, 2, 8, 0), db.Version);
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(Root);
+            }
+        }
+
+        [DatabaseFact]
+        public void TheLauncherBacksTheDatabaseUpAndRestoresTheBackupOverIt()
+        {
+            fixture.RequireDatabase();
+            // A SQL Server of its own: the restore replaces TIMECARD.
+            using (var other = new global::TimeCard.Tests.Shared.TimeCardSqlServer())
+            {
+                other.Check();
+                string host = Agent.App.Config.Get(Settings.SQLHost);
+                new ApplicationProperties().Add(SecretSettings.AppId, other.SaPassword);
+                fixture.Set(Settings.SQLHost, "127.0.0.1," + other.Port);
+                try
+                {
+                    var events = Remote<IEventMgr>("Launcher");
+                    events.RegisterListener(new EventListener(EventId.DB, EventAction.Unknow, OnEvent));
+
+                    // Into the backup folder of the settings (none here: the Agent's BackupPath).
+                    string backup = Remote<ISystemMgr>("Launcher").CreateBackup();
+
+                    Assert.StartsWith(Agent.App.Config.Get(Settings.BackupPath) + "/TIMECARD_", backup);
+                    Assert.True(System.IO.File.Exists(backup));
+                    Assert.True(WaitForEvent("DB-Calculate: Datensicherung erfolgreich erstellt. [" + backup + "]", TimeSpan.FromSeconds(10)));
+
+                    other.Query("timecard", "DELETE FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'");
+
+                    // (As the Launcher's SystemMgr does, the identity is set again for each call.)
+                    Remote<ISystemMgr>("Launcher").RestoreBackupAsDB(backup, "TIMECARD");
+
+                    Assert.Equal("26.02.08.00", other.Scalar("timecard", "SELECT StringValue FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'"));
+                    Assert.True(WaitForEvent("DB-Calculate: Datensicherung erfolgreich wiederhergetstellt.", TimeSpan.FromSeconds(10)));
+                }
+                finally
+                {
+                    fixture.Set(Settings.SQLHost, host);
+                    new ApplicationProperties().Add(SecretSettings.AppId, fixture.Sql.SaPassword);
+                    Agent.App.Config = new ApplicationProperties();
+                }
+            }
         }
 
         [Fact]
@@ -97,17 +171,99 @@ namespace Brabenia.TimeCard.Agent.Tests
             Assert.Null(Remote<ISystemMgr>("Launcher").GetCurrentEvent());
         }
 
-        [Fact]
-        public void TheDeviceManagerTakesStartsResetsAndActionsFromTheOtherPrograms()
+        private int ZetBBa(ZetBBaTerminal.Terminal terminal, string name)
         {
-            var devices = Remote<IDeviceMgr>("Launcher");
+            int device = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblDEVICE (eType, eInterface, Name, MaxInterruptionTimeInSec, PoolingTimeInSec, Active, Deleted) VALUES (2, 4, @n, 120, 1, true, false) RETURNING Id", ("n", name)));
+            fixture.Db("INSERT INTO tblDEVICE_SELTAVIA (refDevice, eCommuType, Port, Ip, IsOffline) VALUES (@d, 1, @p, '127.0.0.1', false)", ("d", device), ("p", terminal.Port));
+            return device;
+        }
 
-            // Without devices in the database (or a database) nothing is started; the calls return.
-            devices.StartOnlineDevices(0);
-            devices.SendAction(tblDEVICE.Action.Time, 0, 0);
-            devices.Reset(0);
-            devices.StopOnlineDevices(0);
-            Assert.Null(devices.CurrentEvent);
+        [DatabaseFact]
+        public void TheDeviceManagerStartsResetsAndStopsATerminalAndSendsItAnAction()
+        {
+            fixture.RequireDatabase();
+            using (var terminal = new ZetBBaTerminal.Terminal(0, System.IO.TextWriter.Null) { PollIntervalMs = 200 })
+            {
+                terminal.Start();
+                int device = ZetBBa(terminal, "ZET-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+                var devices = Remote<IDeviceMgr>("Launcher");
+
+                devices.StartOnlineDevices(device);
+                try
+                {
+                // Online with the access-control key of the database, the session encrypted.
+                Assert.True(terminal.WaitFor(t => t.HostOnline && t.SessionEncrypted, 30000), string.Join("\n", terminal.Received));
+                Assert.True(AgentFixture.WaitUntil(() => fixture.DbScalar("SELECT LastOnlineTimeStamp FROM tblDEVICE WHERE Id = @d", ("d", device)) != null, TimeSpan.FromSeconds(20)));
+
+                int before = terminal.Received.Length;
+                devices.SendAction(tblDEVICE.Action.ResetHostIsOnline, device, 0);
+                Assert.True(AgentFixture.WaitUntil(() => terminal.Received.Skip(before).Any(l => l == "Befehl vom Host: Host-Online zurücksetzen"), TimeSpan.FromSeconds(20)), string.Join("\n", terminal.Received.Skip(before)));
+
+                // A reset stops the communication and opens it anew.
+                before = terminal.Received.Length;
+                devices.Reset(device);
+                Assert.True(AgentFixture.WaitUntil(() => terminal.Received.Skip(before).Any(l => l.EndsWith("ZuKo Schlüssel lesen")), TimeSpan.FromSeconds(30)), string.Join("\n", terminal.Received.Skip(before)));
+
+                }
+                finally
+                {
+                    devices.StopOnlineDevices(device);
+                }
+                Assert.True(terminal.WaitFor(t => !t.Connected, 20000));
+            }
+        }
+
+        [DatabaseFact]
+        public void TheTerminalsBookingAccessRequestAndAccessDataGoThroughTheDatabase()
+        {
+            fixture.RequireDatabase();
+            // A person with card 4711 who may pass the terminal's access point at any time.
+            int person = fixture.Person("Zutritt", "4711");
+            using (var terminal = new ZetBBaTerminal.Terminal(0, System.IO.TextWriter.Null) { PollIntervalMs = 5000 })
+            {
+                terminal.Start();
+                string name = "ZET-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                int device = ZetBBa(terminal, name);
+                int access = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_ACCESS (refDevice, Name) VALUES (@d, 'Tor') RETURNING Id", ("d", device)));
+                int group = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblGROUP (Name, Active) VALUES ('Zutritt', true) RETURNING Id"));
+                fixture.Db("INSERT INTO ltblPERSON_GROUPS (refPerson, refGroup, ValidFrom) VALUES (@p, @g, now() - interval '1 day')", ("p", person), ("g", group));
+                fixture.Db("INSERT INTO tblAC_PERSON (refPerson, ValidFrom) VALUES (@p, now() - interval '1 day')", ("p", person));
+                int accessGroup = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_ACCESSGROUP (Name) VALUES ('Tore') RETURNING Id"));
+                fixture.Db("INSERT INTO lltblAC_ACCESS_AC_ACCESSGROUP (refAC_ACCESS, refAC_ACCESSGROUP) VALUES (@a, @g)", ("a", access), ("g", accessGroup));
+                int permissionGroup = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_PERMISSIONGROUP (Name) VALUES ('Immer') RETURNING Id"));
+                int permission = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_PERMISSION (Name, \"from\", \"to\", Allowed, Begin, Iteration, WeekDayMask, eTimeIntervalType) VALUES ('Immer', '00:00', '00:00', true, now() - interval '1 day', 2, 127, 1) RETURNING Id"));
+                fixture.Db("INSERT INTO lltblAC_PERMISSION_AC_PERMISSIONGROUP (refAC_PERMISSION, refAC_PERMISSIONGROUP) VALUES (@p, @g)", ("p", permission), ("g", permissionGroup));
+                int profile = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_PROFILENAME (Name) VALUES ('Immer') RETURNING Id"));
+                fixture.Db("INSERT INTO ltblAC_PROFILE (refGroup, refAcAccessGroup, refAcPermissionGroup, refACProfileName) VALUES (@g, @a, @p, @n)", ("g", group), ("a", accessGroup), ("p", permissionGroup), ("n", profile));
+                var devices = Remote<IDeviceMgr>("Launcher");
+                devices.StartOnlineDevices(device);
+                try
+                {
+                    Assert.True(terminal.WaitFor(t => t.HostOnline, 30000), string.Join("\n", terminal.Received));
+
+                    // The employee has no employee licence: the booking is kept as a shadow booking.
+                    DateTime time = DateTime.Now.AddMinutes(-1);
+                    time = time.AddTicks(-(time.Ticks % TimeSpan.TicksPerSecond));
+                    Assert.Equal(0, terminal.Book(4711, ZetBBaTerminal.BookingKind.Come, time));
+                    Assert.True(AgentFixture.WaitUntil(() => fixture.DbScalar("SELECT 1 FROM tblSHADOW_BOOKING WHERE PersonId = @p", ("p", person)) != null, TimeSpan.FromSeconds(20)));
+                    Assert.Equal(new object[] { time, 1, name }, fixture.Db("SELECT BookingTime, BookingType, TerminalName FROM tblSHADOW_BOOKING WHERE PersonId = @p", ("p", person)).Single());
+                    Assert.Null(fixture.DbScalar("SELECT 1 FROM tblBOOKING WHERE refPerson = @p", ("p", person)));
+
+                    Assert.Equal((byte)SeltaVia.AccessCode.OK, terminal.RequestAccess(4711).Item1);
+                    Assert.Equal((byte)SeltaVia.AccessCode.Denied, terminal.RequestAccess(13).Item1);
+
+                    // The access data for the terminal's own decisions: the persons with access,
+                    // signed with the access-control key.
+                    devices.SendAction(tblDEVICE.Action.LoadAccData, device, 0);
+                    Assert.True(terminal.WaitFor(t => t.AccessFile != null, 20000), string.Join("\n", terminal.Received));
+                    Assert.True(terminal.AccessFile.Verified);
+                    Assert.Equal(new uint[] { 4711 }, terminal.AccessFile.Persons.Select(p => ZetBBaTerminal.PersonRecord.Parse(p, 0).CardKey).ToArray());
+                }
+                finally
+                {
+                    devices.StopOnlineDevices(device);
+                }
+            }
         }
     }
 }

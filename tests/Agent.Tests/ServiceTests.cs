@@ -14,7 +14,8 @@ namespace Brabenia.TimeCard.Agent.Tests
 {
     /// <summary>
     /// The Agent as the service it is: started by mono-service from its build output (as the README
-    /// starts it), it logs its start and answers a remoting client.
+    /// starts it), it logs its start, answers a remoting client, seeds its system tasks into the
+    /// run's database and polls them.
     /// </summary>
     [Collection("Registry")]
     public class ServiceTests
@@ -45,7 +46,7 @@ namespace Brabenia.TimeCard.Agent.Tests
                 .ToDictionary(k => k.ToString(), k => config.Get(k));
             values[Settings.RemotePort.ToString()] = port.ToString();
             values[Settings.WorkingLogPath.ToString()] = logDir;
-            values[SecretSettings.User_3.ToString()] = CryptoUtils.EncryptString("Agent#Test1");
+            values[SecretSettings.User_3.ToString()] = CryptoUtils.EncryptString(fixture.Sql.AgentPassword);
             new XElement("values", values.Select(v => new XElement("value", new XAttribute("name", v.Key), new XAttribute("type", "string"), v.Value)))
                 .Save(Path.Combine(keyDir, "values.xml"));
             try
@@ -69,6 +70,15 @@ namespace Brabenia.TimeCard.Agent.Tests
                 var system = (ISystemMgr)Activator.GetObject(typeof(ISystemMgr), "tcp://127.0.0.1:" + port + "/ISystemMgr");
                 SystemInfo info = system.GetAgentInfo();
                 Assert.Equal("Brabenia.TimeCard.Agent", info.Name);
+
+                if (global::TimeCard.Tests.Shared.TimeCardSqlServer.Unavailable == null && fixture.Sql.Failure == null)
+                {
+                    // The scheduler seeds its sixteen system tasks, each row linked to its type...
+                    Assert.True(WaitUntil(() => Convert.ToInt64(fixture.DbScalar("SELECT count(*) FROM tblSCHEDULED_SYS_TASK s JOIN tblSCHEDULED_TASK t ON t.Id = s.refSCHEDULED_TASK WHERE s.Task LIKE 'Brabenia.TimeCard.Agent.%, Brabenia.TimeCard.Agent, %'")) == 16, TimeSpan.FromSeconds(30)));
+                    // ...and its polling runs the due ones: the terminals' online check every 7 s.
+                    DateTime seeded = (DateTime)fixture.DbScalar("SELECT LastExecution FROM tblSCHEDULED_TASK WHERE Name = 'Onlinestatusprüfung für Terminal 3'");
+                    Assert.True(WaitUntil(() => (DateTime)fixture.DbScalar("SELECT LastExecution FROM tblSCHEDULED_TASK WHERE Name = 'Onlinestatusprüfung für Terminal 3'") > seeded, TimeSpan.FromSeconds(40)));
+                }
 
                 // (The stop on SIGTERM is not tried here: a process that the test host starts
                 // inherits signals it does not get; the README's start and stop show it.)

@@ -978,7 +978,7 @@ namespace Brabenia.TimeCard.Agent.rmi
                     using (var sha256 = SHA256.Create())
                     {
                         var hash = sha256.ComputeHash(data);
-                        return rsaCryptoServiceProvider.SignHash(hash, "SHA256");
+                        return rsaCryptoServiceProvider.SignHash(hash, CryptoConfig.MapNameToOID("SHA256"));
                     }
                 }
                 else

@@ -19,6 +19,8 @@ namespace Brabenia.TimeCard.Agent.Rmi
             Log.Debug("RMI Mgr {0} wird erstellt.", GetType().Name);
         }
 
+        public override object InitializeLifetimeService() => null;
+
         ~TimeCardRmiMgr()
         {
             Log.Debug("RMI Mgr {0} wird aufgelöst.", GetType().Name);

@@ -599,7 +599,7 @@ CREATE OR REPLACE FUNCTION dbo.uspCheckAlarmtime(refaccess integer DEFAULT NULL,
     RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
     IF EXISTS (SELECT 1 FROM dbo.lltblAC_ACCESS_AC_PERMISSION ap JOIN dbo.tblAC_PERMISSION pm ON pm.Id = ap.refAC_PERMISSION
-                WHERE ap.refAC_ACCESS = refaccess AND pm.eTimeIntervalType = 2 AND dbo.tc_PermissionCovers(pm, coalesce(datetime, now()))) THEN
+                WHERE ap.refAC_ACCESS = refaccess AND pm.eTimeIntervalType = 2 AND dbo.tc_PermissionCovers(pm, coalesce(datetime, localtimestamp))) THEN
         PERFORM dbo.uspGenerateACAlaram(refaccess, (SELECT k.refPerson FROM dbo.tblACCESS_KEY k WHERE k.AccessKey = cardno AND NOT k.Deleted
                                                     ORDER BY k.Id DESC LIMIT 1), cardno, datetime, 5, 0);
     END IF;
