@@ -598,7 +598,7 @@ namespace Brabenia.TimeCard.WebServer.Models
           bool onlyForSelf = false,
           DateTime? dayStart = null)
         {
-            Common.Logging.ILog log = Common.Logging.LogManager.GetLogger("AbsenceApplicationView");
+            global::Common.Logging.ILog log = global::Common.Logging.LogManager.GetLogger("AbsenceApplicationView");
             List<ApplicationModel> source1 = new List<ApplicationModel>();
 
             var resultApplicants = GetSupervisorAndApplicantsForCorrApplication(timecardDB, supervisorId).ToList();
