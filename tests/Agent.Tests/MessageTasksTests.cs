@@ -156,6 +156,8 @@ namespace Brabenia.TimeCard.Agent.Tests
                 try
                 {
                     int licence = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblLICENSE (Key, NameType, Count, ActivationDate, LicenseExpirationDate, LicenceSignature) VALUES ('TC-ZEIT-0001', 'Zeiterfassung', 50, now() - interval '1 day', now() + interval '1 year', '\\x00'::bytea) RETURNING Id"));
+                    // its token goes first: the model knows the foreign key
+                    fixture.DbScalar("INSERT INTO tblLICENSETOKEN (refLicense, Token, TokenExpiration, TokenSignature) VALUES (@l, gen_random_uuid(), now() + interval '7 days', '\\x01'::bytea)", ("l", licence));
 
                     AgentFixture.RunTask("Lizenzprüfung");
 
