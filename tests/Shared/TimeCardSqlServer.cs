@@ -23,7 +23,8 @@ namespace TimeCard.Tests.Shared
     /// </summary>
     public sealed class TimeCardSqlServer : IDisposable
     {
-        private static readonly string Repo = FindRepo();
+        /// <summary>The repository's folder (the one that holds Directory.Build.props).</summary>
+        public static readonly string Repo = FindRepo();
         private static readonly string PgBin = FindPgBin();
 
         /// <summary>Why the databases can't be had here, or null.</summary>
@@ -146,6 +147,18 @@ namespace TimeCard.Tests.Shared
         public object Scalar(string database, string sql, params (string Name, object Value)[] parameters) =>
             Query(database, sql, parameters).FirstOrDefault()?[0];
 
+        /// <summary>
+        /// Runs a psql script (meta-commands such as \gset and \i too) on a database of this cluster as its
+        /// superuser (search path dbo) and gives back its output rows as psql prints them, fields split at '|'.
+        /// </summary>
+        public string[][] Psql(string database, string script)
+        {
+            Check();
+            string output = Run("psql", $"-X -q -A -t -v ON_ERROR_STOP=1 -h 127.0.0.1 -p {PgPort} -U postgres -d {database}",
+                input: "SET search_path = dbo, public;\n" + script);
+            return output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split('|')).ToArray();
+        }
+
         public void Dispose()
         {
             if (Directory.Exists(Path.Combine(folder, "data")))
@@ -162,7 +175,7 @@ namespace TimeCard.Tests.Shared
         private void Sql(string database, string sql) =>
             Run("psql", $"-X -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -p {PgPort} -U postgres -d {database} -c \"{sql}\"");
 
-        private void Run(string program, string arguments, Action<ProcessStartInfo> environment = null, bool asPostgres = false, bool check = true)
+        private string Run(string program, string arguments, Action<ProcessStartInfo> environment = null, bool asPostgres = false, bool check = true, string input = null)
         {
             bool runuser = asPostgres && root;
             var start = new ProcessStartInfo(runuser ? "runuser" : program, runuser ? "-u postgres -- \"" + program + "\" " + arguments : arguments)
@@ -170,16 +183,23 @@ namespace TimeCard.Tests.Shared
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
+                RedirectStandardInput = input != null,
             };
             start.EnvironmentVariables["PGOPTIONS"] = "-c client_min_messages=warning";
             environment?.Invoke(start);
             using (Process p = Process.Start(start))
             {
                 var error = p.StandardError.ReadToEndAsync();
-                p.StandardOutput.ReadToEnd();
+                var output = p.StandardOutput.ReadToEndAsync();
+                if (input != null)
+                {
+                    p.StandardInput.Write(input);
+                    p.StandardInput.Close();
+                }
                 p.WaitForExit();
                 if (check && p.ExitCode != 0)
                     throw new InvalidOperationException(Path.GetFileName(program) + ": " + error.Result.Trim());
+                return output.Result;
             }
         }
 

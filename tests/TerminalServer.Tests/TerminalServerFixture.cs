@@ -48,7 +48,7 @@ namespace TerminalServer.Tests
             Set(Settings.CONNECTION_DB_SERVER, "127.0.0.1," + (TimecardDatabase.Unavailable == null ? Database.Port : 1));
             Set(Settings.CONNECTION_DB_NAME, TimecardDatabase.Database);
             Set(Settings.CONNECTION_DB_USER, TimecardDatabase.Login);
-            Set(SecretSettings.CONNECTION_DB_PASSWORD, CryptoUtils.EncryptString(TimecardDatabase.Password));
+            Set(SecretSettings.CONNECTION_DB_PASSWORD, CryptoUtils.EncryptString(Database.Password));
 
             var config = new HttpConfiguration();
             config.Formatters.JsonFormatter.SupportedMediaTypes.Add(new MediaTypeHeaderValue("application/json"));

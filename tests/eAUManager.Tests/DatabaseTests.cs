@@ -10,6 +10,7 @@ using eAU_Entity.EntityFramework;
 using eAU_Manager.Controllers;
 using eAU_Manager.Models;
 using eAUManager.Tests.Harness;
+using TimeCard.Tests.Shared;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -27,8 +28,8 @@ namespace eAUManager.Tests
         public DatabaseTests(EauDatabase db)
         {
             this.db = db;
-            if (EauDatabase.Unavailable == null)
-                EauDatabase.Sql(@"TRUNCATE lltblSICKLEAVE_REQUEST_ERRORLOG, tblEAU_RESPONSE, ltblSICKLEAVE_REQUEST, ltblSICKLEAVE_RESPONSE,
+            if (TimeCardSqlServer.Unavailable == null)
+                db.Sql(@"TRUNCATE lltblSICKLEAVE_REQUEST_ERRORLOG, tblEAU_RESPONSE, ltblSICKLEAVE_REQUEST, ltblSICKLEAVE_RESPONSE,
     ltblSICKLEAVE_RANGE, tblEAU_TRANSFER, tblEAU_REQUEST_BODY, tblEAU_REQUEST_HEADER, tblERRORLOG, tblFILESEQUENCENUMBER,
     tblHEALTH_INSURANCE, tblPERSON, tblPERSON_HISTORY_COMPANYNUMBER, tblPERSON_HISTORY_ENTRYDATE, tblPERSON_HISTORY_HEALTHINSURANCE,
     tblSETTINGS, tblSICKLEAVE, tblCONFIGURATION RESTART IDENTITY CASCADE;");
@@ -44,7 +45,7 @@ namespace eAUManager.Tests
             return JToken.Parse(reply.Body);
         }
 
-        private static string Scalar(string sql) => EauDatabase.Sql(sql).Single()[0];
+        private string Scalar(string sql) => db.Sql(sql).Single()[0];
 
         private const string Insurers = @"INSERT INTO tblHEALTH_INSURANCE (Name1, Kurzbezeichnung, BN, DAVBN, NachfolgeBN, Gueltig_ab) VALUES
     ('Techniker Krankenkasse', 'TK', '15027365', '10101010', '1234', '2020-01-01'),
@@ -79,7 +80,7 @@ namespace eAUManager.Tests
         public void TheKeyOfTheConfiguredMomentSignsEauIn()
         {
             DateTime moment = UtcSecond();
-            EauDatabase.Sql($"INSERT INTO tblCONFIGURATION (Key, StringValue, TimestampValue) VALUES ('Secret', 'JBSWY3DPEHPK3PXP', '{moment:yyyy-MM-dd HH:mm:ss}');");
+            db.Sql($"INSERT INTO tblCONFIGURATION (Key, StringValue, TimestampValue) VALUES ('Secret', 'JBSWY3DPEHPK3PXP', '{moment:yyyy-MM-dd HH:mm:ss}');");
 
             Assert.Equal(new[] { "Home/Index", "eau", "False" }, Login(Key("JBSWY3DPEHPK3PXP", moment)));
         }
@@ -88,15 +89,15 @@ namespace eAUManager.Tests
         public void AnotherKeyAStaleMomentAndAMissingSecretAreRefused()
         {
             DateTime moment = UtcSecond();
-            EauDatabase.Sql($"INSERT INTO tblCONFIGURATION (Key, StringValue, TimestampValue) VALUES ('Secret', 'JBSWY3DPEHPK3PXP', '{moment:yyyy-MM-dd HH:mm:ss}');");
+            db.Sql($"INSERT INTO tblCONFIGURATION (Key, StringValue, TimestampValue) VALUES ('Secret', 'JBSWY3DPEHPK3PXP', '{moment:yyyy-MM-dd HH:mm:ss}');");
             Assert.Equal(new[] { "Home/Unauthorized", null, "" }, Login((Key("JBSWY3DPEHPK3PXP", moment) + 1) % 1000000));
 
             // The moment lies more than 30 s back: even its own key is refused.
             DateTime stale = moment.AddSeconds(-31);
-            EauDatabase.Sql($"UPDATE tblCONFIGURATION SET TimestampValue = '{stale:yyyy-MM-dd HH:mm:ss}' WHERE Key = 'Secret';");
+            db.Sql($"UPDATE tblCONFIGURATION SET TimestampValue = '{stale:yyyy-MM-dd HH:mm:ss}' WHERE Key = 'Secret';");
             Assert.Equal(new[] { "Home/Unauthorized", null, "" }, Login(Key("JBSWY3DPEHPK3PXP", stale)));
 
-            EauDatabase.Sql("DELETE FROM tblCONFIGURATION;");
+            db.Sql("DELETE FROM tblCONFIGURATION;");
             Assert.Equal(new[] { "Home/Unauthorized", null, "" }, Login(Key("JBSWY3DPEHPK3PXP", moment)));
         }
 
@@ -105,7 +106,7 @@ namespace eAUManager.Tests
         [DatabaseFact]
         public void PersonsPageListsTheInsurersByShortName()
         {
-            EauDatabase.Sql(Insurers);
+            db.Sql(Insurers);
 
             var model = Assert.IsType<List<HealthInsuranceView>>(Run(new PERSONController(), "Index", ajax: false).Model);
 
@@ -116,7 +117,7 @@ namespace eAUManager.Tests
         [DatabaseFact]
         public void PersonsGridFiltersSortsAndPages()
         {
-            EauDatabase.Sql(Persons);
+            db.Sql(Persons);
 
             JToken page = Json(Run(new PERSONController(), "GetPersons",
                 "skip=1&take=1&requireTotalCount=true&sort=" + Uri.EscapeDataString("[{\"selector\":\"Surname\",\"desc\":false}]")
@@ -131,7 +132,7 @@ namespace eAUManager.Tests
         [DatabaseFact]
         public void PersonDetailsOrAPlaceholder()
         {
-            EauDatabase.Sql(Persons);
+            db.Sql(Persons);
 
             JToken anna = Json(Run(new PERSONController(), "GetDetails", "Id=1"));
             Assert.Equal("Neumann", (string)anna["Surname"]);
@@ -147,19 +148,19 @@ namespace eAUManager.Tests
         [DatabaseFact]
         public void PersonUpdateSavesAfterEveryCheck()
         {
-            EauDatabase.Sql(Insurers + Persons);
+            db.Sql(Insurers + Persons);
 
             JToken result = Json(Run(new PERSONController(), "Update", form: Maier.Replace("Firstname=Bernd", "Firstname=+Bernhard+") + "&SocialSecurityNumber=65170839j003"));
 
             Assert.Equal(0, (int)result["Code"]);
             Assert.Equal(2, (int)result["Id"]);
-            Assert.Equal(new[] { "Bernhard", "65170839J003", "X", "" }, EauDatabase.Sql("SELECT Firstname, SocialSecurityNumber, Gender, coalesce(Nationality, '') FROM tblPERSON WHERE Id = 2;").Single());
+            Assert.Equal(new[] { "Bernhard", "65170839J003", "X", "" }, db.Sql("SELECT Firstname, SocialSecurityNumber, Gender, coalesce(Nationality, '') FROM tblPERSON WHERE Id = 2;").Single());
         }
 
         [DatabaseFact]
         public void PersonUpdateRefusesWithTheCodeOfTheFirstFailedCheckAndSavesNothing()
         {
-            EauDatabase.Sql(Insurers + Persons);
+            db.Sql(Insurers + Persons);
             int Code(string form) => (int)Json(Run(new PERSONController(), "Update", form: form))["Code"];
 
             Assert.Equal(11, Code(Maier.Replace("Id=2", "Id=99")));
@@ -173,13 +174,13 @@ namespace eAUManager.Tests
             // Privately insured ("0") needs no listed insurer and no birthplace.
             Assert.Equal(0, Code(Maier.Replace("HealthInsuranceBN=67450665", "HealthInsuranceBN=0").Replace("&Birthplace=Ulm", "")));
 
-            Assert.Equal(new[] { "Bernd", "0", "" }, EauDatabase.Sql("SELECT Firstname, HealthInsuranceBN, coalesce(Birthplace, '') FROM tblPERSON WHERE Id = 2;").Single());
+            Assert.Equal(new[] { "Bernd", "0", "" }, db.Sql("SELECT Firstname, HealthInsuranceBN, coalesce(Birthplace, '') FROM tblPERSON WHERE Id = 2;").Single());
         }
 
         [DatabaseFact]
         public void PersonDeleteRemovesTheRow()
         {
-            EauDatabase.Sql(Persons);
+            db.Sql(Persons);
 
             Reply reply = Run(new PERSONController(), "Delete", form: "id=2", ajax: false, antiForgery: false);
 
@@ -195,7 +196,7 @@ INSERT INTO tblPERSON_HISTORY_HEALTHINSURANCE (HealthInsuranceBN, DateTo, Person
         [DatabaseFact]
         public void PersonEntryAndCompanyHistoriesByPersonalNumber()
         {
-            EauDatabase.Sql(Persons + Histories);
+            db.Sql(Persons + Histories);
 
             JToken entry = Assert.Single(Json(Run(new PERSONController(), "GetEntrydateHistory", "personId=1")));
             Assert.Equal(new DateTime(2015, 12, 31), (DateTime)entry["Leaving"]);
@@ -210,7 +211,7 @@ INSERT INTO tblPERSON_HISTORY_HEALTHINSURANCE (HealthInsuranceBN, DateTo, Person
         [DatabaseFact]
         public void PersonInsuranceHistoryNamesTheInsurerOrPrivate()
         {
-            EauDatabase.Sql(Insurers + Persons + Histories);
+            db.Sql(Insurers + Persons + Histories);
 
             JToken insurances = Json(Run(new PERSONController(), "GetHealthinsuranceHistory", "personId=1"));
 
@@ -225,14 +226,14 @@ INSERT INTO tblPERSON_HISTORY_HEALTHINSURANCE (HealthInsuranceBN, DateTo, Person
         {
             Assert.Equal("", (string)Run(new HealthInsuranceController(), "Index", ajax: false).ViewBag.LastUpdate);
 
-            EauDatabase.Sql("INSERT INTO tblCONFIGURATION (Key, TimestampValue) VALUES ('HealthInsuranceUpdate', '2024-03-05 06:07:08');");
+            db.Sql("INSERT INTO tblCONFIGURATION (Key, TimestampValue) VALUES ('HealthInsuranceUpdate', '2024-03-05 06:07:08');");
             Assert.Equal("05.03.2024 06:07:08", (string)Run(new HealthInsuranceController(), "Index", ajax: false).ViewBag.LastUpdate);
         }
 
         [DatabaseFact]
         public void HealthInsuranceGridBlanksSuccessorsThatAreNoBetriebsnummer()
         {
-            EauDatabase.Sql(Insurers);
+            db.Sql(Insurers);
 
             JToken page = Json(Run(new HealthInsuranceController(), "Get", "requireTotalCount=true&sort=" + Uri.EscapeDataString("[\"BN\"]")));
 
@@ -260,7 +261,7 @@ INSERT INTO tblEAU_REQUEST_BODY (Created, refREQUEST_HEADER, Absendernummer, Emp
         [DatabaseFact]
         public void RequestGridHasOneRowPerBodyWithItsHeader()
         {
-            EauDatabase.Sql(Requests);
+            db.Sql(Requests);
 
             JToken page = Json(Run(new EAURequestController(), "Get", "requireTotalCount=true"));
 
@@ -276,7 +277,7 @@ INSERT INTO tblEAU_REQUEST_BODY (Created, refREQUEST_HEADER, Absendernummer, Emp
         [DatabaseFact]
         public void ResponseGridNewestFirst()
         {
-            EauDatabase.Sql(@"INSERT INTO tblEAU_RESPONSE (Created, Datum_Erstellung, Dateifolgenummer, MA_Familienname, AU_ab_AG, AU_Kennzeichen) VALUES
+            db.Sql(@"INSERT INTO tblEAU_RESPONSE (Created, Datum_Erstellung, Dateifolgenummer, MA_Familienname, AU_ab_AG, AU_Kennzeichen) VALUES
     ('2024-06-02 10:00', '2024-06-02 09:00', '000031', 'Neumann', '2024-05-30', 4),
     ('2024-06-03 10:00', '2024-06-03 09:00', '000032', 'Maier', '2024-05-31', 1);");
 
@@ -289,7 +290,7 @@ INSERT INTO tblEAU_REQUEST_BODY (Created, refREQUEST_HEADER, Absendernummer, Emp
         [DatabaseFact]
         public void ErrorGridNamesThePersonOfTheLinkedRequest()
         {
-            EauDatabase.Sql(Persons + @"
+            db.Sql(Persons + @"
 INSERT INTO tblSICKLEAVE (PersonalNoAlpha) VALUES ('P1');
 INSERT INTO ltblSICKLEAVE_REQUEST (Begin, Created, refSickleave, PersonalNoAlpha) VALUES ('2024-05-30', '2024-06-01 10:00', 1, 'P1');
 INSERT INTO tblERRORLOG (Description, ErrorDate) VALUES ('DXAU292 Geburtsort fehlt', '2024-06-01 10:00'), ('Datei nicht lesbar', '2024-06-02 10:00');
@@ -309,7 +310,7 @@ INSERT INTO ltblSICKLEAVE_REQUEST (PersonalNo, Begin, Created, refSickleave, Per
         [DatabaseFact]
         public void SickLeaveRequestGridShowsRequestAndLastResponseNumbers()
         {
-            EauDatabase.Sql(Requests + SickLeave + @"
+            db.Sql(Requests + SickLeave + @"
 INSERT INTO ltblSICKLEAVE_REQUEST (Begin, Created, refSickleave, PersonalNoAlpha, refEAURequest) VALUES ('2024-05-31', '2024-06-01 10:00', 1, 'P1', 2);
 INSERT INTO tblEAU_RESPONSE (Created, Datum_Erstellung, Dateifolgenummer, AU_ab_AG, refSickleave_Request) VALUES ('2024-06-02 10:00', '2024-06-02 09:00', '000031', '2024-05-31', 2);");
 
@@ -322,7 +323,7 @@ INSERT INTO tblEAU_RESPONSE (Created, Datum_Erstellung, Dateifolgenummer, AU_ab_
         [DatabaseFact]
         public void SickLeaveRequestFormsShowTheRow()
         {
-            EauDatabase.Sql(SickLeave);
+            db.Sql(SickLeave);
 
             foreach (string action in new[] { "Details", "Edit", "Delete" })
             {
@@ -336,16 +337,16 @@ INSERT INTO tblEAU_RESPONSE (Created, Datum_Erstellung, Dateifolgenummer, AU_ab_
         [DatabaseFact]
         public void SickLeaveRequestCreateEditDelete()
         {
-            EauDatabase.Sql(SickLeave);
+            db.Sql(SickLeave);
             const string fields = "PersonalNo=4711&PersonalNoAlpha=P4711&Begin=2024-06-10&Created=2024-06-11T08:30:00&refSickleave=1&refEAURequest=&refStorno=";
 
             Reply created = Run(new SickleaveRequestController(), "Create", form: fields, ajax: false, antiForgery: false);
             Assert.Equal("/SickleaveRequest", created.Redirect);
-            Assert.Equal(new[] { "2", "4711", "2024-06-10 00:00:00", "1" }, EauDatabase.Sql("SELECT Id, PersonalNo, Begin, refSickleave FROM ltblSICKLEAVE_REQUEST WHERE PersonalNoAlpha = 'P4711';").Single());
+            Assert.Equal(new[] { "2", "4711", "2024-06-10 00:00:00", "1" }, db.Sql("SELECT Id, PersonalNo, Begin, refSickleave FROM ltblSICKLEAVE_REQUEST WHERE PersonalNoAlpha = 'P4711';").Single());
 
             Reply edited = Run(new SickleaveRequestController(), "Edit", form: "Id=2&" + fields.Replace("Begin=2024-06-10", "Begin=2024-06-12"), ajax: false, id: 2, antiForgery: false);
             Assert.Equal("/SickleaveRequest", edited.Redirect);
-            Assert.Equal(new[] { "2024-06-12 00:00:00", "P4711", "1" }, EauDatabase.Sql("SELECT Begin, PersonalNoAlpha, refSickleave FROM ltblSICKLEAVE_REQUEST WHERE Id = 2;").Single());
+            Assert.Equal(new[] { "2024-06-12 00:00:00", "P4711", "1" }, db.Sql("SELECT Begin, PersonalNoAlpha, refSickleave FROM ltblSICKLEAVE_REQUEST WHERE Id = 2;").Single());
 
             Reply deleted = Run(new SickleaveRequestController(), "Delete", form: "x=1", ajax: false, id: 2, antiForgery: false);
             Assert.Equal("/SickleaveRequest", deleted.Redirect);
@@ -389,13 +390,13 @@ INSERT INTO tblEAU_RESPONSE (Created, Datum_Erstellung, Dateifolgenummer, AU_ab_
 
             Assert.Equal(0, (int)result["Code"]);
             Assert.Equal(new[] { "15451439", "15451439", "Muster GmbH", "", "it@example.de", "" },
-                EauDatabase.Sql("SELECT Betriebsnummer, BetriebsnrAbrechnung, BetriebName1, BetriebName2, TechnEMail, FachName FROM tblSETTINGS;").Single());
+                db.Sql("SELECT Betriebsnummer, BetriebsnrAbrechnung, BetriebName1, BetriebName2, TechnEMail, FachName FROM tblSETTINGS;").Single());
         }
 
         [DatabaseFact]
         public void SettingsRefuseWithTheCodeOfTheFirstFailedCheck()
         {
-            EauDatabase.Sql(Insurers);
+            db.Sql(Insurers);
             Json(Run(new SETTINGSController(), "Get"));
             int Code(string form) => (int)Json(Run(new SETTINGSController(), "Set", form: form))["Code"];
 
@@ -415,7 +416,7 @@ INSERT INTO tblEAU_RESPONSE (Created, Datum_Erstellung, Dateifolgenummer, AU_ab_
         [DatabaseFact]
         public void FileSequenceNumbersListedShownAndSet()
         {
-            EauDatabase.Sql("INSERT INTO tblFILESEQUENCENUMBER (FilesequenceNumber, Acceptancepoint) VALUES (7, '15451439'), (3, '15027365');");
+            db.Sql("INSERT INTO tblFILESEQUENCENUMBER (FilesequenceNumber, Acceptancepoint) VALUES (7, '15451439'), (3, '15027365');");
 
             Assert.Equal(new[] { "15451439", "15027365" }, Json(Run(new FileSequenceController(), "GetFileSequence")).Select(f => (string)f["Acceptancepoint"]));
             Assert.Equal(7, (int)Json(Run(new FileSequenceController(), "GetDetails", "Id=1"))["FilesequenceNumber"]);
@@ -423,7 +424,7 @@ INSERT INTO tblEAU_RESPONSE (Created, Datum_Erstellung, Dateifolgenummer, AU_ab_
 
             JToken set = Json(Run(new FileSequenceController(), "Update", form: "Id=2&FilesequenceNumber=42&Acceptancepoint=ignored"));
             Assert.Equal(new[] { 0, 2 }, new[] { (int)set["Code"], (int)set["Id"] });
-            Assert.Equal(new[] { "42", "15027365" }, EauDatabase.Sql("SELECT FilesequenceNumber, Acceptancepoint FROM tblFILESEQUENCENUMBER WHERE Id = 2;").Single());
+            Assert.Equal(new[] { "42", "15027365" }, db.Sql("SELECT FilesequenceNumber, Acceptancepoint FROM tblFILESEQUENCENUMBER WHERE Id = 2;").Single());
 
             JToken missing = Json(Run(new FileSequenceController(), "Update", form: "Id=9&FilesequenceNumber=1"));
             Assert.Equal(CodeNotFound, (int)missing["Code"]);

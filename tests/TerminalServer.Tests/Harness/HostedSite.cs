@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
+using TimeCard.Tests.Shared;
 
 namespace TerminalServer.Tests.Harness
 {
@@ -14,7 +15,7 @@ namespace TerminalServer.Tests.Harness
     /// </summary>
     public sealed class HostedSite : IDisposable
     {
-        private static readonly string Xsp4 = Path.Combine(TimecardDatabase.Repo, "stubs", "Xsp4", "bin", "Debug", "net48");
+        private static readonly string Xsp4 = Path.Combine(TimeCardSqlServer.Repo, "stubs", "Xsp4", "bin", "Debug", "net48");
         private readonly Process server;
 
         /// <summary>Why the site can't be started here, or null.</summary>
@@ -30,9 +31,9 @@ namespace TerminalServer.Tests.Harness
         {
             if (Unavailable != null)
                 return;
-            int port = TimecardDatabase.FreePort();
+            int port = TimeCardSqlServer.FreePort();
             // Without --nonstop the server runs until its standard input ends: when this process ends too.
-            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(Xsp4, "Xsp4.exe")}\" --root \"{Path.Combine(TimecardDatabase.Repo, "src", "TerminalServer")}\" --port {port} --address 127.0.0.1")
+            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(Xsp4, "Xsp4.exe")}\" --root \"{Path.Combine(TimeCardSqlServer.Repo, "src", "TerminalServer")}\" --port {port} --address 127.0.0.1")
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,

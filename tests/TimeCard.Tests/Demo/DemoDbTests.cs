@@ -5,6 +5,7 @@ using Brabenia.TimeCard.Core;
 using Brabenia.TimeCard.DbMgr;
 using Brabenia.TimeCard.Import;
 using Brabenia.TimeCard.TcDbMgr;
+using TimeCard.Tests.Shared;
 using Xunit;
 
 namespace Brabenia.TimeCard.Tests.Demo
@@ -34,8 +35,8 @@ namespace Brabenia.TimeCard.Tests.Demo
                 RegistryUtils.WriteString(Settings.AppDirectory.ToString(), oldAppDirectory);
         }
 
-        private static Dictionary<string, string> Labelled(string sql) =>
-            DemoDatabase.Sql(sql).ToDictionary(r => r[0], r => string.Join("|", r.Skip(1)));
+        private Dictionary<string, string> Labelled(string sql) =>
+            db.Sql(sql).ToDictionary(r => r[0], r => string.Join("|", r.Skip(1)));
 
         [DemoDatabaseFact]
         public void SetupDemoFillsHolidaysDepartmentsPersonsAndProjects()
@@ -102,13 +103,13 @@ SELECT 'bookings', count(*) FROM tblBOOKING;");
         }
     }
 
-    /// <summary>A fact that needs the demo database; skipped only when PostgreSQL can't be reached.</summary>
+    /// <summary>A fact that needs the demo database; skipped only when PostgreSQL's server programs are missing.</summary>
     public sealed class DemoDatabaseFactAttribute : FactAttribute
     {
         public DemoDatabaseFactAttribute()
         {
-            if (DemoDatabase.Unavailable != null)
-                Skip = DemoDatabase.Unavailable;
+            if (TimeCardSqlServer.Unavailable != null)
+                Skip = TimeCardSqlServer.Unavailable;
         }
     }
 }

@@ -14,11 +14,18 @@ namespace Brabenia.TimeCard.Tests.Models
     /// The rules that the jobs rest on, in the PostgreSQL databases that stand for the SQL Server ones
     /// (stubs/SqlServer/databases): each test builds its own rows in a transaction that is rolled back.
     /// </summary>
-    public class DatabaseRuleTests
+    public class DatabaseRuleTests : IClassFixture<Pg>
     {
+        readonly Pg pg;
+
+        public DatabaseRuleTests(Pg pg)
+        {
+            this.pg = pg;
+        }
+
         /// <summary>The rows of a script as label -> the rest of the row.</summary>
-        static Dictionary<string, string> Labelled(string db, string script) =>
-            Pg.Query(db, script).Where(r => r.Length > 1).ToDictionary(r => r[0], r => string.Join("|", r.Skip(1)));
+        Dictionary<string, string> Labelled(string db, string script) =>
+            pg.Query(db, script).Where(r => r.Length > 1).ToDictionary(r => r[0], r => string.Join("|", r.Skip(1)));
 
         const string Person = @"
 INSERT INTO tblREGION (Name, LCID, eDateFormat, AmPm, eStartOfWeek, Active) VALUES ('Test', 1031, 1, false, 2, true) RETURNING Id AS region \gset
@@ -71,7 +78,7 @@ SELECT 'deleted person', * FROM uspGetUserLoginState(username => 'erika.test', p
         public void DailyBalanceCountsPairsHolidaysAndFlagsMissingTime()
         {
             // 2024-04-29 is a Monday; 2024-05-01 (Wednesday) a holiday; 2024-05-04 a Saturday.
-            var rows = Pg.Query("timecard", Person + @"
+            var rows = pg.Query("timecard", Person + @"
 INSERT INTO tblEMPLOYEE (refPerson, RecordingBegin, DateOfEntry, UseEmployeeLicense, UseEAULicense, UseWageLicence, UseESCalendarLicense, UseESARLicense)
 VALUES (:person, '2024-04-29', '2024-04-01', false, false, false, false, false);
 INSERT INTO tblWORKING_PROFILE (Token, Name, eTargetType, ExcludeMin, FirstDayOfWeek, BeginAddHours, CrossOver, Active, Deleted, AllowedCorrApp, DisableStopTime)
@@ -151,11 +158,17 @@ SELECT 'terminal data', count(*), min(accesskey) FROM fctGetAccessDataForTermina
             Assert.Equal("0", r["person expired"]);
             Assert.Equal("0", r["access closed"]);
             // withBooking stores each attempt with its reason: 0 ok, 1 time, 2 key, 3 unknown; the last call did not book.
-            Assert.Equal("0,1,1,1,2,3,2|" + "P,P,P,P,P,-1,P", r["reasons"].Replace(PersonId(r["reasons"]), "P"));
+            Assert.Equal("0,1,1,1,2,3,2|" + "P,P,P,P,P,-1,P", PersonAsP(r["reasons"]));
             Assert.Equal("4|T4711", r["terminal data"]);   // both windows for both keys: the terminal gets each key's state
         }
 
-        static string PersonId(string reasons) => reasons.Split('|')[1].Split(',')[0];
+        /// <summary>The persons of the reasons row with the first one's id as P (the id differs from run to run).</summary>
+        static string PersonAsP(string reasons)
+        {
+            string[] parts = reasons.Split('|');
+            string[] persons = parts[1].Split(',');
+            return parts[0] + "|" + string.Join(",", persons.Select(p => p == persons[0] ? "P" : p));
+        }
 
         [PostgresFact]
         public void LicencesGrantOnlyWhileSignedValidAndTokened()
@@ -208,12 +221,12 @@ SELECT 'messages', count(*) FROM tblAPPLICATIONMESSAGE WHERE Subject = 'Lizenzen
             Check("eau_timecard", new eAU_TIMECARDEntities(ConnectionStringFactory.CreateEAUConnection("127.0.0.1", "unused", true, null, "sa", "eAU_TIMECARD")));
         }
 
-        static void Check(string db, System.Data.Entity.DbContext ctx)
+        void Check(string db, System.Data.Entity.DbContext ctx)
         {
             using (ctx)
             {
                 var ws = ((IObjectContextAdapter)ctx).ObjectContext.MetadataWorkspace;
-                var functions = Pg.Query(db, "SELECT p.proname, coalesce((SELECT string_agg(a.n, ',' ORDER BY a.o) FROM unnest(p.proargnames, p.proargmodes) WITH ORDINALITY a(n, m, o) WHERE coalesce(a.m, 'i') IN ('i', 'b', 'o')), '') FROM pg_proc p JOIN pg_namespace s ON s.oid = p.pronamespace WHERE s.nspname = 'dbo';")
+                var functions = pg.Query(db, "SELECT p.proname, coalesce((SELECT string_agg(a.n, ',' ORDER BY a.o) FROM unnest(p.proargnames, p.proargmodes) WITH ORDINALITY a(n, m, o) WHERE coalesce(a.m, 'i') IN ('i', 'b', 'o')), '') FROM pg_proc p JOIN pg_namespace s ON s.oid = p.pronamespace WHERE s.nspname = 'dbo';")
                                      .ToDictionary(r => r[0], r => r[1]);
                 foreach (EdmFunction f in ws.GetItems<EdmFunction>(DataSpace.SSpace).Where(f => f.Schema == "dbo"))
                 {
@@ -221,7 +234,7 @@ SELECT 'messages', count(*) FROM tblAPPLICATIONMESSAGE WHERE Subject = 'Lizenzen
                     if (f.IsComposableAttribute && f.Parameters.Count > 0 && functions[f.Name.ToLowerInvariant()] == "") continue;
                     Assert.Equal(string.Join(",", f.Parameters.Select(p => p.Name.ToLowerInvariant())), functions[f.Name.ToLowerInvariant()]);
                 }
-                var columns = Pg.Query(db, "SELECT table_name, string_agg(column_name, ',') FROM information_schema.columns WHERE table_schema = 'dbo' GROUP BY table_name;")
+                var columns = pg.Query(db, "SELECT table_name, string_agg(column_name, ',') FROM information_schema.columns WHERE table_schema = 'dbo' GROUP BY table_name;")
                                    .ToDictionary(r => r[0], r => new HashSet<string>(r[1].Split(',')));
                 int relations = 0;
                 foreach (EntitySet set in ws.GetEntityContainer(ws.GetItems<EntityContainer>(DataSpace.SSpace).Single().Name, DataSpace.SSpace).BaseEntitySets.OfType<EntitySet>())
