@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -165,10 +166,29 @@ namespace Brabenia.TimeCard.Agent.Tests
                     site.Stop();
             }
 
-            // The service part (MSSQL$SQLTIMECARD through ServiceController) cannot run under
-            // Mono; its failure is logged and the sites are started again all the same.
-            AgentFixture.RunTask("SQL Server Bereinigung");
+            // The SQL Server's service, as the SQL Server setup installs it, running; sc.exe (the
+            // stand-in of stubs/InstallerHosts) behind one that writes down its calls.
+            string hosts = Path.Combine(fixture.DataDir, "hosts");
+            Directory.CreateDirectory(Path.Combine(hosts, "services"));
+            File.WriteAllText(Path.Combine(hosts, "services", "MSSQL$SQLTIMECARD"), "RUNNING\n");
+            string standIn = Path.Combine(global::TimeCard.Tests.Shared.TimeCardSqlServer.Repo, "stubs", "InstallerHosts", "sc.exe");
+            File.WriteAllText(Path.Combine(hosts, "sc.exe"), "#!/bin/sh\necho \"$1 $2\" >> \"$INSTALLER_HOSTS_STATE/calls\"\nexec sh " + standIn + " \"$@\"\n");
+            Process.Start("chmod", "+x " + Path.Combine(hosts, "sc.exe")).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", hosts + ":" + path);
+            Environment.SetEnvironmentVariable("INSTALLER_HOSTS_STATE", hosts);
+            try
+            {
+                AgentFixture.RunTask("SQL Server Bereinigung");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
 
+            string[] calls = File.ReadAllLines(Path.Combine(hosts, "calls")).Distinct().ToArray();
+            Assert.Equal(new[] { "stop MSSQL$SQLTIMECARD", "query MSSQL$SQLTIMECARD", "start MSSQL$SQLTIMECARD" }, calls);
+            Assert.Equal("RUNNING", File.ReadAllText(Path.Combine(hosts, "services", "MSSQL$SQLTIMECARD")).Trim());
             using (var manager = new ServerManager())
             {
                 Assert.Equal(ObjectState.Started, manager.Sites["WebTerminal"].State);
