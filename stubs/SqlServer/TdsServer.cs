@@ -11,7 +11,8 @@ namespace SqlServerStandIn
     {
         readonly ServerOptions _options;
         TcpListener _listener;
-        int _nextSpid = 51;
+        // process-wide, so that the spids of two servers of one process (tests) never meet in PostgreSQL's sessions
+        static int _nextSpid = 51;
 
         public TdsServer(ServerOptions options)
         {

@@ -46,14 +46,31 @@ namespace Installer.Tests
         }
 
         [DatabaseFact]
-        public void Install_UpdatesBothDatabasesAndStoresTheirVersions_EndsWith0()
+        public void Install_OnAServerWithoutTheDatabases_CreatesThem_EndsWith0()
         {
             string path = Reset();
-            // The databases as create.sh leaves them: no version stored yet.
+            sql.Query("postgres", "DROP DATABASE IF EXISTS timecard WITH (FORCE)");
+            sql.Query("postgres", "DROP DATABASE IF EXISTS eau_timecard WITH (FORCE)");
+
+            int code = SilentInstallerTests.Run(out string output, "install", "-path", path, "-ignore-2-month-error");
+
+            Assert.True(code == 0, output);
+            // TIMECARD from the stand-in's layout and the set-up's create script, then brought up to date.
+            Assert.Equal(TcCore.utils.Versioning.Version, sql.Scalar("timecard", "SELECT stringvalue FROM tblsettings WHERE key = @key", ("key", "timecard.database.version")));
+            Assert.NotNull(sql.Scalar("postgres", "SELECT 1 FROM pg_roles WHERE rolname = 'brabeniaapp'"));
+            Assert.Equal(eAU_Manager.core.Versioning.Version, InstallerMachine.ReadSetting("Version_eAU"));
+        }
+
+        [DatabaseFact]
+        public void InstallWithoutOverride_UpdatesBothDatabasesAndStoresTheirVersions_EndsWith0()
+        {
+            // The databases of an earlier installation, with no version stored yet.
+            Assert.Equal(0, SilentInstallerTests.Run(out _, "install", "-path", Reset(), "-ignore-2-month-error"));
+            string path = Reset();
             sql.Query("timecard", "DELETE FROM tblsettings WHERE key = @key", ("key", "timecard.database.version"));
             sql.Query("eau_timecard", "DELETE FROM tblconfiguration WHERE key = @key", ("key", "eau.database.version"));
 
-            int code = SilentInstallerTests.Run(out string output, "install", "-path", path, "-ignore-2-month-error");
+            int code = SilentInstallerTests.Run(out string output, "install", "-path", path, "-ignore-2-month-error", "-no-db-override");
 
             Assert.True(code == 0, output);
             Assert.Equal(TcCore.utils.Versioning.Version, sql.Scalar("timecard", "SELECT stringvalue FROM tblsettings WHERE key = @key", ("key", "timecard.database.version")));
@@ -73,10 +90,10 @@ namespace Installer.Tests
 
             int code = SilentInstallerTests.Run(out string output, "uninstall", "-remove-db");
 
-            // The drops reach the server, which refuses them (the stand-in takes no ALTER DATABASE ...
-            // SET SINGLE_USER and no DROP DATABASE): the installer only logs that, the databases stay.
+            // The drops reach the server: both databases are gone afterwards.
             Assert.True(code == 0, output);
             Assert.Contains("Die Datenbanken werden gelöscht", output);
+            Assert.Null(sql.Scalar("postgres", "SELECT 1 FROM pg_database WHERE datname IN ('timecard', 'eau_timecard')"));
             Assert.False(Directory.Exists(path));
             Assert.Null(Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Northwind Systems\timeCard"));
         }

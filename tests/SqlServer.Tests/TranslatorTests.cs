@@ -108,7 +108,8 @@ namespace SqlServerStandIn.Tests
             var logins = new Translator(new Host()).Translate(Lexer.Tokenize("SELECT NAME FROM [master].[sys].[syslogins] WHERE NAME = @p0"));
             Assert.True(logins.NeedsHelpers);
             Assert.StartsWith("SELECT name AS \"NAME\" FROM (SELECT CAST(r.rolname AS text) COLLATE pg_temp.tsql_ci AS name", logins.Sql);
-            Assert.EndsWith("FROM pg_roles r WHERE r.rolcanlogin AND r.rolname !~ '^pg_') AS syslogins WHERE name = @v_p0", logins.Sql);
+            Assert.EndsWith("FROM pg_roles r WHERE r.rolcanlogin AND r.rolname !~ '^pg_' AND NOT coalesce(shobj_description(r.oid, 'pg_authid'), '') " +
+                            "LIKE 'SQL Server application role of database %') AS syslogins WHERE name = @v_p0", logins.Sql);
             // a database's own principals: those of the catalog named
             Assert.Contains("JOIN pg_database d ON d.datname = 'timecard'", Tr("SELECT NAME FROM [TIMECARD].[sys].[sysusers] WHERE NAME = @p0"));
             Assert.Contains("JOIN pg_database d ON d.datname = 'testdb'", Tr("SELECT name FROM sys.database_principals WHERE name = @loginname"));

@@ -1,5 +1,6 @@
 // Stand-in for SQL Server (stubs/SqlServer): BACKUP DATABASE, RESTORE FILELISTONLY / DATABASE and
-// ALTER DATABASE ... SET OFFLINE / ONLINE, as the product's backup and restore send them.
+// ALTER DATABASE ... SET OFFLINE / ONLINE / SINGLE_USER / MULTI_USER, as the product's backup, restore and
+// database removal send them.
 // - BACKUP DATABASE x TO DISK = 'file' WITH FORMAT (or INIT) writes pg_dump's custom archive of the
 //   catalog's PostgreSQL database to the file, as the session's login. The file name is a path of this
 //   machine: backslashes are slashes, a drive letter ("C:") stands for the drive root setting
@@ -14,6 +15,10 @@
 //   (PostgreSQL keeps a database in its own data directory).
 // - ALTER DATABASE x SET OFFLINE [WITH ROLLBACK IMMEDIATE] makes the database refuse connections and, with
 //   ROLLBACK IMMEDIATE, ends the other connections to it; SET ONLINE lets connections in again.
+// - ALTER DATABASE x SET SINGLE_USER [WITH ROLLBACK IMMEDIATE] lets one connection at a time in (PostgreSQL's
+//   connection limit 1, which the database's owner is held to) and, with ROLLBACK IMMEDIATE, ends the other
+//   connections to it and waits until they are gone; without it, other connections make it fail (5070)
+//   where SQL Server would wait for them. SET MULTI_USER lifts the limit.
 // Errors come as SQL Server reports them: the cause, then "... is terminating abnormally." (3013) or
 // "ALTER DATABASE statement failed." (5069).
 using System;
@@ -124,7 +129,7 @@ namespace SqlServerStandIn.Engine
             psi.EnvironmentVariables["PGPORT"] = _options.PgPort.ToString(CultureInfo.InvariantCulture);
             psi.EnvironmentVariables["PGUSER"] = _pgRole;
             psi.EnvironmentVariables["PGPASSWORD"] = _password ?? "";
-            psi.EnvironmentVariables["PGAPPNAME"] = "sqlserver-standin " + Spid;
+            psi.EnvironmentVariables["PGAPPNAME"] = SystemViews.ApplicationName(Spid) + " " + tool;
             if (database != null) psi.EnvironmentVariables["PGDATABASE"] = database;
             else psi.EnvironmentVariables.Remove("PGDATABASE");
             if (_options.Log) Console.Error.WriteLine($"[{Spid}] {tool} {psi.Arguments}");
@@ -348,11 +353,12 @@ namespace SqlServerStandIn.Engine
 
         void RunAlterDatabase(List<Token> t, TdsResponse resp)
         {
-            // ALTER DATABASE name SET OFFLINE [WITH ROLLBACK IMMEDIATE | WITH NO_WAIT] / SET ONLINE
+            // ALTER DATABASE name SET OFFLINE | SINGLE_USER [WITH ROLLBACK IMMEDIATE | WITH NO_WAIT] / SET ONLINE | MULTI_USER
             int k = 2;
             string catalog = NameOrValue(t, ref k);
             string state = k + 1 < t.Count && t[k].IsWord("SET") ? t[k + 1].Upper : "";
-            if (state != "OFFLINE" && state != "ONLINE") throw SqlServerError.NotSupported("ALTER DATABASE other than SET OFFLINE / SET ONLINE");
+            if (state != "OFFLINE" && state != "ONLINE" && state != "SINGLE_USER" && state != "MULTI_USER")
+                throw SqlServerError.NotSupported("ALTER DATABASE other than SET OFFLINE / ONLINE / SINGLE_USER / MULTI_USER");
             k += 2;
             bool rollbackImmediate = false;
             if (k < t.Count)
@@ -379,14 +385,24 @@ namespace SqlServerStandIn.Engine
                 {
                     Exec("ALTER DATABASE " + ident + " ALLOW_CONNECTIONS true");
                 }
+                else if (state == "MULTI_USER")
+                {
+                    Exec("ALTER DATABASE " + ident + " CONNECTION LIMIT -1");
+                }
+                else if (state == "SINGLE_USER")
+                {
+                    if (!rollbackImmediate && Convert.ToInt64(Scalar("SELECT count(*) FROM pg_stat_activity WHERE datname = @d AND pid <> pg_backend_pid()", database)) > 0)
+                        throw Failed(new SqlServerError(5070, 16, $"Database state cannot be changed while other users are using the database '{catalog}'"));
+                    Exec("ALTER DATABASE " + ident + " CONNECTION LIMIT 1");
+                    if (rollbackImmediate) EndSessions("datname = @d", database);
+                }
                 else
                 {
                     if (string.Equals(catalog, Database, StringComparison.OrdinalIgnoreCase) ||
                         (!rollbackImmediate && Convert.ToInt64(Scalar("SELECT count(*) FROM pg_stat_activity WHERE datname = @d AND pid <> pg_backend_pid()", database)) > 0))
                         throw Failed(new SqlServerError(5061, 16, $"ALTER DATABASE failed because a lock could not be placed on database '{catalog}'. Try again later."));
                     Exec("ALTER DATABASE " + ident + " ALLOW_CONNECTIONS false");
-                    if (rollbackImmediate)
-                        Scalar("SELECT count(pg_terminate_backend(pid)) FROM pg_stat_activity WHERE datname = @d AND pid <> pg_backend_pid()", database);
+                    if (rollbackImmediate) EndSessions("datname = @d", database);
                 }
             }
             catch (PostgresException e)

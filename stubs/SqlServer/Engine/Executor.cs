@@ -215,6 +215,15 @@ namespace SqlServerStandIn.Engine
                 case "ALTER" when t.Count > 1 && t[1].IsWord("DATABASE"):
                     RunAlterDatabase(t, resp);
                     return Flow.Next;
+                case "CREATE" when t.Count > 1 && t[1].IsWord("DATABASE"):
+                    RunCreateDatabase(t, resp);
+                    return Flow.Next;
+                case "DROP" when t.Count > 1 && t[1].IsWord("DATABASE"):
+                    RunDropDatabase(t, resp);
+                    return Flow.Next;
+                case "KILL":
+                    RunKill(t, resp);
+                    return Flow.Next;
                 case "CREATE":
                 case "ALTER":
                 case "DROP":
@@ -702,6 +711,7 @@ namespace SqlServerStandIn.Engine
             }
             var rewritten = new List<Token> { t[0] };
             var targets = new List<Variable>();
+            var expressions = new List<Token>();
             int first = 1;
             while (first < end && !(t[first].Kind == TokKind.Var && first + 1 < end && (t[first + 1].IsOp("=") || t[first + 1].IsOp("+="))))
                 rewritten.Add(t[first++]);
@@ -712,8 +722,14 @@ namespace SqlServerStandIn.Engine
                 targets.Add(GetVariable(t[s].Text));
                 if (rewritten.Count > 1 && targets.Count > 1) rewritten.Add(new Token(TokKind.Op, ",", 0));
                 for (int k = s + 2; k < e; k++) rewritten.Add(t[k]);
+                expressions.AddRange(t.GetRange(s + 2, e - s - 2));
             }
             for (int k = end; k < t.Count; k++) rewritten.Add(t[k]);
+            if (expressions.Any(x => x.Kind == TokKind.Var && targets.Any(v => string.Equals(v.Name, x.Text, StringComparison.OrdinalIgnoreCase))))
+            {
+                RunSelectFold(rewritten, targets, resp);
+                return;
+            }
             var tr = new Translator(this).Translate(rewritten);
             if (tr.NeedsHelpers) EnsureHelpers();
             var r = RunPg(tr.Sql);
@@ -725,6 +741,40 @@ namespace SqlServerStandIn.Engine
             }
             LastRowCount = rows.Count;
             resp.Done(NoCount ? DoneStatus.Final : DoneStatus.Count, CurCmd.Select, rows.Count);
+        }
+
+        /// <summary>
+        /// SELECT @v = f(@v, row) FROM ...: T-SQL assigns row by row, each row's expressions seeing what the rows before
+        /// left in the variables (SELECT @list = COALESCE(@list, '') + name + ';' FROM ...). PostgreSQL folds the rows in
+        /// a recursive query, in which the variables are the columns v0, v1 ... of the row before.
+        /// </summary>
+        void RunSelectFold(List<Token> rewritten, List<Variable> targets, TdsResponse resp)
+        {
+            var types = targets.Select(v => PgType(v.Type)).ToList();
+            var start = targets.Select((v, k) => "CAST(" + BindValue(v.Value, v.Type) + " AS " + types[k] + ")").ToList();
+            for (int k = 0; k < targets.Count; k++) _bound[targets[k].Name] = "tsql_fold.v" + k;
+            var tr = new Translator(this).Translate(rewritten);
+            if (tr.NeedsHelpers) EnsureHelpers();
+            string vs = string.Join(", ", targets.Select((v, k) => "v" + k));
+            string sql =
+                "WITH RECURSIVE tsql_fold(tsql_n, " + vs + ") AS (SELECT 0, " + string.Join(", ", start) +
+                " UNION ALL SELECT tsql_fold.tsql_n + 1, " + string.Join(", ", targets.Select((v, k) => "CAST(tsql_row.c" + k + " AS " + types[k] + ")")) +
+                " FROM tsql_fold CROSS JOIN LATERAL (SELECT * FROM (" + tr.Sql + ") AS tsql_q OFFSET tsql_fold.tsql_n LIMIT 1) AS tsql_row(" +
+                string.Join(", ", targets.Select((v, k) => "c" + k)) + ")) " +
+                "SELECT tsql_n, " + vs + " FROM tsql_fold ORDER BY tsql_n DESC LIMIT 1";
+            var last = RunPg(sql).Sets[0].Rows[0];
+            for (int k = 0; k < targets.Count; k++) targets[k].Value = Coerce(last[k + 1], targets[k].Type);
+            LastRowCount = System.Convert.ToInt64(last[0]);
+            resp.Done(NoCount ? DoneStatus.Final : DoneStatus.Count, CurCmd.Select, LastRowCount);
+        }
+
+        /// <summary>The PostgreSQL type of a variable's T-SQL type.</summary>
+        static string PgType(TdsType type)
+        {
+            string name = type.SqlName;
+            int paren = name.IndexOf('(');
+            if (paren < 0) return Translator.MapTypeName(name, null, true);
+            return Translator.MapTypeName(name.Substring(0, paren), name.Substring(paren + 1, name.Length - paren - 2).Split(','), true);
         }
 
         // ================================================================ SET
@@ -872,9 +922,11 @@ namespace SqlServerStandIn.Engine
             if (what == "DATABASE" || what == "CERTIFICATE" || what == "ASSEMBLY" || what == "ENDPOINT" || what == "SERVER")
                 throw SqlServerError.NotSupported(verb + " " + what);
             string sql;
-            if ((verb == "ALTER" && (what == "LOGIN" || what == "APPLICATION")) || (verb == "CREATE" && what == "LOGIN"))
+            int on = t.FindIndex(x => x.IsWord("ON"));
+            if ((verb == "ALTER" || verb == "CREATE") && (what == "LOGIN" || what == "APPLICATION"))
             {
-                // ALTER LOGIN x WITH PASSWORD = 'p' [OLD_PASSWORD = 'o'] [UNLOCK]; ALTER APPLICATION ROLE x WITH PASSWORD = 'p'; CREATE LOGIN x WITH PASSWORD = 'p'
+                // ALTER LOGIN x WITH PASSWORD = 'p' [OLD_PASSWORD = 'o'] [UNLOCK]; ALTER APPLICATION ROLE x WITH PASSWORD = 'p';
+                // CREATE LOGIN x WITH PASSWORD = 'p'; CREATE APPLICATION ROLE x WITH PASSWORD = 'p' [, DEFAULT_SCHEMA = s]
                 int k = what == "APPLICATION" ? 3 : 2;
                 if (k >= t.Count || !t[k].IsName) throw SqlServerError.Syntax(what);
                 string role = Translator.Ident(t[k].Text);
@@ -882,9 +934,38 @@ namespace SqlServerStandIn.Engine
                 if (pw < 0 || pw + 2 >= t.Count || !t[pw + 1].IsOp("=") || t[pw + 2].Kind != TokKind.Str)
                     throw SqlServerError.NotSupported(verb + " " + what + " without WITH PASSWORD = '...'");
                 sql = (verb == "CREATE" ? "CREATE ROLE " + role + " LOGIN" : "ALTER ROLE " + role) + " PASSWORD " + Translator.Literal(t[pw + 2].Text);
+                if (verb == "CREATE" && what == "APPLICATION")
+                {
+                    // an application role is a login role of PostgreSQL (sp_setapprole logs in as it), marked as the role of this database
+                    string database = PgDatabaseName(Database);
+                    sql += "; COMMENT ON ROLE " + role + " IS " + Translator.Literal(SystemViews.ApplicationRoleComment + database) +
+                           "; GRANT CONNECT ON DATABASE " + Translator.Ident(database) + " TO " + role;
+                }
+                if (verb == "CREATE")
+                {
+                    try
+                    {
+                        RunPg(sql);
+                    }
+                    catch (PostgresException e) when (e.SqlState == "42710")
+                    {
+                        throw what == "LOGIN"
+                            ? new SqlServerError(15025, 16, $"The server principal '{t[k].Text}' already exists.")
+                            : new SqlServerError(15023, 16, $"User, group, or role '{t[k].Text}' already exists in the current database.");
+                    }
+                    resp.Done(DoneStatus.Final, CurCmd.None, 0);
+                    return;
+                }
             }
-            else if (verb == "DROP" && what == "LOGIN" && t.Count >= 3)
-                sql = "DROP ROLE " + Translator.Ident(t[2].Text);
+            else if (verb == "DROP" && what == "LOGIN" && t.Count == 3)
+            {
+                DropLogin(t[2].Text);
+                Catalog.Clear();
+                resp.Done(DoneStatus.Final, CurCmd.None, 0);
+                return;
+            }
+            else if (verb == "GRANT" && on > 1 && on + 4 < t.Count && t[on + 1].IsWord("SCHEMA") && t[on + 2].IsOp("::"))
+                sql = SchemaGrant(t, on);
             else if (verb == "ALTER" && what == "ROLE" && t.Count == 6 && t[4].IsWord("MEMBER") && (t[3].IsWord("ADD") || t[3].IsWord("DROP")))
                 sql = (t[3].IsWord("ADD") ? "GRANT " : "REVOKE ") + Translator.Ident(t[2].Text) + (t[3].IsWord("ADD") ? " TO " : " FROM ") + Translator.Ident(t[5].Text);
             else if ((verb == "GRANT" || verb == "REVOKE") && what == "CONNECT" && t.Count == 4 && (t[2].IsWord("TO") || t[2].IsWord("FROM")))
@@ -903,6 +984,100 @@ namespace SqlServerStandIn.Engine
             RunPg(sql);
             Catalog.Clear();
             resp.Done(DoneStatus.Final, CurCmd.None, 0);
+        }
+
+        /// <summary>
+        /// GRANT SELECT, INSERT, UPDATE, DELETE, EXECUTE ON SCHEMA::s TO p, ...: in SQL Server the rights on every object of the
+        /// schema, those made later too. PostgreSQL: usage of the schema, the rights on its tables (and the sequences of their
+        /// identity columns) and functions, and the same as default privileges for what the granting login makes there later.
+        /// </summary>
+        string SchemaGrant(List<Token> t, int on)
+        {
+            var tableRights = new List<string>();
+            bool execute = false;
+            foreach (var (s, e) in SplitTop(t, 1, on))
+            {
+                string right = e == s + 1 ? t[s].Upper : "";
+                if (right == "SELECT" || right == "INSERT" || right == "UPDATE" || right == "DELETE") tableRights.Add(right);
+                else if (right == "EXECUTE" || right == "EXEC") execute = true;
+                else throw SqlServerError.NotSupported("GRANT " + string.Join(" ", t.GetRange(s, e - s)) + " ON SCHEMA");
+            }
+            int k = on + 3;
+            if (!t[k].IsName || !t[k + 1].IsWord("TO")) throw SqlServerError.Syntax(t[k + 1].Text);
+            // the schema brabenia is dbo
+            string schema = t[k].Text.Equals("brabenia", StringComparison.OrdinalIgnoreCase) ? "dbo" : Translator.Ident(t[k].Text);
+            var grantees = SplitTop(t, k + 2, t.Count).Select(p =>
+            {
+                if (p.end != p.start + 1 || !t[p.start].IsName) throw SqlServerError.NotSupported("GRANT ... TO " + string.Join(" ", t.GetRange(p.start, p.end - p.start)));
+                return Translator.Ident(t[p.start].Text);
+            }).ToList();
+            if (grantees.Count == 0) throw SqlServerError.Syntax("TO");
+            string to = " TO " + string.Join(", ", grantees);
+            var sql = new List<string> { "GRANT USAGE ON SCHEMA " + schema + to };
+            void Both(string rights, string objects) =>
+                sql.Add("GRANT " + rights + " ON ALL " + objects + " IN SCHEMA " + schema + to + "; " +
+                        "ALTER DEFAULT PRIVILEGES IN SCHEMA " + schema + " GRANT " + rights + " ON " + objects + to);
+            if (tableRights.Count > 0)
+            {
+                Both(string.Join(", ", tableRights), "TABLES");
+                Both("USAGE, SELECT", "SEQUENCES");
+            }
+            if (execute) Both("EXECUTE", "FUNCTIONS");
+            return string.Join("; ", sql);
+        }
+
+        /// <summary>
+        /// DROP LOGIN x. SQL Server leaves the login's database users behind; PostgreSQL drops a role only when nothing depends
+        /// on it. So in every database where the role holds rights or owns objects, its objects go to the login that drops it
+        /// (REASSIGN OWNED: nothing is dropped) and its rights are revoked (DROP OWNED), its rights on the databases with them.
+        /// A login that owns a database is refused, as in SQL Server.
+        /// </summary>
+        void DropLogin(string login)
+        {
+            string role = login.ToLowerInvariant(), ident = Translator.Ident(role);
+            using (var cmd = new NpgsqlCommand("SELECT EXISTS (SELECT 1 FROM pg_database WHERE datdba = r.oid) FROM pg_roles r WHERE r.rolname = @r", _pg, _tx))
+            {
+                cmd.Parameters.AddWithValue("r", role);
+                object ownsDatabase = cmd.ExecuteScalar();
+                if (ownsDatabase == null)
+                    throw new SqlServerError(15151, 16, $"Cannot drop the login '{login}', because it does not exist or you do not have permission.");
+                if ((bool)ownsDatabase)
+                    throw new SqlServerError(15174, 16, $"Login '{login}' owns one or more database(s). Change the owner of the database(s) before dropping the login.");
+            }
+            // the databases where it holds rights or owns objects ('': rights on the databases themselves)
+            var databases = new List<string>();
+            using (var cmd = new NpgsqlCommand("SELECT DISTINCT coalesce(d.datname, '')::text FROM pg_shdepend s LEFT JOIN pg_database d ON d.oid = s.dbid " +
+                                               "WHERE s.refclassid = 'pg_authid'::regclass AND s.refobjid = (SELECT oid FROM pg_roles WHERE rolname = @r)", _pg, _tx))
+            {
+                cmd.Parameters.AddWithValue("r", role);
+                using (var r = cmd.ExecuteReader())
+                    while (r.Read()) databases.Add(r.GetString(0));
+            }
+            if (databases.Count == 0)
+            {
+                RunPg("DROP ROLE " + ident);
+                return;
+            }
+            // REASSIGN and DROP OWNED need the role's privileges: a login with CREATEROLE takes membership in it for the while
+            Exec("GRANT " + ident + " TO CURRENT_USER");
+            const string clear = "REASSIGN OWNED BY {0} TO CURRENT_USER; DROP OWNED BY {0}";
+            try
+            {
+                foreach (string database in databases.Select(d => d.Length == 0 ? PgDatabaseName(Database) : d).Distinct())
+                {
+                    if (database == PgDatabaseName(Database)) Exec(string.Format(clear, ident));
+                    else
+                        using (var c = Open(database, _approle ?? _pgRole, _approle != null ? _approlePassword : _password))
+                        using (var cmd = new NpgsqlCommand(string.Format(clear, ident), c))
+                            cmd.ExecuteNonQuery();
+                }
+                RunPg("DROP ROLE " + ident);
+            }
+            catch (Exception)
+            {
+                try { Exec("REVOKE " + ident + " FROM CURRENT_USER"); } catch (PostgresException) { }
+                throw;
+            }
         }
     }
 }

@@ -84,7 +84,7 @@ namespace SqlServerStandIn.Engine
                 Pooling = false,
                 SearchPath = "dbo,public",
                 Timezone = _options.TimeZone,
-                ApplicationName = "sqlserver-standin " + Spid,
+                ApplicationName = SystemViews.ApplicationName(Spid),
                 CommandTimeout = 0,
                 Timeout = 15
             }.ConnectionString;
@@ -220,10 +220,32 @@ namespace SqlServerStandIn.Engine
             LastError = 0;
             PreparedStatements.Clear();
             bool reconnect = _approle != null || !string.Equals(Database, LoginDatabase, StringComparison.OrdinalIgnoreCase);
+            if (!reconnect && !InTransaction)
+            {
+                try
+                {
+                    Exec("DISCARD ALL");
+                    _helpersInstalled = false;
+                }
+                catch (NpgsqlException) when (PgBroken)
+                {
+                    // killed while it lay in the client's pool (KILL, ... WITH ROLLBACK IMMEDIATE): opened anew, as SQL
+                    // Server's clients reconnect a broken idle connection
+                    reconnect = true;
+                }
+            }
             if (reconnect)
             {
                 var old = Database;
-                var c = Open(LoginDatabase, _pgRole, _password);
+                NpgsqlConnection c;
+                try
+                {
+                    c = Open(LoginDatabase, _pgRole, _password);
+                }
+                catch (PostgresException e) when (e.SqlState == "3D000")
+                {
+                    throw new SqlServerError(4060, 11, $"Cannot open database \"{LoginDatabase}\" requested by the login. The login failed.");
+                }
                 if (InTransaction) RollbackAll(null);
                 _pg.Dispose();
                 _pg = c;
@@ -232,11 +254,6 @@ namespace SqlServerStandIn.Engine
                 Catalog.Clear();
                 _helpersInstalled = false;
                 if (old != Database) resp.EnvChange(1, Database, old);
-            }
-            else if (!InTransaction)
-            {
-                Exec("DISCARD ALL");
-                _helpersInstalled = false;
             }
             resp.EnvChangeBytes(18, null, null);
         }

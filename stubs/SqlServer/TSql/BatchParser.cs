@@ -126,7 +126,7 @@ namespace SqlServerStandIn.TSql
             var list = new List<Token>();
             int depth = 0, caseDepth = 0;
             string first = null;
-            bool updateSet = false, insertSource = false, cteMain = false, module = false;
+            bool updateSet = false, insertSource = false, cteMain = false, module = false, permissions = false;
             while (true)
             {
                 var t = Cur;
@@ -139,6 +139,9 @@ namespace SqlServerStandIn.TSql
                     bool boundary = true;
                     if (isCondition)
                         boundary = caseDepth == 0;
+                    else if (permissions)
+                        // GRANT SELECT, INSERT, UPDATE, DELETE, EXECUTE ON ... TO ...
+                        boundary = false;
                     else if ((w == "ELSE" || w == "END") && caseDepth > 0)
                         boundary = false;
                     else if (prev.IsWord("ON") && (w == "DELETE" || w == "UPDATE"))
@@ -165,11 +168,13 @@ namespace SqlServerStandIn.TSql
                     }
                     else if (w == "ALTER" || w == "DROP")
                     {
-                        if (first == "ALTER") boundary = false;
+                        // ALTER TABLE ... ALTER COLUMN / DROP COLUMN, ALTER ROLE ... DROP MEMBER; no ALTER DATABASE has them
+                        if (first == "ALTER" && !(list.Count > 1 && list[1].IsWord("DATABASE"))) boundary = false;
                     }
                     else if (w == "IF")
                     {
-                        if (first == "DROP" || first == "CREATE") boundary = false;
+                        // DROP TABLE IF EXISTS ...
+                        if ((first == "DROP" || first == "CREATE") && list.Count == 2) boundary = false;
                     }
                     else if (w == "ROLLBACK")
                     {
@@ -185,6 +190,7 @@ namespace SqlServerStandIn.TSql
                 if (list.Count == 0 && t.Kind == TokKind.Word)
                 {
                     first = t.Upper;
+                    permissions = first == "GRANT" || first == "REVOKE" || first == "DENY";
                     if (first == "CREATE" || first == "ALTER")
                     {
                         int k = 1;
@@ -199,6 +205,7 @@ namespace SqlServerStandIn.TSql
                 else if (t.IsWord("CASE")) caseDepth++;
                 else if (t.IsWord("END") && caseDepth > 0) caseDepth--;
                 else if (depth == 0 && first == "INSERT" && (t.IsWord("VALUES") || t.IsWord("SELECT"))) insertSource = true;
+                else if (depth == 0 && (t.IsWord("TO") || t.IsWord("FROM"))) permissions = false;
                 list.Add(t);
                 _i++;
             }

@@ -1,20 +1,26 @@
 // Stand-in for SQL Server (stubs/SqlServer): the system catalog views that the product's code reads
 // (sys.databases, sys.master_files, master.dbo.sysdatabases, sys.syslogins, sys.server_principals,
-// sys.database_principals, sys.sysusers, sys.database_role_members), each a subquery over PostgreSQL's
-// catalogs with the columns the callers read:
+// sys.database_principals, sys.sysusers, sys.database_role_members, master..sysprocesses), each a subquery
+// over PostgreSQL's catalogs with the columns the callers read:
 // - a database is a PostgreSQL database (not the templates, not "postgres"); database_id is its oid, as
 //   DB_ID() and DB_NAME() have it; it is OFFLINE while it takes no connections (ALTER DATABASE ... SET OFFLINE);
 //   its files are one ROWS file (size in 8 KB pages: pg_database_size, when the login may connect) and one
 //   LOG file (size unknown: PostgreSQL's write-ahead log is the cluster's); physical names lie in the data
 //   directory when the login may read that setting (pg_read_all_settings); create_date is unknown (NULL);
-// - a login (server principal) is a PostgreSQL role that can log in; sysadmin means superuser;
+// - a login (server principal) is a PostgreSQL role that can log in, other than an application role;
+//   sysadmin means superuser;
 // - the principals of a database: its owner and the logins granted CONNECT on it (users, as CREATE USER
-//   grants it), and the roles that can't log in (database roles); role membership is PostgreSQL's.
+//   grants it), the roles that can't log in (database roles) and its application roles (login roles
+//   marked with ApplicationRoleComment by CREATE APPLICATION ROLE, which are no logins); role membership
+//   is PostgreSQL's;
+// - a process (sysprocesses) is a session of this stand-in: a PostgreSQL connection whose application_name
+//   is ApplicationName(spid) of this process; dbid is the oid of its database, as DB_ID() has it.
 // Names compare case-insensitively (pg_temp.tsql_ci, one of the stand-in's helpers), as in SQL Server.
 // Server-wide views answer from any catalog; the database-level ones (database_principals, sysusers,
 // database_role_members) answer for the catalog that the name gives ([TIMECARD].[sys].[sysusers]).
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 
 namespace SqlServerStandIn.TSql
@@ -25,6 +31,16 @@ namespace SqlServerStandIn.TSql
         const string Databases = "pg_database d WHERE NOT d.datistemplate AND d.datname <> 'postgres'";
         /// <summary>PostgreSQL's data directory, when the login may read that setting (else NULL).</summary>
         public const string DataDir = "CASE WHEN pg_has_role('pg_read_all_settings', 'USAGE') THEN current_setting('data_directory') END";
+
+        static readonly string ProcessId = Process.GetCurrentProcess().Id.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+        /// <summary>The application_name of the PostgreSQL connection of session spid of this process (sysprocesses, KILL).</summary>
+        public static string ApplicationName(int spid) => "sqlserver-standin " + spid + " " + ProcessId;
+
+        /// <summary>The comment (COMMENT ON ROLE) that marks a role as an application role of a database; the database's PostgreSQL name follows.</summary>
+        public const string ApplicationRoleComment = "SQL Server application role of database ";
+
+        const string AppRole = "coalesce(shobj_description(r.oid, 'pg_authid'), '') LIKE '" + ApplicationRoleComment + "%'";
 
         static string Text(string expr) => "CAST(" + expr + " AS text)" + Ci;
         static string Int(string oidExpr) => "CAST(CAST(" + oidExpr + " AS bigint) AS integer)";
@@ -46,7 +62,7 @@ namespace SqlServerStandIn.TSql
             "FROM pg_database d CROSS JOIN (VALUES (1, 0, 'ROWS', ''), (2, 1, 'LOG', '_log')) AS f(file_id, type, type_desc, suffix) " +
             "WHERE NOT d.datistemplate AND d.datname <> 'postgres'";
 
-        const string Logins = "pg_roles r WHERE r.rolcanlogin AND r.rolname !~ '^pg_'";
+        const string Logins = "pg_roles r WHERE r.rolcanlogin AND r.rolname !~ '^pg_' AND NOT " + AppRole;
 
         static readonly string SysLoginsView =
             "SELECT " + Text("r.rolname") + " AS name, " + Text("r.rolname") + " AS loginname, " +
@@ -63,8 +79,8 @@ namespace SqlServerStandIn.TSql
 
         static readonly string DatabasePrincipalsView =
             "SELECT " + Text("r.rolname") + " AS name, " + Int("r.oid") + " AS principal_id, " +
-            Text("CASE WHEN r.rolcanlogin THEN 'S' ELSE 'R' END") + " AS type, " +
-            Text("CASE WHEN r.rolcanlogin THEN 'SQL_USER' ELSE 'DATABASE_ROLE' END") + " AS type_desc, " +
+            Text("CASE WHEN " + AppRole + " THEN 'A' WHEN r.rolcanlogin THEN 'S' ELSE 'R' END") + " AS type, " +
+            Text("CASE WHEN " + AppRole + " THEN 'APPLICATION_ROLE' WHEN r.rolcanlogin THEN 'SQL_USER' ELSE 'DATABASE_ROLE' END") + " AS type_desc, " +
             "CASE WHEN r.rolcanlogin THEN " + Text("'dbo'") + " END AS default_schema_name FROM " + PrincipalsOf;
 
         static readonly string SysUsersView =
@@ -74,6 +90,10 @@ namespace SqlServerStandIn.TSql
         const string RoleMembersView =
             "SELECT CAST(CAST(m.roleid AS bigint) AS integer) AS role_principal_id, CAST(CAST(m.member AS bigint) AS integer) AS member_principal_id FROM pg_auth_members m";
 
+        static readonly string SysProcessesView =
+            "SELECT CAST(substring(a.application_name from '^sqlserver-standin ([0-9]+) ') AS smallint) AS spid, " + Int("a.datid") + " AS dbid " +
+            "FROM pg_stat_activity a WHERE a.application_name ~ '^sqlserver-standin [0-9]+ " + ProcessId + "$'";
+
         static readonly Dictionary<string, string> ServerWide = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
             { "databases", DatabasesView },
@@ -81,7 +101,8 @@ namespace SqlServerStandIn.TSql
             { "master_files", MasterFilesView },
             { "syslogins", SysLoginsView },
             { "server_principals", ServerPrincipalsView },
-            { "database_role_members", RoleMembersView }
+            { "database_role_members", RoleMembersView },
+            { "sysprocesses", SysProcessesView }
         };
 
         static readonly Dictionary<string, string> PerDatabase = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
@@ -91,8 +112,8 @@ namespace SqlServerStandIn.TSql
         };
 
         /// <summary>
-        /// The subquery for a system view name (sys.x, db.sys.x, and the compatibility views sysdatabases, syslogins and
-        /// sysusers also as dbo.x, db..x or x), or null when the name is no such view.
+        /// The subquery for a system view name (sys.x, db.sys.x, and the compatibility views sysdatabases, syslogins,
+        /// sysusers and sysprocesses also as dbo.x, db..x or x), or null when the name is no such view.
         /// </summary>
         public static string Expand(IList<Token> parts, string currentCatalog)
         {
@@ -101,7 +122,7 @@ namespace SqlServerStandIn.TSql
             string schema = parts.Count >= 2 ? parts[parts.Count - 2]?.Text : null;
             string catalog = parts.Count == 3 && parts[0] != null ? parts[0].Text : currentCatalog;
             bool compatibility = name.Equals("sysdatabases", StringComparison.OrdinalIgnoreCase) || name.Equals("syslogins", StringComparison.OrdinalIgnoreCase) ||
-                                 name.Equals("sysusers", StringComparison.OrdinalIgnoreCase);
+                                 name.Equals("sysusers", StringComparison.OrdinalIgnoreCase) || name.Equals("sysprocesses", StringComparison.OrdinalIgnoreCase);
             bool sys = schema != null && schema.Equals("sys", StringComparison.OrdinalIgnoreCase);
             if (!sys && !(compatibility && (schema == null || schema.Equals("dbo", StringComparison.OrdinalIgnoreCase))))
                 return null;

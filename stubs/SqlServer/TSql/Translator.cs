@@ -4,6 +4,12 @@
 // - One PostgreSQL database per SQL Server catalog (Initial Catalog / database of LOGIN7 / USE), named in
 //   lower case: timecard, eau_timecard, timecoll (and master, which start-postgres.sh creates). Each has
 //   the schema dbo; the stand-in connects with search_path "dbo, public".
+// - CREATE DATABASE x makes that database as create.sh does (owned by the login, schema dbo, the domains
+//   tinyint and datetime) and lays out a catalog that has scripts here (databases/x.tables.sql and x.sql,
+//   copied beside the stand-in) from them: T-SQL modules live as PostgreSQL functions, so a T-SQL create
+//   script (the product's TIMECARD_Create.sql) can't bring them; it brings the logins, users and rights.
+//   DROP DATABASE, ALTER DATABASE ... SET SINGLE_USER / MULTI_USER (connection limit 1 / none) / OFFLINE /
+//   ONLINE [WITH ROLLBACK IMMEDIATE] work on the databases (Engine/Databases.cs, Engine/Backup.cs).
 // - Identifiers: [bracketed] and bare T-SQL names are emitted unquoted, so PostgreSQL folds them to lower
 //   case (T-SQL is case-insensitive; create the schema unquoted). A name that is a reserved word in
 //   PostgreSQL ([From], [User], [Order], [End] ...) or that is no plain identifier is emitted in lower
@@ -48,9 +54,18 @@
 //   lower case (BrabeniaAgent -> brabeniaagent) with the LOGIN7 password; a refusal answers "Login failed
 //   for user '<name>'." (18456). EXECUTE AS USER = 'x' becomes SET ROLE x, REVERT becomes RESET ROLE;
 //   sp_setapprole reconnects the session as the application role's PostgreSQL role with its password.
-//   CREATE/ALTER/DROP LOGIN and ALTER APPLICATION ROLE ... WITH PASSWORD act on those roles; ALTER ROLE r
-//   ADD/DROP MEMBER m grants/revokes role r; CREATE/DROP USER and GRANT/REVOKE CONNECT grant/revoke CONNECT
-//   on the catalog's database.
+//   CREATE/ALTER/DROP LOGIN and CREATE/ALTER APPLICATION ROLE ... WITH PASSWORD act on those roles (an
+//   application role is a login role marked by its comment as the role of its database, dropped with it;
+//   DROP LOGIN first hands what the role owns in any database to the dropping login and revokes its rights
+//   there: REASSIGN OWNED, DROP OWNED); ALTER ROLE r ADD/DROP MEMBER m grants/revokes role r; CREATE/DROP
+//   USER and GRANT/REVOKE CONNECT grant/revoke CONNECT on the catalog's database; GRANT SELECT, INSERT,
+//   UPDATE, DELETE, EXECUTE ON SCHEMA::s grants them on the schema's tables, sequences and functions, and
+//   as default privileges on those the granting login makes later.
+// - A session (spid) is known to PostgreSQL by the application_name "sqlserver-standin <spid> <process id>"
+//   of its connection: master..sysprocesses lists this process's sessions with the oid of their database
+//   (dbid, as DB_ID()), and KILL ends the session's connection (pg_terminate_backend: another login's
+//   session needs pg_signal_backend, as create.sh grants sa); a killed session taken again from the
+//   client's pool opens anew.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
