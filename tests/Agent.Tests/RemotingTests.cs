@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
@@ -137,6 +138,49 @@ namespace Brabenia.TimeCard.Agent.Tests
 
                     Assert.Equal("26.02.08.00", other.Scalar("timecard", "SELECT StringValue FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'"));
                     Assert.True(WaitForEvent("DB-Calculate: Datensicherung erfolgreich wiederhergetstellt.", TimeSpan.FromSeconds(10)));
+                }
+                finally
+                {
+                    fixture.Set(Settings.SQLHost, host);
+                    new ApplicationProperties().Add(SecretSettings.AppId, fixture.Sql.SaPassword);
+                    Agent.App.Config = new ApplicationProperties();
+                }
+            }
+        }
+
+        [DatabaseFact]
+        public void TheLauncherDeletesTheDatabaseWithItsLoginsAndInstallsItAgainFromTheCreateScript()
+        {
+            fixture.RequireDatabase();
+            // A SQL Server of its own: the database and its logins go.
+            using (var other = new global::TimeCard.Tests.Shared.TimeCardSqlServer())
+            {
+                other.Check();
+                string host = Agent.App.Config.Get(Settings.SQLHost);
+                new ApplicationProperties().Add(SecretSettings.AppId, other.SaPassword);
+                fixture.Set(Settings.SQLHost, "127.0.0.1," + other.Port);
+                // The create script of the set-up, where InstallDB reads it.
+                string script = Path.Combine(Agent.App.Config.Get(Settings.WorkingPath), "sql\\TIMECARD_Create.sql");
+                Directory.CreateDirectory(Path.GetDirectoryName(script));
+                File.Copy(Path.Combine(global::TimeCard.Tests.Shared.TimeCardSqlServer.Repo, "stubs", "InstallerHosts", "package", "Database", "TIMECARD_Create.sql"), script, true);
+                try
+                {
+                    var events = Remote<IEventMgr>("Launcher");
+                    events.RegisterListener(new EventListener(EventId.DB, EventAction.Unknow, OnEvent));
+
+                    Remote<ISystemMgr>("Launcher").DeleteDB();
+
+                    Assert.Null(other.Scalar("postgres", "SELECT 1 FROM pg_database WHERE datname = 'timecard'"));
+                    Assert.Null(other.Scalar("postgres", "SELECT 1 FROM pg_roles WHERE rolname = 'brabeniaagent'"));
+                    Assert.True(WaitForEvent("DB-Delete: Datenbank TIMECARD erfolgreich gelöscht.", TimeSpan.FromSeconds(10)));
+
+                    SystemInfo info = Remote<ISystemMgr>("Launcher").InstallDB();
+
+                    // Checked through the agent's login with the password that the installation gave it.
+                    Assert.Equal("Datenbank TIMECARD", info.Name);
+                    Assert.Equal(new Version(26, 2, 8, 0), info.Version);
+                    Assert.Equal("26.02.08.00", other.Scalar("timecard", "SELECT StringValue FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'"));
+                    Assert.True(WaitForEvent("DB-Install: Datenbank TIMECARD erfolgreich installiert.", TimeSpan.FromSeconds(10)));
                 }
                 finally
                 {
