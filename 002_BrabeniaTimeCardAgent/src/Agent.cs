@@ -346,7 +346,7 @@ namespace Brabenia.TimeCard.Agent
         {
             // The user name must stay equal to the one fixPassword looks for in the login-failure
             // message.
-            var password = Config.Get(SecretSettings.User_3, "<DEFAULT_DB_PASSWORD>");
+            var password = Config.Get(SecretSettings.timecard_agent_database_password, "<DEFAULT_DB_PASSWORD>");
             return ContextTIMECARD.CreateConnection("BrabeniaAgent", password, Config.Get(Settings.SQLHost), Config.Get(Settings.SQLServer), Config.Get(Settings.SQLDatabase), null);
         }
 

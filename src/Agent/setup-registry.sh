@@ -47,7 +47,7 @@ c.Add(Settings.RemoteHost, "127.0.0.1");
 c.Add(Settings.RemotePort, E("TC_REMOTE_PORT"));
 c.Add(Settings.RemoteType, "tcp");
 c.Add(Settings.LicenceServerUrl, E("TC_LICENCE"));
-c.Add(SecretSettings.User_3, E("TIMECARD_AGENT_DB_PASSWORD"));
+c.Add(SecretSettings.timecard_agent_database_password, E("TIMECARD_AGENT_DB_PASSWORD"));
 // The SQL Server as the installer writes it for the update and licence scripts ("Hostname\Instance").
 c.Add(Settings.Hostname, "127.0.0.1");
 c.Add(Settings.Instance, "SQLTIMECARD," + E("TC_SQL_PORT"));

@@ -102,7 +102,7 @@ namespace Brabenia.TimeCard.Agent.Tests
             // The folders that the set-up makes (src/Agent/setup-registry.sh).
             foreach (string folder in new[] { "install/Agent", "install/Terminal", "work/Data", "work/Log", "work/Backup", "work/Terminal/BookingImage" })
                 Directory.CreateDirectory(Path.Combine(DataDir, folder));
-            new ApplicationProperties().Add(SecretSettings.User_3, Sql.AgentPassword);
+            new ApplicationProperties().Add(SecretSettings.timecard_agent_database_password, Sql.AgentPassword);
             new ApplicationProperties().Add(SecretSettings.AppId, Sql.SaPassword);
             new ApplicationProperties().Add(SecretSettings.Password, Sql.SaPassword);
 

@@ -181,6 +181,10 @@ namespace Brabenia.TimeCard.Agent.Tests
                     Assert.Equal(new Version(26, 2, 8, 0), info.Version);
                     Assert.Equal("26.02.08.00", other.Scalar("timecard", "SELECT StringValue FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'"));
                     Assert.True(WaitForEvent("DB-Install: Datenbank TIMECARD erfolgreich installiert.", TimeSpan.FromSeconds(10)));
+                    // The Agent's connection, as it makes it on its next start, logs in with the new password.
+                    Agent.App.Config = new ApplicationProperties();
+                    using (var ctx = new DbMgr.ContextTIMECARD(Agent.App.InitConnection(), true))
+                        Assert.Equal("26.02.08.00", ctx.tblSETTINGS.Single(x => x.Key == "timecard.database.version").StringValue);
                 }
                 finally
                 {

@@ -46,7 +46,7 @@ namespace Brabenia.TimeCard.Agent.Tests
                 .ToDictionary(k => k.ToString(), k => config.Get(k));
             values[Settings.RemotePort.ToString()] = port.ToString();
             values[Settings.WorkingLogPath.ToString()] = logDir;
-            values[SecretSettings.User_3.ToString()] = CryptoUtils.EncryptString(fixture.Sql.AgentPassword);
+            values[SecretSettings.timecard_agent_database_password.ToString()] = CryptoUtils.EncryptString(fixture.Sql.AgentPassword);
             new XElement("values", values.Select(v => new XElement("value", new XAttribute("name", v.Key), new XAttribute("type", "string"), v.Value)))
                 .Save(Path.Combine(keyDir, "values.xml"));
             try

@@ -186,7 +186,7 @@ namespace Brabenia.TimeCard.Core {
                         foreach (var dboname in tosynclist) {
                             SqlCommand cmd = new SqlCommand(string.Format("use {0};ALTER LOGIN BrabeniaAgent WITH PASSWORD = '{1}' UNLOCK;", QuoteName(dboname), QuoteLiteral(savepassword)), connection);
                             cmd.ExecuteNonQuery();
-                            p.Add(SecretSettings.AgentPassword, savepassword);
+                            p.Add(SecretSettings.timecard_agent_database_password, savepassword);
                         }
                     } catch (Exception ex) {
                         throw ex;

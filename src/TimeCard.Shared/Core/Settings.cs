@@ -100,7 +100,6 @@ namespace Brabenia.TimeCard.Core
         /// <summary>The password of the SQL Server administrator (sa).</summary>
         AppId,
         User_2,
-        /// <summary>The password of the agent's SQL login.</summary>
         User_3,
 
         // The passwords the database update scripts set and use.
@@ -112,6 +111,8 @@ namespace Brabenia.TimeCard.Core
 
         // The passwords of the direct database access.
         database_password,
+        /// <summary>The password of the agent's SQL login BrabeniaAgent, with which the Agent connects; the database
+        /// installation and the password change of the update scripts store the new one here.</summary>
         timecard_agent_database_password,
         timecard_app_database_password,
         timecard_frontend_database_password,
