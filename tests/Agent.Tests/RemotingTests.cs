@@ -76,6 +76,49 @@ namespace Brabenia.TimeCard.Agent.Tests
             Assert.False(system.GetDBInfo().Installed);
         }
 
+        [Fact]
+        public void TheWebTerminalAndTheTerminalServerAreReportedFromIisAndTheirAnswers()
+        {
+            // IIS as its set-up records it; the web terminal (8888) and the TerminalServer (8889) answering.
+            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\InetStp"))
+                key.SetValue("SetupString", "IIS 10.0");
+            var sites = new System.Net.HttpListener();
+            sites.Prefixes.Add("http://localhost:8888/");
+            sites.Prefixes.Add("http://localhost:8889/");
+            sites.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = sites.GetContext();
+                        byte[] body = System.Text.Encoding.UTF8.GetBytes(context.Request.Url.Port == 8888
+                            ? "<a href=\"/\">zur Startseite</a>" : "\"" + TcCore.utils.Versioning.Version + "\"");
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (System.Net.HttpListenerException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                var system = Remote<ISystemMgr>("Webclient");
+
+                SystemInfo web = system.GetWEBInfo();
+                Assert.Equal("IIS", web.Name);
+                Assert.Equal(new Version(10, 0), web.Version);
+                Assert.Equal("Webterminal erreichbar", web.Info);
+                Assert.Equal(Version.Parse(TcCore.utils.Versioning.Version), system.GetTerminalserverInfo().Version);
+            }
+            finally
+            {
+                sites.Close();
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\InetStp");
+            }
+        }
+
         [DatabaseFact]
         public void TheSqlServerOfTheRegistryAndTheDatabaseVersionAreReported()
         {
