@@ -151,11 +151,13 @@ namespace Brabenia.TimeCard.Agent.Tests
             }
         }
 
-        [DatabaseFact]
-        public void TheLauncherBacksTheDatabaseUpAndRestoresTheBackupOverIt()
+        /// <summary>
+        /// A Launcher test against a SQL Server of its own (its calls replace or drop TIMECARD), with a
+        /// listener to the database's events; the settings point at the run's server again afterwards.
+        /// </summary>
+        private void OnAServerOfItsOwn(Action<global::TimeCard.Tests.Shared.TimeCardSqlServer> test)
         {
             fixture.RequireDatabase();
-            // A SQL Server of its own: the restore replaces TIMECARD.
             using (var other = new global::TimeCard.Tests.Shared.TimeCardSqlServer())
             {
                 other.Check();
@@ -164,79 +166,64 @@ namespace Brabenia.TimeCard.Agent.Tests
                 fixture.Set(Settings.SQLHost, "127.0.0.1," + other.Port);
                 try
                 {
-                    var events = Remote<IEventMgr>("Launcher");
-                    events.RegisterListener(new EventListener(EventId.DB, EventAction.Unknow, OnEvent));
-
-                    // Into the backup folder of the settings (none here: the Agent's BackupPath).
-                    string backup = Remote<ISystemMgr>("Launcher").CreateBackup();
-
-                    Assert.StartsWith(Agent.App.Config.Get(Settings.BackupPath) + "/TIMECARD_", backup);
-                    Assert.True(System.IO.File.Exists(backup));
-                    Assert.True(WaitForEvent("DB-Calculate: Datensicherung erfolgreich erstellt. [" + backup + "]", TimeSpan.FromSeconds(10)));
-
-                    other.Query("timecard", "DELETE FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'");
-
-                    // (As the Launcher's SystemMgr does, the identity is set again for each call.)
-                    Remote<ISystemMgr>("Launcher").RestoreBackupAsDB(backup, "TIMECARD");
-
-                    Assert.Equal("26.02.08.00", other.Scalar("timecard", "SELECT StringValue FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'"));
-                    Assert.True(WaitForEvent("DB-Calculate: Datensicherung erfolgreich wiederhergetstellt.", TimeSpan.FromSeconds(10)));
+                    Remote<IEventMgr>("Launcher").RegisterListener(new EventListener(EventId.DB, EventAction.Unknow, OnEvent));
+                    test(other);
                 }
                 finally
                 {
                     fixture.Set(Settings.SQLHost, host);
                     new ApplicationProperties().Add(SecretSettings.AppId, fixture.Sql.SaPassword);
+                    new ApplicationProperties().Add(SecretSettings.timecard_agent_database_password, fixture.Sql.AgentPassword);
                     Agent.App.Config = new ApplicationProperties();
                 }
             }
         }
 
         [DatabaseFact]
-        public void TheLauncherDeletesTheDatabaseWithItsLoginsAndInstallsItAgainFromTheCreateScript()
+        public void TheLauncherBacksTheDatabaseUpAndRestoresTheBackupOverIt() => OnAServerOfItsOwn(other =>
         {
-            fixture.RequireDatabase();
-            // A SQL Server of its own: the database and its logins go.
-            using (var other = new global::TimeCard.Tests.Shared.TimeCardSqlServer())
-            {
-                other.Check();
-                string host = Agent.App.Config.Get(Settings.SQLHost);
-                new ApplicationProperties().Add(SecretSettings.AppId, other.SaPassword);
-                fixture.Set(Settings.SQLHost, "127.0.0.1," + other.Port);
-                // The create script of the set-up, where InstallDB reads it.
-                string script = Path.Combine(Agent.App.Config.Get(Settings.WorkingPath), "sql\\TIMECARD_Create.sql");
-                Directory.CreateDirectory(Path.GetDirectoryName(script));
-                File.Copy(Path.Combine(global::TimeCard.Tests.Shared.TimeCardSqlServer.Repo, "stubs", "InstallerHosts", "package", "Database", "TIMECARD_Create.sql"), script, true);
-                try
-                {
-                    var events = Remote<IEventMgr>("Launcher");
-                    events.RegisterListener(new EventListener(EventId.DB, EventAction.Unknow, OnEvent));
+            // Into the backup folder of the settings (none here: the Agent's BackupPath).
+            string backup = Remote<ISystemMgr>("Launcher").CreateBackup();
 
-                    Remote<ISystemMgr>("Launcher").DeleteDB();
+            Assert.StartsWith(Agent.App.Config.Get(Settings.BackupPath) + "/TIMECARD_", backup);
+            Assert.True(File.Exists(backup));
+            Assert.True(WaitForEvent("DB-Calculate: Datensicherung erfolgreich erstellt. [" + backup + "]", TimeSpan.FromSeconds(10)));
 
-                    Assert.Null(other.Scalar("postgres", "SELECT 1 FROM pg_database WHERE datname = 'timecard'"));
-                    Assert.Null(other.Scalar("postgres", "SELECT 1 FROM pg_roles WHERE rolname = 'brabeniaagent'"));
-                    Assert.True(WaitForEvent("DB-Delete: Datenbank TIMECARD erfolgreich gelöscht.", TimeSpan.FromSeconds(10)));
+            other.Query("timecard", "DELETE FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'");
 
-                    SystemInfo info = Remote<ISystemMgr>("Launcher").InstallDB();
+            // (As the Launcher's SystemMgr does, the identity is set again for each call.)
+            Remote<ISystemMgr>("Launcher").RestoreBackupAsDB(backup, "TIMECARD");
 
-                    // Checked through the agent's login with the password that the installation gave it.
-                    Assert.Equal("Datenbank TIMECARD", info.Name);
-                    Assert.Equal(new Version(26, 2, 8, 0), info.Version);
-                    Assert.Equal("26.02.08.00", other.Scalar("timecard", "SELECT StringValue FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'"));
-                    Assert.True(WaitForEvent("DB-Install: Datenbank TIMECARD erfolgreich installiert.", TimeSpan.FromSeconds(10)));
-                    // The Agent's connection, as it makes it on its next start, logs in with the new password.
-                    Agent.App.Config = new ApplicationProperties();
-                    using (var ctx = new DbMgr.ContextTIMECARD(Agent.App.InitConnection(), true))
-                        Assert.Equal("26.02.08.00", ctx.tblSETTINGS.Single(x => x.Key == "timecard.database.version").StringValue);
-                }
-                finally
-                {
-                    fixture.Set(Settings.SQLHost, host);
-                    new ApplicationProperties().Add(SecretSettings.AppId, fixture.Sql.SaPassword);
-                    Agent.App.Config = new ApplicationProperties();
-                }
-            }
-        }
+            Assert.Equal("26.02.08.00", other.Scalar("timecard", "SELECT StringValue FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'"));
+            Assert.True(WaitForEvent("DB-Calculate: Datensicherung erfolgreich wiederhergetstellt.", TimeSpan.FromSeconds(10)));
+        });
+
+        [DatabaseFact]
+        public void TheLauncherDeletesTheDatabaseWithItsLoginsAndInstallsItAgainFromTheCreateScript() => OnAServerOfItsOwn(other =>
+        {
+            // The create script of the set-up, where InstallDB reads it.
+            string script = Path.Combine(Agent.App.Config.Get(Settings.WorkingPath), "sql\\TIMECARD_Create.sql");
+            Directory.CreateDirectory(Path.GetDirectoryName(script));
+            File.Copy(Path.Combine(global::TimeCard.Tests.Shared.TimeCardSqlServer.Repo, "stubs", "InstallerHosts", "package", "Database", "TIMECARD_Create.sql"), script, true);
+
+            Remote<ISystemMgr>("Launcher").DeleteDB();
+
+            Assert.Null(other.Scalar("postgres", "SELECT 1 FROM pg_database WHERE datname = 'timecard'"));
+            Assert.Null(other.Scalar("postgres", "SELECT 1 FROM pg_roles WHERE rolname = 'brabeniaagent'"));
+            Assert.True(WaitForEvent("DB-Delete: Datenbank TIMECARD erfolgreich gelöscht.", TimeSpan.FromSeconds(10)));
+
+            SystemInfo info = Remote<ISystemMgr>("Launcher").InstallDB();
+
+            // Checked through the agent's login with the password that the installation gave it.
+            Assert.Equal("Datenbank TIMECARD", info.Name);
+            Assert.Equal(new Version(26, 2, 8, 0), info.Version);
+            Assert.Equal("26.02.08.00", other.Scalar("timecard", "SELECT StringValue FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'"));
+            Assert.True(WaitForEvent("DB-Install: Datenbank TIMECARD erfolgreich installiert.", TimeSpan.FromSeconds(10)));
+            // The Agent's connection, as it makes it on its next start, logs in with the new password.
+            Agent.App.Config = new ApplicationProperties();
+            using (var ctx = new DbMgr.ContextTIMECARD(Agent.App.InitConnection(), true))
+                Assert.Equal("26.02.08.00", ctx.tblSETTINGS.Single(x => x.Key == "timecard.database.version").StringValue);
+        });
 
         [Fact]
         public void CallsReservedToTheLauncherAreRefusedToOtherPrograms()
