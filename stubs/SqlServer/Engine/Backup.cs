@@ -391,7 +391,7 @@ namespace SqlServerStandIn.Engine
                 }
                 else if (state == "SINGLE_USER")
                 {
-                    if (!rollbackImmediate && Convert.ToInt64(Scalar("SELECT count(*) FROM pg_stat_activity WHERE datname = @d AND pid <> pg_backend_pid()", database)) > 0)
+                    if (!rollbackImmediate && OthersUsing(database))
                         throw Failed(new SqlServerError(5070, 16, $"Database state cannot be changed while other users are using the database '{catalog}'"));
                     Exec("ALTER DATABASE " + ident + " CONNECTION LIMIT 1");
                     if (rollbackImmediate) EndSessions("datname = @d", database);
@@ -399,7 +399,7 @@ namespace SqlServerStandIn.Engine
                 else
                 {
                     if (string.Equals(catalog, Database, StringComparison.OrdinalIgnoreCase) ||
-                        (!rollbackImmediate && Convert.ToInt64(Scalar("SELECT count(*) FROM pg_stat_activity WHERE datname = @d AND pid <> pg_backend_pid()", database)) > 0))
+                        (!rollbackImmediate && OthersUsing(database)))
                         throw Failed(new SqlServerError(5061, 16, $"ALTER DATABASE failed because a lock could not be placed on database '{catalog}'. Try again later."));
                     Exec("ALTER DATABASE " + ident + " ALLOW_CONNECTIONS false");
                     if (rollbackImmediate) EndSessions("datname = @d", database);

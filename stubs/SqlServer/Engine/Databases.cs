@@ -71,7 +71,7 @@ namespace SqlServerStandIn.Engine
             try
             {
                 Exec("ALTER DATABASE " + ident + " SET search_path = dbo, public");
-                using (var c = Open(catalog, _approle ?? _pgRole, _approle != null ? _approlePassword : _password))
+                using (var c = OpenAsSession(catalog))
                 using (var tx = c.BeginTransaction())
                 {
                     using (var cmd = new NpgsqlCommand(LayoutSql, c, tx))
@@ -121,8 +121,7 @@ namespace SqlServerStandIn.Engine
             }
             var inUse = new SqlServerError(3702, 16, $"Cannot drop database \"{catalog}\" because it is currently in use.");
             // PostgreSQL would wait a few seconds for the other connections before it refuses
-            if (string.Equals(catalog, Database, StringComparison.OrdinalIgnoreCase) ||
-                Convert.ToInt64(Scalar("SELECT count(*) FROM pg_stat_activity WHERE datname = @d AND pid <> pg_backend_pid()", database)) > 0)
+            if (string.Equals(catalog, Database, StringComparison.OrdinalIgnoreCase) || OthersUsing(database))
                 throw inUse;
             try
             {

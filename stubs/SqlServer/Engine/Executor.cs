@@ -1067,7 +1067,7 @@ namespace SqlServerStandIn.Engine
                 {
                     if (database == PgDatabaseName(Database)) Exec(string.Format(clear, ident));
                     else
-                        using (var c = Open(database, _approle ?? _pgRole, _approle != null ? _approlePassword : _password))
+                        using (var c = OpenAsSession(database))
                         using (var cmd = new NpgsqlCommand(string.Format(clear, ident), c))
                             cmd.ExecuteNonQuery();
                 }

@@ -131,6 +131,13 @@ namespace SqlServerStandIn.Engine
             return c;
         }
 
+        /// <summary>Another connection of this session's login (or application role) to a catalog's PostgreSQL database.</summary>
+        NpgsqlConnection OpenAsSession(string catalog) => Open(catalog, _approle ?? _pgRole, _approle != null ? _approlePassword : _password);
+
+        /// <summary>Whether connections other than this session's are open to the PostgreSQL database.</summary>
+        bool OthersUsing(string database) =>
+            Convert.ToInt64(Scalar("SELECT count(*) FROM pg_stat_activity WHERE datname = @d AND pid <> pg_backend_pid()", database)) > 0;
+
         /// <summary>USE: switches to another catalog's PostgreSQL database.</summary>
         public void Use(string catalog, TdsResponse resp)
         {
@@ -144,7 +151,7 @@ namespace SqlServerStandIn.Engine
             NpgsqlConnection c;
             try
             {
-                c = Open(catalog, _approle ?? _pgRole, _approle != null ? _approlePassword : _password);
+                c = OpenAsSession(catalog);
             }
             catch (PostgresException e) when (e.SqlState == "3D000")
             {

@@ -34,8 +34,10 @@ namespace SqlServerStandIn.TSql
 
         static readonly string ProcessId = Process.GetCurrentProcess().Id.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
+        const string ApplicationNamePrefix = "sqlserver-standin ";
+
         /// <summary>The application_name of the PostgreSQL connection of session spid of this process (sysprocesses, KILL).</summary>
-        public static string ApplicationName(int spid) => "sqlserver-standin " + spid + " " + ProcessId;
+        public static string ApplicationName(int spid) => ApplicationNamePrefix + spid + " " + ProcessId;
 
         /// <summary>The comment (COMMENT ON ROLE) that marks a role as an application role of a database; the database's PostgreSQL name follows.</summary>
         public const string ApplicationRoleComment = "SQL Server application role of database ";
@@ -91,8 +93,8 @@ namespace SqlServerStandIn.TSql
             "SELECT CAST(CAST(m.roleid AS bigint) AS integer) AS role_principal_id, CAST(CAST(m.member AS bigint) AS integer) AS member_principal_id FROM pg_auth_members m";
 
         static readonly string SysProcessesView =
-            "SELECT CAST(substring(a.application_name from '^sqlserver-standin ([0-9]+) ') AS smallint) AS spid, " + Int("a.datid") + " AS dbid " +
-            "FROM pg_stat_activity a WHERE a.application_name ~ '^sqlserver-standin [0-9]+ " + ProcessId + "$'";
+            "SELECT CAST(substring(a.application_name from '^" + ApplicationNamePrefix + "([0-9]+) ') AS smallint) AS spid, " + Int("a.datid") + " AS dbid " +
+            "FROM pg_stat_activity a WHERE a.application_name ~ '^" + ApplicationNamePrefix + "[0-9]+ " + ProcessId + "$'";
 
         static readonly Dictionary<string, string> ServerWide = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
