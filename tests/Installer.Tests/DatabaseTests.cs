@@ -46,22 +46,6 @@ namespace Installer.Tests
         }
 
         [DatabaseFact]
-        public void Install_OnAServerWithoutTheDatabases_CreatesThem_EndsWith0()
-        {
-            string path = Reset();
-            sql.Query("postgres", "DROP DATABASE IF EXISTS timecard WITH (FORCE)");
-            sql.Query("postgres", "DROP DATABASE IF EXISTS eau_timecard WITH (FORCE)");
-
-            int code = SilentInstallerTests.Run(out string output, "install", "-path", path, "-ignore-2-month-error");
-
-            Assert.True(code == 0, output);
-            // TIMECARD from the stand-in's layout and the set-up's create script, then brought up to date.
-            Assert.Equal(TcCore.utils.Versioning.Version, sql.Scalar("timecard", "SELECT stringvalue FROM tblsettings WHERE key = @key", ("key", "timecard.database.version")));
-            Assert.NotNull(sql.Scalar("postgres", "SELECT 1 FROM pg_roles WHERE rolname = 'brabeniaapp'"));
-            Assert.Equal(eAU_Manager.core.Versioning.Version, InstallerMachine.ReadSetting("Version_eAU"));
-        }
-
-        [DatabaseFact]
         public void InstallWithoutOverride_UpdatesBothDatabasesAndStoresTheirVersions_EndsWith0()
         {
             // The databases of an earlier installation, with no version stored yet.

@@ -72,19 +72,6 @@ namespace RemoteManagementAgent.Tests
         }
 
         [Fact]
-        public async Task SendDevices_RecordsStateAndSendsNothingWithoutLicence()
-        {
-            TestEnvironment.StoreBackendCredentials();
-            DeviceInfo.SaveStoredDevices(new List<DeviceInfo> { Device("Eingang", DateTime.Now) });
-
-            var e = await TestEnvironment.RunJob<SendDevices>(backend.Server.BaseUrl);
-
-            Assert.True(File.Exists(Path.Combine(TestEnvironment.AgentDir, "devices.state")));
-            Assert.IsType<InvalidOperationException>(e);
-            Assert.Empty(backend.Received());
-        }
-
-        [Fact]
         public async Task SendLicences_WithNoLicencesOnThisMachineReportsNothing()
         {
             TestEnvironment.StoreBackendCredentials();

@@ -1,4 +1,0 @@
-// Stand-in for SQL Server (stubs/SqlServer): assembly attributes.
-using System.Runtime.CompilerServices;
-
-[assembly: InternalsVisibleTo("SqlServer.Tests")]
