@@ -11,7 +11,9 @@
 #   SQL_PORT                    port of the SQL Server stand-in on 127.0.0.1 (default 1433)
 #   TIMECARD_AGENT_DB_PASSWORD  password of the SQL login BrabeniaAgent (required)
 #   TIMECARD_SA_PASSWORD        password of the SQL login sa (backup, install, restore, the licence
-#                               check's script; optional)
+#                               check's script; optional); with it, the SQL Server set-up stand-in also
+#                               "installs" the instance SQLTIMECARD: SQL Server's registry keys, which
+#                               the Launcher's SQL and database infos read
 #   LICENCE_SERVER_URL          the licence server (default http://127.0.0.1:8095/, the stand-in)
 #   REMOTE_PORT                 the Agent's remoting port (default 8090)
 #   LOG_LEVEL                   Trace, Debug, Info, Warn, Error, Fatal (default Debug)
@@ -57,3 +59,7 @@ if (!string.IsNullOrEmpty(E("TC_SA"))) { c.Add(SecretSettings.AppId, E("TC_SA"))
 print("timeCard settings written to the registry (" + RegistryUtils.TIMECARD_KEY + ").");
 CS
 MONO_PATH="$bin" csharp -r:"$bin/Brabenia.TimeCard.Shared.dll" "$script"
+if [ -n "${TIMECARD_SA_PASSWORD:-}" ]; then
+    "$here/../../stubs/InstallerHosts/package/Database/setup.exe" /Q /ACTION=Install /FEATURES=SQL /INSTANCENAME=SQLTIMECARD \
+        /SECURITYMODE=SQL /SAPWD="$TIMECARD_SA_PASSWORD" /IACCEPTSQLSERVERLICENSETERMS
+fi

@@ -5,6 +5,8 @@
 # SQLHost 127.0.0.1, SQLPort, and AppId, the password of the login sa. The stand-in's sa is the PostgreSQL
 # role that stubs/SqlServer/databases/create.sh makes with TIMECARD_SA_PASSWORD; a real SQL Server set-up
 # would take AppId as its sa password instead (the installer makes one when the registry holds none).
+# It also "installs" the instance SQLTIMECARD with the SQL Server set-up stand-in (package/Database/setup.exe),
+# which writes SQL Server's registry keys, so a typical installation finds the running instance as installed.
 #
 #   SQL_PORT=<stand-in port> SQL_SA_PASSWORD=<password> stubs/InstallerHosts/sql-settings.sh
 #
@@ -27,3 +29,5 @@ c.Add(SecretSettings.AppId, System.Environment.GetEnvironmentVariable("SQL_SA_PA
 print("SQL Server settings written to the registry (" + RegistryUtils.TIMECARD_KEY + ").");
 CS
 MONO_PATH="$bin" csharp -r:"$bin/Brabenia.TimeCard.Shared.dll" "$script"
+"$here/package/Database/setup.exe" /Q /ACTION=Install /FEATURES=SQL /INSTANCENAME=SQLTIMECARD /SECURITYMODE=SQL \
+    /SAPWD="$SQL_SA_PASSWORD" /IACCEPTSQLSERVERLICENSETERMS
