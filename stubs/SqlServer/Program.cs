@@ -24,6 +24,8 @@ namespace SqlServerStandIn
         /// <summary>PostgreSQL session time zone; null keeps the server's (the machine's) zone.</summary>
         public string TimeZone = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TZ")) ? null : Environment.GetEnvironmentVariable("TZ");
         public bool Log;
+        /// <summary>The server's error log (sp_readerrorlog), which every session of the server writes.</summary>
+        public readonly Engine.ErrorLog ErrorLog = new Engine.ErrorLog();
         /// <summary>The directory that a drive letter ("C:") of a backup file's path stands for.</summary>
         public string DriveRoot = "/";
         /// <summary>Directory of pg_dump and pg_restore; null: found on the PATH.</summary>

@@ -26,6 +26,8 @@ namespace SqlServerStandIn
         {
             _listener = new TcpListener(IPAddress.Parse(_options.Listen), _options.Port);
             _listener.Start();
+            _options.ErrorLog.Add("Server", Engine.Session.VersionString);
+            _options.ErrorLog.Add("Server", $"Server is listening on [ '{_options.Listen}' <ipv4> {Port}].");
             new Thread(AcceptLoop) { IsBackground = true, Name = "tds-accept" }.Start();
         }
 

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Reflection;
 using Brabenia.TimeCard.Core;
 using Microsoft.Win32;
 using TimeCard.Tests.Shared;
@@ -80,6 +82,32 @@ namespace Installer.Tests
             Assert.Equal("1", InstallerMachine.ReadSetting("InstallState"));
             // The update scripts log in as sa, the administrator of a typical installation.
             Assert.Equal("sa", InstallerMachine.ReadSetting("Username"));
+        }
+
+        /// <summary>018's updater with an update script of its own (Scripts/Update_99.00.00.00.sql), which fails.</summary>
+        private sealed class FailingUpdate : GenerateUpdateSkripts
+        {
+            public override string GetPartialFullname() => "Installer.Tests.Scripts.";
+            public override Assembly GetAssembly() => typeof(FailingUpdate).Assembly;
+            public override string GetVersionFromFile(string file) => file.Substring(file.LastIndexOf('_') + 1).Replace(".sql", "");
+        }
+
+        [DatabaseFact]
+        public void AFailingUpdateScript_IsReportedWithItsOwnError()
+        {
+            Reset();
+            // The update scripts' server and login, as the installer writes them (on master, which every server has).
+            var config = new ApplicationProperties();
+            config.Add(Settings.Hostname, "127.0.0.1");
+            config.Add(Settings.Instance, "SQLTIMECARD," + sql.Port);
+            config.Add(Settings.Database, "master");
+            config.Add(Settings.Username, "sa");
+            config.Add(SecretSettings.Password, sql.SaPassword);
+
+            Exception e = Assert.ThrowsAny<Exception>(() => new FailingUpdate().StartUpdate("26.02.08.00", "99.00.00.00"));
+
+            // The script's own error, followed by the server's error log.
+            Assert.Contains("Invalid object name 'dbo.tblupdate_not_there'.", e.Message);
         }
 
         [DatabaseFact]

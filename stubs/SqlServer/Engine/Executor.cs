@@ -116,6 +116,7 @@ namespace SqlServerStandIn.Engine
             LastError = e.Number;
             _batchHadError = true;
             if (_options.Log) Console.Error.WriteLine($"[{Spid}] error {e.Number}: {e.Message}");
+            _options.ErrorLog.Error("spid" + Spid, e);
             resp.Error(e);
             resp.Done(DoneStatus.Error, CurCmd.None, 0);
         }

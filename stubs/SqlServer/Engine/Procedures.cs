@@ -1,6 +1,7 @@
 // Stand-in for SQL Server (stubs/SqlServer): RPC requests ([MS-TDS] 2.2.6.6), EXEC statements, the
 // system procedures the clients send (sp_executesql, sp_prepare/sp_prepexec/sp_execute/sp_unprepare,
-// sys.sp_set_session_context, sp_setapprole) and stored procedures, which are PostgreSQL functions.
+// sys.sp_set_session_context, sp_setapprole, sp_readerrorlog) and stored procedures, which are PostgreSQL
+// functions.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -110,6 +111,7 @@ namespace SqlServerStandIn.Engine
                     }
                     LastError = err.Number;
                     if (_options.Log) Console.Error.WriteLine($"[{Spid}] error {err.Number}: {err.Message}");
+                    _options.ErrorLog.Error("spid" + Spid, err);
                     resp.Error(err);
                     resp.DoneProc(DoneStatus.Error);
                 }
@@ -361,8 +363,27 @@ namespace SqlServerStandIn.Engine
                 case "sp_reset_connection":
                     Reset(false, resp);
                     return new List<ProcArg>();
+                case "sp_readerrorlog":
+                    if (args.Count > 0) throw SqlServerError.NotSupported("sp_readerrorlog with arguments (another log than the current one, a search)");
+                    ReadErrorLog(resp);
+                    return new List<ProcArg>();
             }
             return CallProcedure(name, args, resp);
+        }
+
+        /// <summary>sp_readerrorlog: the server's current error log, oldest entry first.</summary>
+        void ReadErrorLog(TdsResponse resp)
+        {
+            var cols = new List<ColumnInfo>
+            {
+                new ColumnInfo("LogDate", new TdsType(SqlKind.DateTime)),
+                new ColumnInfo("ProcessInfo", new TdsType(SqlKind.NVarChar, 200)),
+                new ColumnInfo("Text", new TdsType(SqlKind.NVarChar, -1))
+            };
+            var entries = _options.ErrorLog.Entries();
+            resp.ColMetadata(cols);
+            foreach (var e in entries) resp.Row(cols, new object[] { e.LogDate, e.ProcessInfo, e.Text });
+            resp.Done(NoCount ? DoneStatus.Final : DoneStatus.Count, CurCmd.Select, entries.Count);
         }
 
         static ProcArg Named(List<ProcArg> args, string name, int position)

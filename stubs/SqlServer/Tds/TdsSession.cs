@@ -146,6 +146,7 @@ namespace SqlServerStandIn.Tds
             {
                 var err = e as SqlServerError ?? (e is Npgsql.PostgresException pe ? SqlServerError.FromPostgres(pe) : new SqlServerError(50000, 16, e.Message));
                 if (_options.Log) Console.Error.WriteLine($"[{_spid}] error {err.Number}: {err.Message}");
+                _options.ErrorLog.Error("spid" + _spid, err);
                 resp.Error(err);
                 resp.Done(DoneStatus.Error, CurCmd.None, 0);
             }
@@ -286,6 +287,7 @@ namespace SqlServerStandIn.Tds
             catch (SqlServerError e)
             {
                 if (_options.Log) Console.Error.WriteLine($"[{_spid}] login of '{user}' refused: {e.Message}");
+                _options.ErrorLog.Error("Logon", e);
                 resp.Error(e);
                 if (e.Number == 4060 || e.Number == 942) resp.Error(new SqlServerError(18456, 14, $"Login failed for user '{user}'."));
                 resp.Done(DoneStatus.Error, CurCmd.None, 0);
