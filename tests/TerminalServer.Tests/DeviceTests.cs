@@ -124,27 +124,26 @@ INSERT INTO tblDEVICE_AC_SETTINGS (refDevice, DoorSensorOpenTime, Relais1, Relai
         }
 
         [DatabaseFact]
-        public void RequestAlertBooking_StoresTheAlertAndRaisesTheAlarm()
+        public void RequestAlertBooking_StoresTheAlertAndRaisesEachTypesAlarmButNoneForAnAllowedOne()
         {
             TimecardDatabase.Sql(TestData.AccessPoint);
 
-            JObject user = fixture.Post("RequestAlertBooking", "{\"Alert\":5,\"Authentication\":{" + Auth() + ",\"CardID\":4711}}");
-            JObject internalAlarm = fixture.Post("RequestAlertBooking", "{\"Alert\":3,\"Authentication\":{" + Auth() + "}}");
+            // allowed, allowed for the time being, internal alarm, shutter closed, user alarm
+            JObject[] answers = new[] { "60,4711", "61,4711", "62,-1", "63,-1", "64,4711" }.Select(a => a.Split(','))
+                .Select(a => fixture.Post("RequestAlertBooking", "{\"Alert\":" + a[0] + ",\"Authentication\":{" + Auth() + ",\"CardID\":" + a[1] + "}}")).ToArray();
 
-            Assert.True(user.Value<bool>("Success"), user.ToString());
-            Assert.True(internalAlarm.Value<bool>("Success"), internalAlarm.ToString());
-            Assert.Equal("4711:5:2,-1:3:", TimecardDatabase.Scalar("SELECT string_agg(AccessKey || ':' || eReason || ':' || coalesce(refPerson::text, ''), ',' ORDER BY Id) FROM tblAC_BOOKING;"));
-            string[] alarms = TimecardDatabase.Sql("SELECT Subject, refStatePerson FROM tblAPPLICATIONMESSAGE ORDER BY Id;").Select(r => r[0] + "|" + r[1]).ToArray();
-            Assert.Equal(2, alarms.Length);
-            Assert.StartsWith("Zutrittskontrolle: ", alarms[0]);
-            Assert.EndsWith("|2", alarms[0]);
-            Assert.EndsWith("|", alarms[1]);
+            Assert.All(answers, a => Assert.True(a.Value<bool>("Success"), a.ToString()));
+            Assert.Equal("4711:60:2,4711:61:2,-1:62:,-1:63:,4711:64:2", TimecardDatabase.Scalar("SELECT string_agg(AccessKey || ':' || eReason || ':' || coalesce(refPerson::text, ''), ',' ORDER BY Id) FROM tblAC_BOOKING;"));
+            // Three alerts of one card are no refused attempts.
+            Assert.Equal(new[] { "Zutrittskontrolle: Interner Alarm des Terminals|", "Zutrittskontrolle: Verschluss geschlossen|",
+                                 "Zutrittskontrolle: Benutzeralarm: Zutritt verweigert|2" },
+                TimecardDatabase.Sql("SELECT Subject, refStatePerson FROM tblAPPLICATIONMESSAGE ORDER BY Id;").Select(r => r[0] + "|" + r[1]));
         }
 
         [DatabaseFact]
         public void RequestAlertBooking_OfATerminalWithoutAccessPoint_StoresNothing()
         {
-            JObject answer = fixture.Post("RequestAlertBooking", "{\"Alert\":5,\"Authentication\":{" + Auth() + ",\"CardID\":4711}}");
+            JObject answer = fixture.Post("RequestAlertBooking", "{\"Alert\":64,\"Authentication\":{" + Auth() + ",\"CardID\":4711}}");
 
             Assert.True(answer.Value<bool>("Success"), answer.ToString());
             Assert.Equal("0", TimecardDatabase.Scalar("SELECT count(*) FROM tblAC_BOOKING;"));

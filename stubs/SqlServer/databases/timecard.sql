@@ -577,15 +577,22 @@ BEGIN
     PERFORM dbo.tc_QueueMail(uspSendACAlaram.subject, uspSendACAlaram.text, dbo.tc_SettingInt('timecard.zuko.alarm.messageprofile'));
 END $$;
 
--- Records an alarm of an access point by its reason code, through uspSendACAlaram.
+-- Records an alarm of an access point by its reason code, through uspSendACAlaram: 1, 4, 6, 8, 9 from the Agent,
+-- 3 and 5 from the checks below, 10 to 13 from the TerminalServer's alert bookings (ACAlaramReason), where 11, a
+-- recognised user, raises none.
 CREATE OR REPLACE FUNCTION dbo.uspGenerateACAlaram(refaccess integer DEFAULT NULL, refperson integer DEFAULT NULL, cardno text DEFAULT NULL,
         datetime timestamp DEFAULT NULL, reason integer DEFAULT NULL, refsubdevice integer DEFAULT NULL) RETURNS void LANGUAGE plpgsql AS $$
 DECLARE what text; place text; who text;
 BEGIN
-    what := CASE reason WHEN 1 THEN 'Zutritt für nicht registrierte Karte verweigert' WHEN 2 THEN 'Gesperrte Karte'
+    IF reason = 11 THEN
+        RETURN;
+    END IF;
+    what := CASE reason WHEN 1 THEN 'Zutritt für nicht registrierte Karte verweigert'
                         WHEN 3 THEN 'Wiederholt verweigerter Zutritt' WHEN 4 THEN 'Nicht registrierte Karte'
                         WHEN 5 THEN 'Zutritt in der Alarmzeit' WHEN 6 THEN 'Nutzerkonten abmelden'
-                        WHEN 8 THEN 'Zutritt notwendig' WHEN 9 THEN 'Kurzschluss / Sabotage (KSO)' ELSE 'Alarm ' || reason END;
+                        WHEN 8 THEN 'Zutritt notwendig' WHEN 9 THEN 'Kurzschluss / Sabotage (KSO)'
+                        WHEN 10 THEN 'Benutzeralarm: Zutritt verweigert' WHEN 12 THEN 'Interner Alarm des Terminals'
+                        WHEN 13 THEN 'Verschluss geschlossen' ELSE 'Alarm ' || reason END;
     SELECT a.Name INTO place FROM dbo.tblAC_ACCESS a WHERE a.Id = refaccess;
     SELECT concat_ws(' ', p.Firstname, p.Surname) INTO who FROM dbo.tblPERSON p WHERE p.Id = refperson;
     PERFORM dbo.uspSendACAlaram('Zutrittskontrolle: ' || what,
@@ -605,11 +612,12 @@ BEGIN
     END IF;
 END $$;
 
--- Three refused attempts of one card at one access point within five minutes raise an alarm.
+-- Three refused attempts of one card at one access point within five minutes raise an alarm: the access check's
+-- refusals (eReason 1 to 5), not the terminals' messages and alerts.
 CREATE OR REPLACE FUNCTION dbo.uspCheckACBookingForMultipleNotAllowed(refaccess integer DEFAULT NULL, cardno text DEFAULT NULL,
         datetime timestamp DEFAULT NULL) RETURNS void LANGUAGE plpgsql AS $$
 BEGIN
-    IF (SELECT count(*) FROM dbo.tblAC_BOOKING b WHERE b.refAcAccess = refaccess AND b.AccessKey = cardno AND b.eReason <> 0
+    IF (SELECT count(*) FROM dbo.tblAC_BOOKING b WHERE b.refAcAccess = refaccess AND b.AccessKey = cardno AND b.eReason BETWEEN 1 AND 5
           AND b.BookingTime > coalesce(datetime, now()) - interval '5 minutes' AND b.BookingTime <= coalesce(datetime, now())) >= 3 THEN
         PERFORM dbo.uspGenerateACAlaram(refaccess, (SELECT k.refPerson FROM dbo.tblACCESS_KEY k WHERE k.AccessKey = cardno AND NOT k.Deleted
                                                     ORDER BY k.Id DESC LIMIT 1), cardno, datetime, 3, 0);

@@ -145,12 +145,13 @@ namespace Brabenia.TimeCard.EntityFramework
         PSMark = BookingType.sysProject,
     }
 
-    /// <summary>The alarm reasons of uspGenerateACAlaram.</summary>
+    /// <summary>The alarm reasons of uspGenerateACAlaram that the TerminalServer's alert bookings send (the
+    /// Agent sends 1, 4, 6, 8, 9; the access checks 3, 5); a recognised user raises no alarm.</summary>
     public enum ACAlaramReason
     {
-        NoAccess = 1,
-        UserRecognize = 2,
-        InternalAlaram = 3,
-        ShutterClosed = 4,
+        NoAccess = 10,
+        UserRecognize = 11,
+        InternalAlaram = 12,
+        ShutterClosed = 13,
     }
 }
