@@ -1,6 +1,8 @@
-using System.IO;
+using System;
+using System.Linq;
 using eAU_Manager.Controllers;
 using eAUManager.Tests.Harness;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace eAUManager.Tests
@@ -38,31 +40,22 @@ namespace eAUManager.Tests
         }
 
         [Fact]
-        public void LocalizationLoadsTheGermanAndRussianCldrDataOnly()
+        public void LocalizationLoadsTheSitesGermanAndRussianCldrData()
         {
-            string cldr = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Content", "cldr-data");
-            try
+            Reply reply = Site.Run(new LocalizationController(), "CldrData");
+
+            Assert.Equal("application/javascript", reply.ContentType);
+            // One Globalize.load per file of the site's Content/cldr-data (the build copies it beside the tests).
+            var data = new JObject();
+            foreach (string load in reply.Body.Split(new[] { ");\n" }, StringSplitOptions.RemoveEmptyEntries))
             {
-                Write(Path.Combine(cldr, "supplemental", "likeSubtags.json"), "{\"supplemental\":1}");
-                Write(Path.Combine(cldr, "main", "de", "numbers.json"), "{\"de\":1}");
-                Write(Path.Combine(cldr, "main", "ru", "numbers.json"), "{\"ru\":1}");
-                Write(Path.Combine(cldr, "main", "fr", "numbers.json"), "{\"fr\":1}");
-
-                Reply reply = Site.Run(new LocalizationController(), "CldrData");
-
-                Assert.Equal("application/javascript", reply.ContentType);
-                Assert.Equal("Globalize.load({\"supplemental\":1});\nGlobalize.load({\"de\":1});\nGlobalize.load({\"ru\":1});\n", reply.Body);
+                Assert.StartsWith("Globalize.load({", load);
+                data.Merge(JObject.Parse(load.Substring("Globalize.load(".Length)));
             }
-            finally
-            {
-                Directory.Delete(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Content"), true);
-            }
-        }
-
-        private static void Write(string file, string text)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, text);
+            Assert.Equal("de-Latn-DE|ru-Cyrl-RU", data.SelectToken("supplemental.likelySubtags.de") + "|" + data.SelectToken("supplemental.likelySubtags.ru"));
+            Assert.Equal(new[] { "de", "ru" }, ((JObject)data["main"]).Properties().Select(p => p.Name));
+            Assert.Equal(",", (string)data.SelectToken("main.de.numbers['symbols-numberSystem-latn'].decimal"));
+            Assert.Equal("января", (string)data.SelectToken("main.ru.dates.calendars.gregorian.months.format.wide['1']"));
         }
     }
 }
