@@ -11,6 +11,8 @@ namespace Brabenia.TimeCard.EntityFramework
         PIN = 3,
         Number = 4,
         Hash = 5,
-        Wiegand = 6,
+        // The card that a ZET-BBa terminal reads (tblPERSON.GetPerson): the RFID card, which the
+        // other card lookups take as eType 1.
+        Wiegand = RFID,
     }
 }

@@ -292,6 +292,36 @@ namespace Brabenia.TimeCard.Agent.Tests
         }
 
         [DatabaseFact]
+        public void TheTerminalsPersonRequestAnswersWithThePersonOfTheCardOrWithNone()
+        {
+            fixture.RequireDatabase();
+            // A person with one card, the one the terminal books with.
+            fixture.Person("Auskunft", "4712");
+            using (var terminal = new ZetBBaTerminal.Terminal(0, System.IO.TextWriter.Null) { PollIntervalMs = 5000 })
+            {
+                terminal.Start();
+                int device = ZetBBa(terminal, "ZET-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+                var devices = Remote<IDeviceMgr>("Launcher");
+                devices.StartOnlineDevices(device);
+                try
+                {
+                    Assert.True(terminal.WaitFor(t => t.HostOnline, 30000), string.Join("\n", terminal.Received));
+
+                    var record = terminal.RequestPerson(4712, byCard: true);
+                    Assert.Equal("Test Auskunft", record.Name);
+                    Assert.Equal(4712u, record.CardKey);
+                    // An unknown card: the unknown-person answer, on the same connection.
+                    Assert.Null(terminal.RequestPerson(4798, byCard: true));
+                    Assert.Single(terminal.Received, l => l.StartsWith("Host verbunden"));
+                }
+                finally
+                {
+                    devices.StopOnlineDevices(device);
+                }
+            }
+        }
+
+        [DatabaseFact]
         public void TheTerminalsBookingAccessRequestAndAccessDataGoThroughTheDatabase()
         {
             fixture.RequireDatabase();

@@ -732,7 +732,8 @@ namespace Brabenia.TimeCard.Agent.rmi
                     Log.Info($"StopWatch: GetPersonResponseContainer ctx in {sw.ElapsedMilliseconds} ms");
                     sw.Restart();
                 }
-                GetCalculationsAndPopulate(ctx,container);
+                if (container.Person != null)
+                    GetCalculationsAndPopulate(ctx,container);
                 // Stop
                 if (Log.IsInfoEnabled)
                 {
