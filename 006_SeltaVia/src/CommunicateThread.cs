@@ -45,7 +45,7 @@ namespace SeltaVia
             }
                 
 
-            var doWork = new Action(Communicate);
+            var doWork = new Func<Task>(Communicate);
 
             this.ct = this.tokenSource.Token;
 
@@ -54,7 +54,9 @@ namespace SeltaVia
 
             // The token only blocks a start that has not begun; the loop itself ends when the
             // device is disposed, not when the token is cancelled.
-            this.runningThread = Task.Factory.StartNew(doWork, this.ct, TaskCreationOptions.LongRunning, TaskScheduler.Current);
+            // Unwrap keeps the loop's own task, which runs until the loop ends, so Stop still
+            // finds it running after the loop's first await.
+            this.runningThread = Task.Factory.StartNew(doWork, this.ct, TaskCreationOptions.LongRunning, TaskScheduler.Current).Unwrap();
 
         }
 
@@ -86,11 +88,11 @@ namespace SeltaVia
         }
 
         /// <summary>
-        /// Async void: exceptions cannot reach the caller, which is why everything is caught
+        /// Not awaited: exceptions cannot reach the caller, which is why everything is caught
         /// inside. After the first await, execution may continue on another thread, which does not
         /// carry the raised priority.
         /// </summary>
-        private async void Communicate()
+        private async Task Communicate()
         {
             Thread.CurrentThread.Priority = ThreadPriority.Highest;
 

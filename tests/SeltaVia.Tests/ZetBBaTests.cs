@@ -112,6 +112,21 @@ namespace SeltaViaTests
             Assert.Single(terminal.AccessFile.Blocks); // the settings, no time lists
         }
 
+        [Fact]
+        public void Stop_AfterAFailedConnection_EndsTheLoop()
+        {
+            // The first connection fails at its first command; the loop connects anew after its
+            // pause (an await).
+            terminal.CommErrorNext();
+            GoOnline();
+            Assert.Contains("Host getrennt", terminal.Received);
+
+            thread.Stop();
+
+            Assert.True(terminal.WaitFor(t => !t.Connected, 5000), string.Join("\n", terminal.Received));
+            Assert.False(terminal.WaitFor(t => t.Connected, 2500));
+        }
+
         [Theory]
         [InlineData(false, Ack.LEN_ERROR)]
         [InlineData(true, Ack.LRC_ERROR)]
