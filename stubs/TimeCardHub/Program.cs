@@ -95,6 +95,8 @@ namespace TimeCardHubStandIn
                 }
                 catch (IOException) { }
                 catch (ObjectDisposedException) { }
+                // Mono's TLS stream throws these wrapped.
+                catch (AggregateException e) when (e.InnerException is IOException || e.InnerException is ObjectDisposedException) { }
             };
             return response;
         }
