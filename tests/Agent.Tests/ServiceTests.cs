@@ -70,6 +70,7 @@ namespace Brabenia.TimeCard.Agent.Tests
                 var system = (ISystemMgr)Activator.GetObject(typeof(ISystemMgr), "tcp://127.0.0.1:" + port + "/ISystemMgr");
                 SystemInfo info = system.GetAgentInfo();
                 Assert.Equal("Brabenia.TimeCard.Agent", info.Name);
+                Assert.Equal(TcCore.utils.Versioning.GetVersion(), info.Version);
 
                 if (global::TimeCard.Tests.Shared.TimeCardSqlServer.Unavailable == null && fixture.Sql.Failure == null)
                 {
