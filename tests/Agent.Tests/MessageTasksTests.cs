@@ -111,8 +111,9 @@ namespace Brabenia.TimeCard.Agent.Tests
         public void TheChangeNotificationAsksTheWebTerminalsHubToRefreshNewMessages()
         {
             int person = fixture.Person("Nachricht");
-            Setting("timecard.messagenotification.lastapplicationmessage", Convert.ToInt32(fixture.DbScalar("SELECT coalesce(max(Id), 0) FROM tblAPPLICATIONMESSAGE")));
-            Setting("timecard.messagenotification.lastpersonalmessage", Convert.ToInt32(fixture.DbScalar("SELECT coalesce(max(Id), 0) FROM tblPERSONMESSAGE")));
+            // the marks that every TIMECARD holds (create.sh), at the newest messages
+            fixture.Db("UPDATE tblSETTINGS SET IntValue = (SELECT coalesce(max(Id), 0) FROM tblAPPLICATIONMESSAGE) WHERE Key = 'timecard.messagenotification.lastapplicationmessage'");
+            fixture.Db("UPDATE tblSETTINGS SET IntValue = (SELECT coalesce(max(Id), 0) FROM tblPERSONMESSAGE) WHERE Key = 'timecard.messagenotification.lastpersonalmessage'");
             fixture.Db("INSERT INTO tblAPPLICATIONMESSAGE (Date, Subject, eType, eState) VALUES (now(), 'neu', 1, 1)");
             int message = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblPERSONMESSAGE (refPerson, Date, Subject) VALUES (@p, now(), 'Hallo') RETURNING Id", ("p", person)));
             int calls = fixture.HubCalls.Length;

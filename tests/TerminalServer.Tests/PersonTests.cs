@@ -115,13 +115,13 @@ INSERT INTO tblPROJECT (Number, Name, ""create"", WorkingTimeDependent, Active, 
             TimecardDatabase.Sql(@"INSERT INTO tblABSENCE (OrderNo, Token, RGB, Name, IsWorkingTime, eType, AnalysisRounding, AnalysisProject, AllowedAbsApp, AllowedAbsBooking, AllowedAbsManual,
     UsePauseRule, RoundingLastGo, OnlyCoreTime, PresenceAllowed, AlsoIllness, ReduceIllness, NotifyAbsBooking, AllowedSelf, UserRestrictions,
     WeightingType, isInAbsOverview, isInAbsOvrCol1, isInAbsOvrCol2, isInAbsOvrCol3)
-VALUES (3, 'D', 255, 'Dienstgang', true, 1, false, false, true, true, true, false, false, false, false, false, false, false, true, false, 0, false, false, false, false);
-INSERT INTO lltblABSENCE_SUBSYSTEMS (refAbsence, eSubSystem) VALUES (3, 3);");
+VALUES (6, 'D', 255, 'Dienstgang', true, 1, false, false, true, true, true, false, false, false, false, false, false, false, true, false, 0, false, false, false, false);
+INSERT INTO lltblABSENCE_SUBSYSTEMS (refAbsence, eSubSystem) VALUES (6, 3);");
 
             JObject answer = fixture.Post("GetAbsenceAccounts", "{" + Auth() + ",\"CardID\":4711}");
 
             Assert.True(answer.Value<bool>("Success"), answer.ToString());
-            Assert.Equal(new[] { "1|Urlaub|U|True|True", "2|Krank|K|True|False", "3|Dienstgang|D|False|False" },
+            Assert.Equal(new[] { "1|Urlaub|U|True|True", "2|Krank|K|True|False", "3|Betriebsausflug|BA|True|False", "4|Zeitausgleich|ZA|True|True", "5|Arzt|A|True|False", "6|Dienstgang|D|False|False" },
                 answer["AbsenceAccounts"].Select(a => string.Join("|", new[] { "Id", "Name", "ShortName", "AbsenceEnabled", "IsForApplication" }.Select(k => a.Value<string>(k)))));
         }
 

@@ -3,9 +3,10 @@
 // TcDbRequestManager.DeinstallDatabase, the installer's DeleteDatabase).
 // - CREATE DATABASE name creates the catalog's PostgreSQL database, owned by the session's login, with the
 //   schema dbo and the domains tinyint and datetime, as databases/create.sh makes them. A catalog that has
-//   scripts beside the stand-in (databases/<catalog>.tables.sql and <catalog>.sql, which the build copies
-//   into the stand-in's output folder) is laid out from them, as the session's login: the stand-in keeps
-//   T-SQL modules as PostgreSQL functions, so a T-SQL create script can't bring them. The rights of other
+//   scripts beside the stand-in (databases/<catalog>.tables.sql, <catalog>.sql and <catalog>.defaults.sql,
+//   which the build copies into the stand-in's output folder) is laid out from them, as the session's login:
+//   the stand-in keeps T-SQL modules as PostgreSQL functions, so a T-SQL create script can't bring them; the
+//   default records come from the same file as those of create.sh. The rights of other
 //   logins are not part of that: they come from T-SQL (GRANT ... ON SCHEMA::dbo). An existing database:
 //   1801; a failed layout drops the new database again.
 // - DROP DATABASE [IF EXISTS] name drops the PostgreSQL database and the application roles made in it
@@ -35,8 +36,8 @@ namespace SqlServerStandIn.Engine
             string tables = Path.Combine(ScriptsFolder, database + ".tables.sql");
             if (!File.Exists(tables)) return files;
             files.Add(tables);
-            string modules = Path.Combine(ScriptsFolder, database + ".sql");
-            if (File.Exists(modules)) files.Add(modules);
+            foreach (string file in new[] { database + ".sql", database + ".defaults.sql" })
+                if (File.Exists(Path.Combine(ScriptsFolder, file))) files.Add(Path.Combine(ScriptsFolder, file));
             return files;
         }
 

@@ -3,17 +3,18 @@
 # Server logins and databases: the roles sa, brabeniaagent (login BrabeniaAgent) and eau_user (the database
 # user EAU_User that the eAU context impersonates), and the databases timecard (TIMECARD), eau_timecard
 # (eAU_TIMECARD) and timecoll (the timeCard 6 database), each with the schema dbo holding the tables, views,
-# procedures and functions of *.tables.sql and *.sql here. Idempotent: tables and data stay, the views and
-# functions are made anew. Run it with PostgreSQL up (stubs/SqlServer/start-postgres.sh starts it).
+# procedures and functions of *.tables.sql and *.sql here, and a new timecard with the default records of
+# timecard.defaults.sql. Idempotent: tables and data stay, the views and functions are made anew. Run it with
+# PostgreSQL up (stubs/SqlServer/start-postgres.sh starts it).
 #
 # Environment:
 #   PGHOST, PGPORT, PGUSER, PGPASSWORD  reach PostgreSQL as an administrator; without PGUSER the local
 #                                       cluster's postgres user is used (runuser, as root), port PGPORT or 5432
 #   TIMECARD_SA_PASSWORD                password of the login sa (the product's SecretSettings.AppId)
 #   TIMECARD_AGENT_PASSWORD             password of the login BrabeniaAgent (the product's SecretSettings.DATABASEPASSWD)
-#   TIMECARD_DEMO=1                     also fill the small demo seed (seed.sql), with
-#   TIMECARD_TCADMIN_PASSWORD           the password of the demo user TcAdmin
-# A login whose password is not given keeps the one it has (a new one gets none and cannot log in yet).
+#   TIMECARD_TCADMIN_PASSWORD           password of the user TcAdmin
+#   TIMECARD_DEMO=1                     also fill the small demo seed (seed.sql)
+# A login or user whose password is not given keeps the one it has (a new one gets none and cannot log in yet).
 set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
 export PGPORT="${PGPORT:-5432}"
@@ -90,6 +91,15 @@ run_as_sa() { local db="$1"; shift; psql_admin -d "$db" -c "SET ROLE sa" "$@"; }
 run_as_sa timecard -f "$here/timecard.tables.sql" -f "$here/timecard.sql"
 run_as_sa eau_timecard -f "$here/eau_timecard.tables.sql" -f "$here/eau_timecard.sql"
 run_as_sa timecoll -f "$here/timecoll.tables.sql"
+if [ -z "$(psql_admin -d timecard -tAc "SELECT 1 FROM dbo.tblSETTINGS WHERE Key = 'timecard.database.version'")" ]; then
+    run_as_sa timecard -1 -f "$here/timecard.defaults.sql"
+fi
+if [ -n "${TIMECARD_TCADMIN_PASSWORD:-}" ]; then
+    psql_admin -d timecard -v pw="$TIMECARD_TCADMIN_PASSWORD" <<'SQL'
+SET ROLE sa;
+UPDATE dbo.tblUSER SET Password = dbo.fctPasswordHash(:'pw') WHERE UserName = 'TcAdmin';
+SQL
+fi
 
 for db in timecard eau_timecard timecoll; do
     psql_admin -d "$db" <<'SQL'
@@ -103,6 +113,6 @@ done
 psql_admin -d eau_timecard -c "SET ROLE sa; GRANT SELECT, INSERT, UPDATE, DELETE ON ALL TABLES IN SCHEMA dbo TO eau_user; GRANT USAGE, SELECT ON ALL SEQUENCES IN SCHEMA dbo TO eau_user;"
 
 if [ "${TIMECARD_DEMO:-0}" = "1" ]; then
-    run_as_sa timecard -v tcadmin_pw="${TIMECARD_TCADMIN_PASSWORD:-}" -f "$here/seed.sql"
+    run_as_sa timecard -f "$here/seed.sql"
 fi
 echo "timecard, eau_timecard and timecoll are ready on port $PGPORT"

@@ -1,8 +1,8 @@
 namespace TerminalServer.Tests.Harness
 {
     /// <summary>
-    /// What the administrator has entered before a terminal calls (after the demo seed: region 1, the group
-    /// "Firma" 1, the absences Urlaub 1 and Krank 2, the person TcAdmin 1): the paired Terminal 3 "Empfang"
+    /// What the administrator has entered before a terminal calls (after the default records and the demo seed:
+    /// region 1, the group "Firma" 1, the absences Urlaub 1, Krank 2 ... Arzt 5, the person TcAdmin 1): the paired Terminal 3 "Empfang"
     /// (device 1, serial T3-0001, PIN 4711) and the employee Erika Muster (person 2, personnel number
     /// 1001, in "Firma") with her card 4711, a locked card 4712 and the user emuster. No licence is free,
     /// so she uses none (tblEMPLOYEE.UseEmployeeLicense false), as the licence rules leave it.

@@ -32,8 +32,9 @@ namespace TerminalServer.Tests.Harness
 
         /// <summary>
         /// Empties the tables (each table with rows, those that others refer to after them) and starts the used
-        /// identities again at 1, fills in the demo seed (stubs/SqlServer/databases/seed.sql: settings, region,
-        /// the group "Firma", the absences, the person TcAdmin without licence), then the given SQL.
+        /// identities again at 1, fills in the default records and the demo seed (stubs/SqlServer/databases/
+        /// timecard.defaults.sql: settings, region, the absences, the person TcAdmin; seed.sql: the group "Firma",
+        /// TcAdmin in it without licence), then the given SQL.
         /// </summary>
         public static void Reset(string script = "")
         {
@@ -57,7 +58,7 @@ namespace TerminalServer.Tests.Harness
         EXECUTE format('ALTER SEQUENCE dbo.%I RESTART', r.sequencename);
     END LOOP;
 END $$;
-\set tcadmin_pw ''
+\i {Path.Combine(TimeCardSqlServer.Repo, "stubs", "SqlServer", "databases", "timecard.defaults.sql")}
 \i {Path.Combine(TimeCardSqlServer.Repo, "stubs", "SqlServer", "databases", "seed.sql")}
 " + script);
         }
