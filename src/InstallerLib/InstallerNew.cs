@@ -243,6 +243,8 @@ namespace Brabenia.TimeCard.InstallerLib
                 Log("Die Registrierung wird geschrieben...");
                 RegistryInstall.GenerateIfNotExisting(Versioning.Version, path);
                 RegistryInstall.GenerateUninstallEntry();
+                // the folder of the installed files that the demo data reads (demo\, holidays\)
+                Config.Add(Settings.AppDirectory, path);
                 Progress(10);
 
                 if (options.IsUpdate && !PrepareUpdate(options, exitResult))

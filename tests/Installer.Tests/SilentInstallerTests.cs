@@ -51,6 +51,7 @@ namespace Installer.Tests
             Assert.Equal((int)EInstallerErrorCode.DatabaseFailed, code);
             Assert.True(File.Exists(Path.Combine(path, "readme.txt")));
             Assert.Equal(path, InstallerMachine.ReadSetting("InstallPath"));
+            Assert.Equal(path, InstallerMachine.ReadSetting("AppDirectory"));
             Assert.Equal("\"" + path + "\\Installer.exe\"", Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\timeCard 10").GetValue("UninstallString"));
 
             XDocument iis = XDocument.Load(Path.Combine(machine.IisConfigDir, "applicationHost.config"));
