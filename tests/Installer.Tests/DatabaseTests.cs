@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using Brabenia.TimeCard.Core;
+using Brabenia.TimeCard.TcDbMgr;
 using Microsoft.Win32;
 using TimeCard.Tests.Shared;
 using Xunit;
@@ -27,22 +29,31 @@ namespace Installer.Tests
 
         /// <summary>
         /// A machine without timeCard whose registry points the installer at the stand-in, with sa's
-        /// password as AppId; the setup folder holds the stand-in package (stubs/InstallerHosts/package).
+        /// password as AppId; the setup folder holds the stand-in package (stubs/InstallerHosts/package)
+        /// and the demo data files that the programs' build puts beside them (demo, holidays).
         /// </summary>
         private string Reset()
         {
             string path = machine.Reset();
             string package = Path.Combine(machine.HostStandIns, "package");
+            string built = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             foreach (string file in Directory.GetFiles(package, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(machine.SetupFolder, file.Substring(package.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy, true);
-            }
+                Copy(package, file);
+            foreach (string file in Directory.GetFiles(Path.Combine(built, "demo")))
+                Copy(built, file);
+            foreach (string file in Directory.GetFiles(Path.Combine(built, "holidays")))
+                Copy(built, file);
             var config = new ApplicationProperties();
             config.Add(Settings.SQLPort, sql.Port.ToString());
             config.Add(SecretSettings.AppId, sql.SaPassword);
             return path;
+        }
+
+        private void Copy(string folder, string file)
+        {
+            string copy = Path.Combine(machine.SetupFolder, file.Substring(folder.Length + 1));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy, true);
         }
 
         [DatabaseFact]
@@ -59,6 +70,25 @@ namespace Installer.Tests
             Assert.Equal(TcCore.utils.Versioning.Version, sql.Scalar("timecard", "SELECT stringvalue FROM tblsettings WHERE key = @key", ("key", "timecard.database.version")));
             Assert.NotNull(sql.Scalar("postgres", "SELECT 1 FROM pg_roles WHERE rolname = 'brabeniaapp'"));
             Assert.Equal(eAU_Manager.core.Versioning.Version, InstallerMachine.ReadSetting("Version_eAU"));
+            // The update scripts gave every login of the create script a new password, ReportUser's last.
+            Assert.NotNull(InstallerMachine.ReadSetting("PGTC_Report_UserUserPassword"));
+        }
+
+        [DatabaseFact]
+        public void DemoButton_OnTheInstalledDatabases_ResetsThemAndFillsTheDemoData()
+        {
+            Assert.Equal(0, SilentInstallerTests.Run(out _, "install", "-path", Reset(), "-ignore-2-month-error"));
+
+            // The settings page's demo button (009): the databases anew, then the demo data from the installed files.
+            Assert.True(DemoDbUtils.ResetDB());
+            Assert.True(DemoDbUtils.SetupDemoMiddleEarth());
+
+            Assert.Equal(7L, sql.Scalar("timecard", "SELECT count(*) FROM tblGROUP WHERE Department"));
+            Assert.Equal(16L, sql.Scalar("timecard", "SELECT count(*) FROM tblHOLIDAY"));
+            // the ten persons of demo\musterdaten.csv beside TcAdmin; no licence verifies, so nobody records time and no bookings are made
+            Assert.Equal(10L, sql.Scalar("timecard", "SELECT count(*) FROM tblPERSON WHERE PersonalNo IS NOT NULL"));
+            Assert.Equal(5L, sql.Scalar("timecard", "SELECT count(*) FROM tblPROJECT"));
+            Assert.Equal(0L, sql.Scalar("timecard", "SELECT count(*) FROM tblBOOKING"));
         }
 
         [DatabaseFact]
