@@ -40,10 +40,9 @@ namespace Installer.Tests
             string built = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             foreach (string file in Directory.GetFiles(package, "*", SearchOption.AllDirectories))
                 Copy(package, file);
-            foreach (string file in Directory.GetFiles(Path.Combine(built, "demo")))
-                Copy(built, file);
-            foreach (string file in Directory.GetFiles(Path.Combine(built, "holidays")))
-                Copy(built, file);
+            foreach (string folder in new[] { "demo", "holidays" })
+                foreach (string file in Directory.GetFiles(Path.Combine(built, folder)))
+                    Copy(built, file);
             var config = new ApplicationProperties();
             config.Add(Settings.SQLPort, sql.Port.ToString());
             config.Add(SecretSettings.AppId, sql.SaPassword);
