@@ -120,6 +120,8 @@ namespace StandIns.Https
                 catch (IOException) { }
                 catch (AuthenticationException) { }
                 catch (ObjectDisposedException) { }
+                // Mono's TLS stream throws these wrapped.
+                catch (AggregateException e) when (e.InnerException is IOException || e.InnerException is ObjectDisposedException) { }
             }
         }
 

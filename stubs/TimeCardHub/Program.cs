@@ -82,21 +82,15 @@ namespace TimeCardHubStandIn
                 return HttpsResponse.Text(400, "Transport " + transport + " is not supported", "text/plain");
 
             var response = new HttpsResponse { ContentType = "text/event-stream" };
+            // A write that fails ends the connection in HttpsServer.Serve.
             response.Stream = stream =>
             {
-                try
+                Write(stream, "data: initialized\n\n");
+                while (!Stopped)
                 {
-                    Write(stream, "data: initialized\n\n");
-                    while (!Stopped)
-                    {
-                        Thread.Sleep(TimeSpan.FromSeconds(KeepAliveSeconds / 3));
-                        Write(stream, "data: {}\n\n");
-                    }
+                    Thread.Sleep(TimeSpan.FromSeconds(KeepAliveSeconds / 3));
+                    Write(stream, "data: {}\n\n");
                 }
-                catch (IOException) { }
-                catch (ObjectDisposedException) { }
-                // Mono's TLS stream throws these wrapped.
-                catch (AggregateException e) when (e.InnerException is IOException || e.InnerException is ObjectDisposedException) { }
             };
             return response;
         }
