@@ -74,22 +74,29 @@ namespace Brabenia.TimeCard.Agent
         {
             log.Fatal("OnStart...");
 
-            await IISUtilities.StartWebterminal();
-
-            // These defaults apply to every JsonConvert call in the process that passes no
-            // settings. Default and null values are omitted, and reference loops are skipped
-            // instead of throwing.
-            JsonConvert.DefaultSettings = () => new JsonSerializerSettings
+            try
             {
-                DefaultValueHandling = DefaultValueHandling.Ignore,
-                ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-                NullValueHandling = NullValueHandling.Ignore
-            };
+                await IISUtilities.StartWebterminal();
 
-            // The scheduler and devices start only after the web terminal start has completed.
-            Scheduler = new TimeCardScheduler();
+                // These defaults apply to every JsonConvert call in the process that passes no
+                // settings. Default and null values are omitted, and reference loops are skipped
+                // instead of throwing.
+                JsonConvert.DefaultSettings = () => new JsonSerializerSettings
+                {
+                    DefaultValueHandling = DefaultValueHandling.Ignore,
+                    ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+                    NullValueHandling = NullValueHandling.Ignore
+                };
 
-            DeviceMgr.StartOnlineDevices(0);
+                // The scheduler and devices start only after the web terminal start has completed.
+                Scheduler = new TimeCardScheduler();
+
+                DeviceMgr.StartOnlineDevices(0);
+            }
+            catch (Exception e)
+            {
+                log.Fatal("Exception " + e);
+            }
         }
 
         public void OnStop()

@@ -97,8 +97,15 @@ namespace Brabenia.TimeCard.Agent
                 NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore,
             };
 
-            scheduler = new TimeCardScheduler();
-            DeviceMgr.StartOnlineDevices(0);
+            try
+            {
+                scheduler = new TimeCardScheduler();
+                DeviceMgr.StartOnlineDevices(0);
+            }
+            catch (Exception e)
+            {
+                log.Fatal(e);
+            }
         }
 
 
