@@ -31,6 +31,9 @@ namespace Brabenia.TimeCard.Agent
             serviceInstaller.DisplayName = "timeCard 7 Agent";
             serviceInstaller.Description = "timeCard 7 Agent";
 
+            Installers.Remove(serviceProcessInstaller1);
+            Installers.Remove(serviceInstaller1);
+            Installers.Add(processInstaller);
             Installers.Add(serviceInstaller);
         }
         private void serviceProcessInstaller1_AfterInstall(object sender, InstallEventArgs e)
