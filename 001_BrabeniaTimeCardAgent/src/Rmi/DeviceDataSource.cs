@@ -507,9 +507,9 @@ namespace Brabenia.TimeCard.Agent.rmi
       AccessDay[] week = new AccessDay[7];
       var start = DateTime.Now.Date;
       var end = start.AddDays(7);
-      // The loop covers eight dates, today through today plus seven, so today's weekday is visited
-      // twice. The later date overwrites that slot whenever it produces an entry.
-      for (var currentDate = start; currentDate <= end;  currentDate = currentDate.AddDays(1))
+      // The loop covers seven dates, today through today plus six, so each weekday is visited
+      // once.
+      for (var currentDate = start; currentDate < end;  currentDate = currentDate.AddDays(1))
       {
         int dayind = (int)currentDate.DayOfWeek;
         // This is the weekday bit for WeekDayMask, with Sunday as bit 0: Sunday 1, Monday 2,
