@@ -341,13 +341,21 @@ namespace Brabenia.TimeCard.Agent.Rmi
 
             // No database update and no notification happen while a calculation is running. The
             // event has already been logged above by then.
-            using (TIMECARDEntities ctx = Agent.App.CreateTIMECARDEntitiesPlain())
+            try
             {
-                // Wenn eine sowiso Berechnung in Gange ist dann brich hier ab
-                if (TcCore.Calculations.DataBaseFunctions.IsCalculationRunning(ctx))
+                using (TIMECARDEntities ctx = Agent.App.CreateTIMECARDEntitiesPlain())
                 {
-                    return;
+                    // Wenn eine sowiso Berechnung in Gange ist dann brich hier ab
+                    if (TcCore.Calculations.DataBaseFunctions.IsCalculationRunning(ctx))
+                    {
+                        return;
+                    }
                 }
+            }
+            catch (Exception exc)
+            {
+                Log.Debug(exc);
+                return;
             }
 
             try
@@ -424,6 +432,11 @@ namespace Brabenia.TimeCard.Agent.Rmi
         /// </summary>
         private void Device_CheckAccKeyEvent(object sender, SeltaVia.AccEventArgs e)
         {
+            if (rsa == null)
+            {
+                Log.Warn("Devicemgr: Keys not found");
+                return;
+            }
             e.IsAccTerminal = true;
 
             // ExportParameters(false) exports only the public part. Only the modulus is handed to
