@@ -20,19 +20,25 @@ namespace Brabenia.TimeCard.Agent.Rmi
         {
             // Registering the same listener again removes it first, so it is never listed twice
             // and moves to the end.
-            if (listeners.Contains(listener))
+            lock (listeners)
             {
-                listeners.Remove(listener);
-            }
+                if (listeners.Contains(listener))
+                {
+                    listeners.Remove(listener);
+                }
 
-            listeners.Add(listener);
+                listeners.Add(listener);
+            }
         }
 
         public void UnregisterListener(EventListener listener)
         {
-            if (listeners.Contains(listener))
+            lock (listeners)
             {
-                listeners.Remove(listener);
+                if (listeners.Contains(listener))
+                {
+                    listeners.Remove(listener);
+                }
             }
         }
 
@@ -43,7 +49,13 @@ namespace Brabenia.TimeCard.Agent.Rmi
 
         public void Notify(Event e)
         {
-            foreach (EventListener l in listeners)
+            EventListener[] current;
+            lock (listeners)
+            {
+                current = listeners.ToArray();
+            }
+
+            foreach (EventListener l in current)
             {
                 // Id works as a flag set, so a listener gets every event whose flags it contains.
                 if (l.Id.HasFlag(e.Id))
@@ -70,7 +82,10 @@ namespace Brabenia.TimeCard.Agent.Rmi
             {
                 // A listener whose call throws is removed and must register again to get more
                 // events.
-                listeners.Remove(l);
+                lock (listeners)
+                {
+                    listeners.Remove(l);
+                }
             }
         }
     }
