@@ -180,19 +180,25 @@ namespace Brabenia.TimeCard.Agent.Rmi
             // webclient available? 
             SystemInfo sigui = new SystemInfo(instance, ver, GetCurrentVersion(EventId.WebServer));
             sigui.Info = "timeCard Website nicht gefunden.";
-            // A failed connection or an error status makes GetResponse throw. The exception is not
-            // caught here and reaches the caller, including the install and update steps that call
-            // this method.
-            var request = WebRequest.Create("http://localhost:8888/");
-            using (Stream stream = request.GetResponse().GetResponseStream())
-            using (StreamReader sr = new StreamReader(stream))
+            // A failed connection or an error status makes GetResponse throw. The exception is
+            // logged and the "not found" info is returned.
+            try
             {
-                string content = sr.ReadToEnd();
-                // Info changes from the "not found" text only when the page contains this marker.
-                if (content.Contains("zur Startseite"))
-                { // contains check to new full qualified website
-                    sigui.Info = "Webterminal erreichbar";
+                var request = WebRequest.Create("http://localhost:8888/");
+                using (Stream stream = request.GetResponse().GetResponseStream())
+                using (StreamReader sr = new StreamReader(stream))
+                {
+                    string content = sr.ReadToEnd();
+                    // Info changes from the "not found" text only when the page contains this marker.
+                    if (content.Contains("zur Startseite"))
+                    { // contains check to new full qualified website
+                        sigui.Info = "Webterminal erreichbar";
+                    }
                 }
+            }
+            catch (WebException ex)
+            {
+                Log.Error(ex, "timeCard Website nicht erreichbar.");
             }
             return sigui;
         }

@@ -208,11 +208,19 @@ namespace Brabenia.TimeCard.Agent.Rmi
 
             String x;
             // GetResponse throws WebException for unreachable hosts and error status codes. It is
-            // not caught here, so the caller sees it instead of a SystemInfo.
-            using (var s = ((HttpWebResponse)((HttpWebRequest)WebRequest.Create("http://localhost:8888/")).GetResponse()).GetResponseStream())
-            using (var r = new StreamReader(s))
+            // logged, and the "not found" info is returned.
+            try
             {
-                x = r.ReadToEnd();
+                using (var s = ((HttpWebResponse)((HttpWebRequest)WebRequest.Create("http://localhost:8888/")).GetResponse()).GetResponseStream())
+                using (var r = new StreamReader(s))
+                {
+                    x = r.ReadToEnd();
+                }
+            }
+            catch (WebException ex)
+            {
+                Log.Error(ex, "timeCard Website nicht erreichbar.");
+                return info;
             }
 
             // Info changes only when the page contains this marker text; any other reachable page
