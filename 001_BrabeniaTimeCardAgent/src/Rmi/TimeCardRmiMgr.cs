@@ -30,7 +30,7 @@ namespace Brabenia.TimeCard.Agent.Rmi
             IPrincipal cid = ctdata.Principal;
 
             Agent.AllowedIdentity use = Agent.AllowedIdentity.Agent;
-            if (Enum.TryParse<Agent.AllowedIdentity>(cid.Identity.Name, out use))
+            if (Enum.IsDefined(typeof(Agent.AllowedIdentity), cid.Identity.Name) && Enum.TryParse<Agent.AllowedIdentity>(cid.Identity.Name, out use))
             {
                 if (allowed.HasFlag(use))
                 {
