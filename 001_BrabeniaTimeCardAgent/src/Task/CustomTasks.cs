@@ -132,19 +132,20 @@ namespace Brabenia.TimeCard.Agent.Task
                                             else
                                             {
                                                 // Later permissions only widen the window. One that
-                                                // starts earlier always moves earliestToday back and
+                                                // starts earlier always moves earliestToday back; it
+                                                // becomes the end if it ends before the window, and
                                                 // extends latestToday if it ends later. One that
                                                 // starts inside the window extends it only if it
                                                 // ends past latestToday. One starting at or after
                                                 // latestToday is not merged.
                                                 if ((DateTime.Today + permission.From) < earliestToday)
                                                 {
-                                                    earliestToday = DateTime.Today + permission.From;
                                                     if ((DateTime.Today + permission.To) < earliestToday)
                                                         latestToday = DateTime.Today + permission.To;
                                                     else
                                                         if ((DateTime.Today + permission.To) > latestToday)
                                                         latestToday = DateTime.Today + permission.To;
+                                                    earliestToday = DateTime.Today + permission.From;
                                                 }
                                                 else
                                                 {
@@ -338,9 +339,9 @@ namespace Brabenia.TimeCard.Agent.Task
                     {
                         site.Start();
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        App.log.Error("Start der Site " + site.Name + " fehlgeschlagen: " + ex.ToString());
                     }
                 }
 
@@ -364,7 +365,15 @@ namespace Brabenia.TimeCard.Agent.Task
                 int millisec1 = Environment.TickCount;
                 TimeSpan timeout = TimeSpan.FromMilliseconds(timeoutMilliseconds);
 
-                service.Stop();
+                // A service that is already stopped (after a crash, say) cannot be stopped; it is
+                // only started.
+                try
+                {
+                    service.Stop();
+                }
+                catch (InvalidOperationException) when (service.Status == ServiceControllerStatus.Stopped)
+                {
+                }
                 service.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
 
                 // count the rest of the timeout

@@ -39,7 +39,7 @@ namespace Brabenia.TimeCard.Agent.Task
             {
                 foreach (var site in manager.Sites.Where(s => s.Name == "WebTerminal" || s.Name == "TerminalServer"))
                 {
-                    try { site.Start(); } catch { }
+                    try { site.Start(); } catch (Exception ex) { Agent.App.log.Error("Start der Site " + site.Name + " fehlgeschlagen: " + ex.ToString()); }
                 }
             }
             Agent.App.log.Fatal("Restarted Processes ");
