@@ -119,7 +119,7 @@ namespace Brabenia.TimeCard.Agent.Task
                                         foreach (ltblILLNESS_STATE state in illness.ltblILLNESS_STATE.Where(t => t.eState == response.eState).ToList())
                                         {
 
-                                            if ((state.eState == 2) || (state.eState == 3) || (state.eState == 1) || (state.eState == 8)|| (state.eState == 7))
+                                            if ((state.eState == 2) || (state.eState == 3) || (state.eState == 1) || (state.eState == 8)|| (state.eState == 7) || (state.eState == 5))
                                             {
                                                 // New states copy response.Created, so a state made
                                                 // from this response on an earlier run lies within
@@ -289,6 +289,7 @@ namespace Brabenia.TimeCard.Agent.Task
             // ends the whole run.
             string keyCloseDate = db.viewSettingsKeyname.Select(t => t.KeyCloseDate).First();
             DateTime? newCloseDay = db.tblSETTINGS.Where(t => t.Key == keyCloseDate).Select(t => t.DateValue).First();
+            DateTime? originalCloseDay = newCloseDay;
 
             if (newCloseDay == null)
                 newCloseDay = DateTime.Today;
@@ -333,18 +334,17 @@ namespace Brabenia.TimeCard.Agent.Task
             DateTime dtStart = DateTime.MaxValue;
 
 
-            // Messages are read newest first. The walk stops at the first one lacking From or To,
-            // and older messages behind it are ignored.
+            // Messages are read newest first. A message lacking From or To is skipped.
             foreach (ltblILLNESS_MESSAGE msg in illness.ltblILLNESS_MESSAGE.OrderByDescending(t => t.Id))
             {
                 if (msg.From == null)
                 {
-                    break;
+                    continue;
                 }
 
                 if (msg.To == null)
                 {
-                    break;
+                    continue;
                 }
 
 
@@ -389,10 +389,10 @@ namespace Brabenia.TimeCard.Agent.Task
             }
 
             DateTime datum = DateTime.Today;
-            // Only days from the close date onward are booked. datum ends as the earliest booked
+            // Only days after the close date are booked. datum ends as the earliest booked
             // working day and starts the balance recalculation; it stays today when nothing is
             // booked.
-            foreach (DateTime dt in dtList.Where(t => t >= newCloseDay))
+            foreach (DateTime dt in dtList.Where(t => t >= closeDayNext))
             {
 
                 int iPercent = 0;
@@ -489,7 +489,7 @@ namespace Brabenia.TimeCard.Agent.Task
             db.SaveChanges();
             if (oldCloseDay != newCloseDay)
             {
-                db.uspSetCloseDate(oldCloseDay, false);
+                db.uspSetCloseDate(originalCloseDay, false);
             }
             // Recalculates balances from datum through 30 days ahead.
             db.uspCalculateDailyBalance(personId, datum, DateTime.Today.AddDays(30), false);

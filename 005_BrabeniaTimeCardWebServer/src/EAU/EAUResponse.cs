@@ -125,6 +125,7 @@ namespace Brabenia.TimeCard.WebServer.EAU
                                 foreach (var state in illness.ltblILLNESS_STATE.Where(t => t.eState == response.eState).ToList())
                                 {
                                     if (state.eState == (byte)IllnessState.Still ||
+										state.eState == (byte)IllnessState.Manual ||
 										state.eState == (byte)IllnessState.Further ||
 										state.eState == (byte)IllnessState.NonWorking ||
 										state.eState == (byte)IllnessState.NonWorkingConfirm ||
