@@ -136,11 +136,11 @@ namespace Brabenia.TimeCard.Agent.Task
                                                     // example, with 08:00-12:00, a permission of
                                                     // 07:00-10:00 gives 07:00-12:00, and one of
                                                     // 11:00-14:00 gives 08:00-14:00.
-                                                    open = DateTime.Today + p.From;
                                                     if (DateTime.Today + p.To < open)
                                                         close = DateTime.Today + p.To;
                                                     else if (DateTime.Today + p.To > close)
                                                         close = DateTime.Today + p.To;
+                                                    open = DateTime.Today + p.From;
                                                 }
                                                 else if (DateTime.Today + p.From < close && DateTime.Today + p.To > close) //is it in between
                                                     close = DateTime.Today + p.To;
@@ -171,7 +171,7 @@ namespace Brabenia.TimeCard.Agent.Task
                                                 // from midnight. For example, a close at 18:30 is
                                                 // stored as 18:30:00.
                                                 if (command.Validation == (close - DateTime.Today) &&
-                                                    command.ExecuteTime == open)
+                                                    command.ExecuteTime == open && (door.OfficeMode || command.Command != -2))
                                                 {
                                                     Agent.App.log.Debug("Eintrag ist OK, bleibt unverändert bestehen");
                                                     committed = true;
