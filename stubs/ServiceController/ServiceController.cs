@@ -20,6 +20,8 @@ namespace System.ServiceProcess
             serviceName = name;
         }
 
+        public ServiceControllerStatus Status => Query();
+
         public void Stop()
         {
             Run("stop", "Cannot stop {0} service on computer '.'.");

@@ -57,7 +57,15 @@ namespace Brabenia.TimeCard.Agent.Task
                 int millisec1 = Environment.TickCount;
                 TimeSpan timeout = TimeSpan.FromMilliseconds(timeoutMilliseconds);
 
-                service.Stop();
+                // A service that is already stopped (after a crash, say) cannot be stopped; it is
+                // only started.
+                try
+                {
+                    service.Stop();
+                }
+                catch (InvalidOperationException) when (service.Status == ServiceControllerStatus.Stopped)
+                {
+                }
                 service.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
 
                 // count the rest of the timeout
