@@ -14,7 +14,7 @@ namespace Brabenia.TimeCard.Agent.TcTask {
             using( var dbTc = App.CreatePublicCtx() ) {
                 try {
                     var mailer = new Sendmail();
-                    mailer.Send( dbTc );
+                    mailer.Send( dbTc ).GetAwaiter().GetResult();
 
                 }
                 catch ( Exception e ) {
