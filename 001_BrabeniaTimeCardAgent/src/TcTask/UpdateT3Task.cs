@@ -150,6 +150,10 @@ namespace Brabenia.TimeCard.Agent.TcTask
 
                     // Only the entry name is used, so folders inside the zip are flattened and
                     // files with the same name overwrite each other.
+                    if (string.IsNullOrEmpty(entry.Name))
+                    {
+                        continue;
+                    }
                     entry.ExtractToFile(Path.Combine(unzipFilePath, entry.Name), true);
                 }
             }
