@@ -545,7 +545,7 @@ namespace Brabenia.TimeCard.Agent.rmi
         public AccessDay[] GetWeekAccess(string ackey)
 		{
 			// Throws when acData has not been loaded yet. The filter is deferred and re-runs for
-			// each of the eight dates.
+			// each of the seven dates.
 			var acdataforthistfttcc = acData.Where(acd => acd.accesskey == ackey);
 			// Indexed by DayOfWeek, 0 for Sunday to 6 for Saturday. A null entry means no data for
 			// that weekday.
@@ -555,11 +555,9 @@ namespace Brabenia.TimeCard.Agent.rmi
             var today = tempTime.Date;
             var week1 = today.AddDays(7);
 
-            // The loop visits eight dates, today through today+7, so today's weekday is visited
-            // twice. When the second pass finds data for that weekday it overwrites today's entry.
-            // When it finds none, today's entry stays. Example: on a Wednesday, index 3 first gets
-            // today's window and then next Wednesday's.
-            for (var time = today; time <= week1; time = time.AddDays(1))
+            // The loop visits seven dates, today through today+6, so each weekday is visited
+            // once. Example: on a Wednesday, index 3 gets today's window.
+            for (var time = today; time < week1; time = time.AddDays(1))
 			{
                 var dofw = (int)time.DayOfWeek;
                 // Weekday bit: Sunday 1, Monday 2, up to Saturday 64.
