@@ -14,19 +14,25 @@ namespace Brabenia.TimeCard.Agent.Rmi
         {
             // Registering the same listener again moves it to the end of the list, so it is never
             // held twice.
-            if (listeners.Contains(listener))
+            lock (listeners)
             {
-                listeners.Remove(listener);
-            }
+                if (listeners.Contains(listener))
+                {
+                    listeners.Remove(listener);
+                }
 
-            listeners.Add(listener);
+                listeners.Add(listener);
+            }
         }
 
         public void UnregisterListener(EventListener listener)
         {
-            if (listeners.Contains(listener))
+            lock (listeners)
             {
-                listeners.Remove(listener);
+                if (listeners.Contains(listener))
+                {
+                    listeners.Remove(listener);
+                }
             }
 
         }
@@ -38,7 +44,12 @@ namespace Brabenia.TimeCard.Agent.Rmi
 
         public void Notify(Event e)
         {
-            foreach (EventListener eventListener in listeners)
+            EventListener[] snapshot;
+            lock (listeners)
+            {
+                snapshot = listeners.ToArray();
+            }
+            foreach (EventListener eventListener in snapshot)
             {
                 // Notifies only when every flag bit of the event Id is also set in the listener's
                 // Id.
@@ -65,7 +76,10 @@ namespace Brabenia.TimeCard.Agent.Rmi
             {
                 // A listener whose call throws is dropped and gets no more events until it
                 // registers again.
-                listeners.Remove(eventListener);
+                lock (listeners)
+                {
+                    listeners.Remove(eventListener);
+                }
             }
         }
     }
