@@ -285,10 +285,17 @@ namespace Brabenia.TimeCard.Agent.Rmi
             } else
             {
                 Log.Debug(JsonConvert.SerializeObject(e));
-                using (var dbe = Agent.App.CreateTIMECARDEntitiesPlain()) {
-                    // While a calculation runs, default-level events are dropped entirely.
-                    if (DataBaseFunctions.IsCalculationRunning(dbe))
-                        return;
+                try
+                {
+                    using (var dbe = Agent.App.CreateTIMECARDEntitiesPlain()) {
+                        // While a calculation runs, default-level events are dropped entirely.
+                        if (DataBaseFunctions.IsCalculationRunning(dbe))
+                            return;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Log.Debug(ex);
                 }
             }
 
@@ -299,6 +306,10 @@ namespace Brabenia.TimeCard.Agent.Rmi
             catch (ConfigurationErrorsException ex)
             {
                 Log.Debug(ex);
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex);
             }
 
             // Only a DeviceEvent without Exc and not Disconnected reaches the database, so failing
@@ -374,6 +385,11 @@ namespace Brabenia.TimeCard.Agent.Rmi
 
         private void Device_CheckAccKeyEvent(object sender, AccEventArgs e)
         {
+            if (rsa == null)
+            {
+                Log.Warn("Devicemgr: Keys not found");
+                return;
+            }
             e.IsAccTerminal = true;
             // false exports only the public part. Only the modulus is handed to the terminal.
             var parameters = rsa.ExportParameters(false);
