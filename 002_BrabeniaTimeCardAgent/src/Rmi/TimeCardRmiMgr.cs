@@ -33,7 +33,8 @@ namespace Brabenia.TimeCard.Agent.Rmi
             IPrincipal client = data.Principal;
 
             Agent.AllowedIdentity currID;
-            if (Enum.TryParse(client.Identity.Name, out currID))
+            if (Enum.TryParse(client.Identity.Name, out currID)
+                && Enum.IsDefined(typeof(Agent.AllowedIdentity), client.Identity.Name))
             {   //gültige Client-ID
                 if (allowed.HasFlag(currID))
                 {   //Zugriff erlaubt
