@@ -112,7 +112,6 @@ namespace Brabenia.TimeCard.Agent.Task
                                             {
                                                 // An earlier start moves the begin; the end only
                                                 // moves if it is later.
-                                                ot_begin = DateTime.Today + per.From;
                                                 if ((DateTime.Today + per.To) < ot_begin)
                                                 {
                                                     ot_end = DateTime.Today + per.To;
@@ -121,6 +120,7 @@ namespace Brabenia.TimeCard.Agent.Task
                                                 {
                                                     ot_end = DateTime.Today + per.To;
                                                 }
+                                                ot_begin = DateTime.Today + per.From;
                                             }
                                             else if ((DateTime.Today + per.From < ot_end) && (DateTime.Today + per.To > ot_end))
                                             {
@@ -146,11 +146,11 @@ namespace Brabenia.TimeCard.Agent.Task
                                             App.log.Debug("Es gibt bereits einen Eintrag in der Datenbank. Id = " + cmd.Id);
                                             // Other existing commands are left untouched and a new
                                             // one is added beside them.
-                                            if ((cmd.Param_2 != null && cmd.Param_2.Value == 4711)||(cmd.Command == (Int32)tblDEVICE_COMMAND.Enum.Command.DURATION_ERMOEGLICHUNG))
+                                            if ((cmd.Param_2 != null && cmd.Param_2.Value == 4711)||(cmd.Command == (Int32)tblDEVICE_COMMAND.Enum.Command.DURATION_ERMOEGLICHUNG)||(cmd.Command == (Int32)tblDEVICE_COMMAND.Enum.Command.DURATION_SPERRUNG))
                                             {
                                                 // True means the matching entry is kept and nothing
                                                 // new is added.
-                                                if ((cmd.Validation != null && cmd.Validation.Value == (ot_end - DateTime.Today)) && (cmd.ExecuteTime == ot_begin))
+                                                if ((cmd.Validation != null && cmd.Validation.Value == (ot_end - DateTime.Today)) && (cmd.ExecuteTime == ot_begin) && (acc.OfficeMode || cmd.Command != (Int32)tblDEVICE_COMMAND.Enum.Command.DURATION_SPERRUNG))
                                                 {
                                                     App.log.Debug("Eintrag ist OK, bleibt unverändert bestehen");
                                                     createnew = true;
