@@ -129,7 +129,7 @@ namespace Brabenia.TimeCard.Agent.TcTask
             {
                 foreach (ZipEntry e in zip1)
                 {
-                    e.Extract(unzipFilePath);
+                    e.Extract(unzipFilePath, ExtractExistingFileAction.OverwriteSilently);
                 }
             }
         }
