@@ -32,11 +32,11 @@ namespace Brabenia.TimeCard.Agent.TcTask
             CreateDeviceCommands();
         }
 
-       private async void CreateDeviceCommands()
+       private void CreateDeviceCommands()
         {
             using (ContextTIMECARD ctx = App.CreateCtx())
             {
-                int rowAffected = await App.Settings.Ctx.Database.ExecuteSqlCommandAsync("EXEC [dbo].[p_update_tblZUKO_based_on_zbba] @refD={0}", 150);
+                int rowAffected = App.Settings.Ctx.Database.ExecuteSqlCommand("EXEC [dbo].[p_update_tblZUKO_based_on_zbba] @refD={0}", 150);
 
                 // Every command still marked POSTED goes back to CREATED, so it is picked up and
                 // sent again.
