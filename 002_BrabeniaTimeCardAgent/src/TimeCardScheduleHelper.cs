@@ -100,7 +100,7 @@ namespace Brabenia.TimeCard.Agent
             {
                 if (!task.LastExecution.HasValue)
                 {
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay) return true;
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay) return true;
                 }
                 else
                 {
@@ -113,7 +113,7 @@ namespace Brabenia.TimeCard.Agent
             {
                 if (!task.LastExecution.HasValue)
                 {
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay)
                     {
                         // Interval 10 requires WEEDAYS to be set; a null value throws
                         // InvalidOperationException here.
@@ -132,7 +132,7 @@ namespace Brabenia.TimeCard.Agent
             {
                 if (!task.LastExecution.HasValue)
                 {
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay)
                     {
                         if ((task.Startdate.AddDays(7) >= DateTime.Now)) return true;
                     }
@@ -149,7 +149,7 @@ namespace Brabenia.TimeCard.Agent
             {
                 if (!task.LastExecution.HasValue)
                 {
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay)
                     {
                         if ((task.Startdate.AddMonths(1) >= DateTime.Now)) return true;
                     }
@@ -166,7 +166,7 @@ namespace Brabenia.TimeCard.Agent
             {
                 if (!task.LastExecution.HasValue)
                 {
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay)
                     {
                         if ((task.Startdate.AddYears(1) >= DateTime.Now)) return true;
                     }
