@@ -153,6 +153,8 @@ namespace Brabenia.TimeCard.Agent
                         // One failing entry does not stop the remaining entries from being
                         // registered.
                         log.Fatal(ex);
+                        con.Entry(task.SystemTask).State = System.Data.Entity.EntityState.Detached;
+                        con.Entry(task.Task).State = System.Data.Entity.EntityState.Detached;
                     }
 
                 }

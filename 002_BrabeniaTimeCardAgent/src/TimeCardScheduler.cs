@@ -390,6 +390,8 @@ namespace Brabenia.TimeCard.Agent
         /// </summary>
         public async void InitScedule()
         {
+            try
+            {
             using (CtxTcPublic con = App.CreatePublicCtx())
             {
                 Agent.TimeCardScheduler.log.Debug("Init Scedule into Database");
@@ -417,8 +419,15 @@ namespace Brabenia.TimeCard.Agent
                     catch (Exception ex)
                     {
                         log.Fatal(ex);
+                        con.Entry(task.SystemTask).State = EntityState.Detached;
+                        con.Entry(task.Task).State = EntityState.Detached;
                     }
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                log.Fatal(ex);
             }
         }
 

@@ -107,6 +107,8 @@ namespace eAU_Agent
                     } catch(Exception ex) 
                     {
                         log.Fatal(ex);
+                        con.Entry(task.SystemTask).State = System.Data.Entity.EntityState.Detached;
+                        con.Entry(task.Task).State = System.Data.Entity.EntityState.Detached;
                     }
                 }
             }
