@@ -77,6 +77,7 @@ namespace eAU_Agent
 
         public async void InitSchedule()
         {
+            try {
             using (var con = eAU_Agent_Service.App.CreatePublicCtx())
             {
                     
@@ -111,6 +112,9 @@ namespace eAU_Agent
                         con.Entry(task.Task).State = System.Data.Entity.EntityState.Detached;
                     }
                 }
+            }
+            } catch(Exception ex) {
+                log.Fatal(ex);
             }
         }
 
