@@ -153,9 +153,9 @@ namespace Brabenia.TimeCard.Agent
             {
                 if (task.LastExecution == null)
                 {
-                    // Before any run, the task is due only while the configured time of day is
-                    // still ahead of or equal to now.
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay) return true;
+                    // Before any run, the task is due once the configured time of day has been
+                    // reached.
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay) return true;
                     else return false;
                 }
 
@@ -175,7 +175,7 @@ namespace Brabenia.TimeCard.Agent
                 if (task.LastExecution == null)
                 {
                     // WEEDAYS.Value throws when WEEDAYS is null, so weekday tasks require a mask.
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay && DateFallsInWeekdayMask(task.WEEDAYS.Value, DateTime.Now))
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && DateFallsInWeekdayMask(task.WEEDAYS.Value, DateTime.Now))
                         return true;
                     else return false;
                 }
@@ -194,16 +194,16 @@ namespace Brabenia.TimeCard.Agent
             {
                 if (task.LastExecution == null)
                 {
-                    // Startdate is compared as stored. It must be no more than 7 days back for the
-                    // first run and at least 7 days back for later runs.
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay && task.Startdate.AddDays(7) >= DateTime.Now)
+                    // Before the first run, Startdate must be no more than 7 days back; later runs
+                    // come 7 days after the last one.
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddDays(7) >= DateTime.Now)
                         return true;
                     else return false;
                 }
 
                 if (CompareDateSmaler(task.LastExecution.Value, DateTime.Now))
                 {
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddDays(7) <= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.LastExecution.Value.Date.AddDays(7) <= DateTime.Now.Date)
                         return true;
                     else return false;
                 }
@@ -217,14 +217,14 @@ namespace Brabenia.TimeCard.Agent
                 {
                     // AddMonths clamps to the end of the month. For example, a Startdate of 31
                     // January compares as 28 or 29 February.
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay && task.Startdate.AddMonths(1) >= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddMonths(1) >= DateTime.Now)
                         return true;
                     else return false;
                 }
 
                 if (CompareDateSmaler(task.LastExecution.Value, DateTime.Now))
                 {
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddMonths(1) <= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.LastExecution.Value.Date.AddMonths(1) <= DateTime.Now.Date)
                         return true;
                     else return false;
                 }
@@ -237,14 +237,14 @@ namespace Brabenia.TimeCard.Agent
                 if (task.LastExecution == null)
                 {
                     // AddYears clamps 29 February to 28 February in non-leap years.
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay && task.Startdate.AddYears(1) >= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddYears(1) >= DateTime.Now)
                         return true;
                     else return false;
                 }
 
                 if (CompareDateSmaler(task.LastExecution.Value, DateTime.Now))
                 {
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddYears(1) <= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.LastExecution.Value.Date.AddYears(1) <= DateTime.Now.Date)
                         return true;
                     else return false;
                 }

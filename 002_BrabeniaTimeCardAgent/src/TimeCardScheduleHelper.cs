@@ -141,7 +141,7 @@ namespace Brabenia.TimeCard.Agent
                 {
                     if (CompareDateSmaler((DateTime)task.LastExecution, DateTime.Now) && (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay))
                     {
-                        if ((task.Startdate.AddDays(7) <= DateTime.Now)) return true;
+                        if ((task.LastExecution.Value.Date.AddDays(7) <= DateTime.Now.Date)) return true;
                     }
                 }
             }
@@ -158,7 +158,7 @@ namespace Brabenia.TimeCard.Agent
                 {
                     if (CompareDateSmaler((DateTime)task.LastExecution, DateTime.Now) && (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay))
                     {
-                        if ((task.Startdate.AddMonths(1) <= DateTime.Now)) return true;
+                        if ((task.LastExecution.Value.Date.AddMonths(1) <= DateTime.Now.Date)) return true;
                     }
                 }
             }
@@ -175,7 +175,7 @@ namespace Brabenia.TimeCard.Agent
                 {
                     if (CompareDateSmaler((DateTime)task.LastExecution, DateTime.Now) && (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay))
                     {
-                        if ((task.Startdate.AddYears(1) <= DateTime.Now)) return true;
+                        if ((task.LastExecution.Value.Date.AddYears(1) <= DateTime.Now.Date)) return true;
                     }
                 }
             }

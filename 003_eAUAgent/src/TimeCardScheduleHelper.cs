@@ -124,12 +124,10 @@ namespace eAU_Agent
             //daily if time reached
             else if (task.Interval == 6L)
             {
-                //true if no execution before and start time not yet reached
+                //true if no execution before and start time reached
                 if (task.LastExecution == null)
                 {
-                    // Before the first run, the job is due only while the current time is at or
-                    // before the set time.
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay)
                         return true;
                     else
                         return false;
@@ -175,9 +173,9 @@ namespace eAU_Agent
             {
                 if (task.LastExecution == null)
                 {
-                    // Both checks here, and those for monthly and yearly, measure from Startdate,
-                    // not from LastExecution.
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay && task.Startdate.AddDays(7) >= DateTime.Now)
+                    // Before the first run, this check and those for monthly and yearly measure
+                    // from Startdate.
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddDays(7) >= DateTime.Now)
                         return true;
                     else
                         return false;
@@ -185,7 +183,7 @@ namespace eAU_Agent
                 //if last execution day is smaler then today and the time is larger 
                 if (CompareDateSmaler(task.LastExecution.Value, DateTime.Now))
                 {
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddDays(7) <= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.LastExecution.Value.Date.AddDays(7) <= DateTime.Now.Date)
                         return true;
                     else
                         return false;
@@ -201,7 +199,7 @@ namespace eAU_Agent
             {
                 if (task.LastExecution == null)
                 {
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay && task.Startdate.AddMonths(1) >= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddMonths(1) >= DateTime.Now)
                         return true;
                     else
                         return false;
@@ -209,7 +207,7 @@ namespace eAU_Agent
                 //if last execution day is smaler then today
                 if (CompareDateSmaler(task.LastExecution.Value, DateTime.Now))
                 {
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddMonths(1) <= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.LastExecution.Value.Date.AddMonths(1) <= DateTime.Now.Date)
                         return true;
                     else
                         return false;
@@ -225,7 +223,7 @@ namespace eAU_Agent
             {
                 if (task.LastExecution == null)
                 {
-                    if (task.Date.TimeOfDay >= DateTime.Now.TimeOfDay && task.Startdate.AddYears(1) >= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddYears(1) >= DateTime.Now)
                         return true;
                     else
                         return false;
@@ -233,7 +231,7 @@ namespace eAU_Agent
                 //if last execution day is smaler then today
                 if (CompareDateSmaler(task.LastExecution.Value, DateTime.Now))
                 {
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddYears(1) <= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.LastExecution.Value.Date.AddYears(1) <= DateTime.Now.Date)
                         return true;
                     else
                         return false;

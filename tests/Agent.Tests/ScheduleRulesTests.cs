@@ -30,8 +30,9 @@ namespace Brabenia.TimeCard.Agent.Tests
             Assert.True(Due(Task(6, today + StartOfDay, today.AddDays(-1))));
             Assert.False(Due(Task(6, today + StartOfDay, DateTime.Now)));
             Assert.False(Due(Task(6, today + EndOfDay, today.AddDays(-1))));
-            // Never run: due while its time of day is still ahead.
-            Assert.True(Due(Task(6, today + EndOfDay, null)));
+            // Never run: due once its time of day has been reached, not before.
+            Assert.False(Due(Task(6, today + EndOfDay, null)));
+            Assert.True(Due(Task(6, today + StartOfDay, null)));
         }
 
         [Fact]
