@@ -48,10 +48,10 @@ namespace Brabenia.TimeCard.WebServer.Data.Models
                         //Wenn sich die Buchungen zeitlich überschneiden nimmt man den superset Eintrag.
                         if (sysBoo.BookingTime.AddSeconds(sysBoo.DurationInSec) > systemBreaks[i].BookingTime)
                         {
-                            // The whole duration of the overlapping entry is added to the earlier
-                            // device break. Example: 10:00 for 600 s and 10:05 for 300 s give 900
+                            // The earlier device break is extended to the later end of both
+                            // entries. Example: 10:00 for 600 s and 10:05 for 300 s give 600
                             // s on the first entry and 0 on the second.
-                            sysBoo.DurationInSec += systemBreaks[i].DurationInSec;
+                            sysBoo.DurationInSec = Math.Max(sysBoo.DurationInSec, (int)Math.Round((systemBreaks[i].BookingTime - sysBoo.BookingTime).TotalSeconds) + systemBreaks[i].DurationInSec);
                             // A zero duration makes the end equal the start, so the summing loop
                             // adds nothing for this entry.
                             systemBreaks[i].DurationInSec = 0;  //Eintrag wird auf NULL gesetzt, sodass der Eintrag ignoriert wird
