@@ -343,6 +343,7 @@ namespace Brabenia.TimeCard.WebServer.EAU
             // today.
             var keyCloseDate = db.viewSettingsKeyname.Select(t => t.KeyCloseDate).First();
             DateTime? closeDay = db.tblSETTINGS.Where(t => t.Key == keyCloseDate).Select(t => t.DateValue).First();
+            DateTime? originalCloseDay = closeDay;
 
             if (closeDay == null)
             {
@@ -403,10 +404,10 @@ namespace Brabenia.TimeCard.WebServer.EAU
             foreach (var state in illness.ltblILLNESS_MESSAGE.OrderByDescending(t=> t.Id))
             {
                 if (state.From == null)
-                    break;
+                    continue;
 
                 if (state.To == null)
-                    break;
+                    continue;
 
                 // A message is skipped when its start date equals the previous message's, so
                 // repeated notices for the same start add no days.
@@ -478,9 +479,9 @@ namespace Brabenia.TimeCard.WebServer.EAU
             // firstDay is where the balance recalculation starts. If no working day is booked, it
             // stays today.
             var firstDay = DateTime.Today;
-            // Bookings are made only for message days, and only from newCloseDay on. illnessDays
+            // Bookings are made only for message days, and only after newCloseDay. illnessDays
             // is used just to choose the eAU code for each booked day.
-            foreach (var day in allIllnessDates.Where(t => t >= newCloseDay))
+            foreach (var day in allIllnessDates.Where(t => t > newCloseDay))
             {
                 var percent = 0;
 
@@ -570,7 +571,7 @@ namespace Brabenia.TimeCard.WebServer.EAU
             // The original close day, possibly null, is written back only when it was moved above.
             if (closeDay != newCloseDay)
             {
-                db.uspSetCloseDate(closeDay, false);
+                db.uspSetCloseDate(originalCloseDay, false);
             }
 
             // Defaults to 30 days ahead when the setting row or its value is missing.
