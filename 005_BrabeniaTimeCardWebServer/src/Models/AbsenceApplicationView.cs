@@ -136,9 +136,9 @@ namespace Brabenia.TimeCard.WebServer.Models
             {
                 if (str1.Length > 0)
                     str1 += ", ";
-                // Only Hours and Minutes are printed, so 26 hours of seconds would show as 02:00.
+                // TotalHours is printed with Minutes, so 26 hours of seconds show as 26:00.
                 TimeSpan timeSpan = TimeSpan.FromSeconds((double)sec);
-                str1 = str1 + string.Format("{0:D2}:{1:D2}", (object)timeSpan.Hours, (object)timeSpan.Minutes) + " h";
+                str1 = str1 + string.Format("{0:D2}:{1:D2}", (object)(int)timeSpan.TotalHours, (object)timeSpan.Minutes) + " h";
             }
             // Without any counted booking the text falls back to zero days rather than an empty
             // string.
@@ -401,7 +401,6 @@ namespace Brabenia.TimeCard.WebServer.Models
                 // subject to the supervisor check below.
                 if (!isSuperAdmin || persons.Contains(r.PersonId))
                 {
-                    List<byte> applicationToBeCanceledChanged = new List<byte>();
                     bool flag = true;
                     List<fctgetAllApplicantsForSupervisor_Result> source2 = list.Where<fctgetAllApplicantsForSupervisor_Result>((Func<fctgetAllApplicantsForSupervisor_Result, bool>)(a =>
                     {
@@ -484,7 +483,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                                 PersonName = r.PersonName,
                                 PersonNameSort = r.PersonNameSort,
                                 Period = r.Begin == r.End ? r.Begin.ToString("dd.MM.yyyy") : r.Begin.ToString("dd.MM.yyyy") + " - " + r.End.ToString("dd.MM.yyyy"),
-                                Status = AbsenceApplicationView.GetStatusAsStringOLD(queueAbsApp, !applicationToBeCanceledChanged.Contains(queueAbsApp) ? -1 : (int)queueAbsApp, r.HistoryTyp, r.Finished, state),
+                                Status = AbsenceApplicationView.GetStatusAsStringOLD(queueAbsApp, !source2.Any(s => s.queueNo == (int)queueAbsApp) ? -1 : (int)queueAbsApp, r.HistoryTyp, r.Finished, state),
                                 AppState = r.HistoryTyp,
                                 TempAbsAppBookings = absAppDays,
                                 Typ = AbsenceApplicationView.GetTypAsString(r.Typ),
@@ -608,7 +607,7 @@ namespace Brabenia.TimeCard.WebServer.Models
             }
 
             var source2 = timecardDB.viewCORRAPP_LAST_HISTORY.Join(timecardDB.tblPERSON, corr => corr.refPerson, person => person.Id, (corr, person) => new { corr, person })
-                .Where(joined => joined.corr.BalanceDate >= dayStart)
+                .Where(joined => dayStart == null || joined.corr.BalanceDate >= dayStart)
                 .Select(r => new ApplicationModel()
                 {
                     AppId = -r.corr.Id,
