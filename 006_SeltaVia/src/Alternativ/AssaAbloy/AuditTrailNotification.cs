@@ -31,7 +31,7 @@ namespace SeltaVia.Alternativ.AssaAbloy
         if (data[0] != (byte)PduID)
           throw new InvalidOperationException("PDU Id");
         int index = 0;
-        DeviceID = new DeviceID(data, index++);
+        DeviceID = new DeviceID(data, ++index);
         index += DeviceID.Length;
         SequenceNo = BitConverter.ToInt16(data, index);
         index += 2;
