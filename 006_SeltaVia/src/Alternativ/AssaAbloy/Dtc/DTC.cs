@@ -54,14 +54,14 @@ namespace SeltaVia.Alternativ.AssaAbloy.Dtc
       Source = source;
       Enumeration = enumeration;
       Reserved = reserved;
-      // This constructor writes the category byte at index 0 and the source at index 1, while
-      // parsing reads them the other way round.
+      // This constructor writes the category byte at index 1 and the source at index 0, the same
+      // layout that parsing reads.
       byte b = (byte)category;
       b <<= 4;
       // categoryType and reserved should fit in 4 bits. Higher bits overlap the shifted field.
       b |= categoryType;
-      this.data[0] = b;
-      this.data[1] = (byte)source;
+      this.data[1] = b;
+      this.data[0] = (byte)source;
       b = enumeration;
       b <<= 4;
       b |= reserved;
