@@ -177,10 +177,10 @@ namespace SeltaVia.Alternativ.AssaAbloy
             DeviceID devId = dtcNotification.DeviceID;
             DtcInfo dtcInfo = dtcNotification.DTC;
             string deviceMac = String.Empty;
-            // Bytes 6..8 of the ID form the key, e.g. 12 34 AB gives "1234AB"; IDs of 8 bytes or
-            // fewer leave it empty.
-            if (devId.ID.Length > 8)
-                deviceMac = String.Format("{0:X02}{1:X02}{2:X02}", devId.ID[6], devId.ID[7], devId.ID[8]);
+            // Bytes 5..7 of the ID form the key, as in the device list, e.g. 12 34 AB gives "1234AB";
+            // IDs of 7 bytes or fewer leave it empty.
+            if (devId.ID.Length > 7)
+                deviceMac = String.Format("{0:X02}{1:X02}{2:X02}", devId.ID[5], devId.ID[6], devId.ID[7]);
             UintVar dtcId = dtcInfo.DtcID;
             UintVar timeInSec = dtcInfo.TimeInSec;
             BooleanAA dtcFailing = dtcInfo.IsFailing;
