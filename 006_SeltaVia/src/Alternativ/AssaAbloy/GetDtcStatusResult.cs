@@ -27,15 +27,15 @@ namespace SeltaVia.Alternativ.AssaAbloy
         DeviceID = new DeviceID(data, index);
         index += DeviceID.Length;
         DTCs = new BlockArray<DtcInfo>();
-        // The do-while reads at least one entry, so data ending right after the device id throws
-        // and is wrapped.
-        do
+        // The loop reads entries until the end of the data, so data ending right after the device id
+        // gives an empty list.
+        while (data.Length > index)
         {
           DtcInfo d = new DtcInfo(data, index);
           index += d.Length;
           DTCs.AddElement(d);
           DtcAdded(d);
-        } while (data.Length > index);
+        }
         base.Parse(data);
       }
       catch (ArgumentException ae)
