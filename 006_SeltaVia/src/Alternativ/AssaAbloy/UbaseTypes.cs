@@ -681,7 +681,7 @@ namespace SeltaVia.Alternativ.AssaAbloy
         /// </summary>
         public Version(System.Version v) : this((byte)v.Major, (byte)v.Minor, (byte)v.Build)
         {
-
+            Patch = new UintVar((uint)Math.Max(v.Build, 0));
         }
 
         // Create .NET Version
