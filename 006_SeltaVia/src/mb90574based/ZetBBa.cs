@@ -421,6 +421,10 @@ namespace SeltaVia.mb90574based
                         {
                             CheckAccKey();
                         }
+                        catch (InvalidOperationException)
+                        {
+                            throw;
+                        }
                         catch (Exception exp)
                         {
                             Log.Trace(exp);
@@ -737,6 +741,7 @@ namespace SeltaVia.mb90574based
                     var setting_data = AccessSettings.GetBytes(settings);
                     fs.Write(setting_data, 0, setting_data.Length);
                     signedData.AddRange(setting_data);
+                    if (timelists != null)
                     foreach (var tl in timelists)
                     {
                         byte[] tl_data = AccessTimeList.GetBytes(tl);
