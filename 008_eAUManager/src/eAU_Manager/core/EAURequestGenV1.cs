@@ -99,6 +99,7 @@ namespace eAU_Manager.core
 
             string outputFile = string.Empty;
             string outputFile2 = string.Empty;
+            List<string> writtenFiles = new List<string>();
 
             Dictionary<string, List<ltblSICKLEAVE_REQUEST>> dicHealthCompany = new Dictionary<string, List<ltblSICKLEAVE_REQUEST>>();
 
@@ -911,10 +912,6 @@ namespace eAU_Manager.core
 
                                 auAG.Steuerungsdaten = steu;
 
-                                // The record is added to the file list only after all checks have
-                                // passed.
-                                allAuAGRequests.Add(auAG);
-
                                 requestHeader.tblEAU_REQUEST_BODY.Add(requestBody);
                                 // Saving inside the transaction gives the body its key before the
                                 // request is linked to it.
@@ -923,6 +920,10 @@ namespace eAU_Manager.core
                                 // Once linked, the request no longer has a null refEAURequest and
                                 // is not selected again.
                                 slr.tblEAU_REQUEST_BODY = requestBody;
+
+                                // The record is added to the file list only after all checks have
+                                // passed and its body has been saved.
+                                allAuAGRequests.Add(auAG);
                             }
                             catch (Exception ex)
                             {
@@ -936,6 +937,9 @@ namespace eAU_Manager.core
                                     ErrorType = 0
                                 };
 
+                                requestHeader.tblEAU_REQUEST_BODY.Remove(requestBody);
+                                db.Entry(requestBody).State = EntityState.Detached;
+
                                 // Logged against the request, so it is retried no earlier than
                                 // tomorrow.
                                 slr.tblERRORLOGs.Add(er);
@@ -943,13 +947,18 @@ namespace eAU_Manager.core
                             }
                         }
 
-                        // An office with no valid records rolls back the whole transaction and
-                        // returns at once. No further offices are processed in this run.
+                        // An office with no valid records gets no header and no file. The
+                        // remaining offices are still processed in this run.
                         if (allAuAGRequests.Count == 0)
                         {
                             log.Debug("Es gibt keine eAU Abfrage innerhalb einer XML Datei für eine Annahmestelle.");
-                            trans.Rollback();
-                            return true;
+                            // No file goes to this office, so its file sequence number is taken
+                            // back: the numbers of the files sent stay without gaps.
+                            var sequence = db.Entry(db.tblFILESEQUENCENUMBERs.Local.First(t => t.Acceptancepoint == kvPair.Key));
+                            sequence.State = sequence.State == EntityState.Added ? EntityState.Detached : EntityState.Unchanged;
+                            db.tblEAU_REQUEST_HEADER.Remove(requestHeader);
+                            db.SaveChanges();
+                            continue;
                         }
 
                         agtos.Sendungs_Body = allAuAGRequests.ToArray();
@@ -991,23 +1000,26 @@ namespace eAU_Manager.core
                         {
                             serializer.Serialize(sw, agtos);
                         }
+                        writtenFiles.Add(outputFile);
 
                         using (System.IO.StreamWriter sw = new System.IO.StreamWriter(outputFile2, fileAppend, enc))
                         {
                             serializer.Serialize(sw, agtos);
                         }
+                        writtenFiles.Add(outputFile2);
 
                         log.Debug("XML Datei wurde geschrieben: " + outputFile);
 
                         try
                         {
-                            // A failure here rolls back and returns true. The files already
-                            // written stay in place.
+                            // A failure here rolls back and returns true. The files written in
+                            // this run are removed.
                             db.SaveChanges();
                         }
                         catch (Exception ex)
                         {
                             log.Debug("Datenbankfehler bei Erstellung eAU Abfrage: " + EAUException.GetExceptionDetails(ex));
+                            DeleteFiles(writtenFiles);
                             trans.Rollback();
                             return true;
                         }
@@ -1021,8 +1033,10 @@ namespace eAU_Manager.core
             }
             catch (Exception ex)
             {
-                // Only the paths of the office being processed when the error occurred are known
-                // here, so only those files are removed.
+                // All files written in this run are removed, since the transaction is not
+                // committed.
+                DeleteFiles(writtenFiles);
+
                 if (!string.IsNullOrEmpty(outputFile) && System.IO.File.Exists(outputFile))
                 {
                     System.IO.File.Delete(outputFile);
@@ -1040,7 +1054,15 @@ namespace eAU_Manager.core
                 // trans is still null if BeginTransaction itself failed.
                 if (trans != null)
                 {
-                    trans.Rollback();
+                    // The using block has already disposed the transaction, which rolls it back.
+                    try
+                    {
+                        trans.Rollback();
+                    }
+                    catch (Exception exRollback)
+                    {
+                        log.Debug("Rollback nicht möglich: " + exRollback.Message);
+                    }
                     log.Debug("Fehler bei der Erstellung der eAU Abfrage: " + ex.Message);
                 }
                 else
@@ -1051,6 +1073,17 @@ namespace eAU_Manager.core
 
             // Also reached after a caught exception, so true does not mean a file was created.
             return true;
+        }
+
+        private static void DeleteFiles(List<string> files)
+        {
+            foreach (string file in files)
+            {
+                if (System.IO.File.Exists(file))
+                {
+                    System.IO.File.Delete(file);
+                }
+            }
         }
     }
 }

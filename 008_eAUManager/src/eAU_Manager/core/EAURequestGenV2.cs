@@ -170,6 +170,7 @@ namespace eAU_Manager.core
             tblEAU_REQUEST_BODY body = null;
             string fileName = string.Empty;
             string inDakotaFile = string.Empty;
+            List<string> writtenFiles = new List<string>();
             Dictionary<string, List<ltblSICKLEAVE_REQUEST>> dic = new Dictionary<string, List<ltblSICKLEAVE_REQUEST>>();
 
             // This check runs before any transaction is opened, so the error row is saved right
@@ -864,8 +865,6 @@ namespace eAU_Manager.core
                                 req.Art_der_Meldung = art;
                                 req.Steuerungsdaten = steuerungsdaten;
 
-                                requests.Add(req);
-
                                 header.tblEAU_REQUEST_BODY.Add(body);
 
                                 // The save runs before the request is linked to the body, so the
@@ -873,6 +872,8 @@ namespace eAU_Manager.core
                                 // is set. The link itself is written by the final SaveChanges.
                                 db.SaveChanges();
                                 slr.tblEAU_REQUEST_BODY = body;
+
+                                requests.Add(req);
                             }
                             catch (Exception v)
                             {
@@ -884,6 +885,8 @@ namespace eAU_Manager.core
                                     ErrorProcessed = false,
                                     ErrorType = 0
                                 };
+                                header.tblEAU_REQUEST_BODY.Remove(body);
+                                db.Entry(body).State = EntityState.Detached;
                                 slr.tblERRORLOGs.Add(error);
                                 log.Debug("Fehler bei der Erstellung der eAU Abfrage zu dieser Person: " + s);
                             }
@@ -894,19 +897,17 @@ namespace eAU_Manager.core
                         if (!test)
                         {
                             // Outside test mode, a receiving office whose requests were all
-                            // rejected rolls back the whole transaction and ends the run. Offices
-                            // that were handled earlier in this run lose their database rows even
-                            // though their files have already been written, and offices that come
-                            // later are not processed.
+                            // rejected gets no header, no file and no file sequence number. The
+                            // remaining offices are still processed in this run.
                             if (requests.Count == 0)
                             {
                                 // write data only, when at least one or more requests are available.
                                 log.Fatal("Es gibt keine eAU Abfrage innerhalb einer XML Datei für eine Annahmestelle.");
-                                // The method still returns true here because the run finished
-                                // without an exception. The caller gets false only when the
-                                // preconditions before the transaction fail.
-                                transaction.Rollback();
-                                return true;
+                                var sequence = db.Entry(db.tblFILESEQUENCENUMBERs.Local.First(t => t.Acceptancepoint == entry.Key));
+                                sequence.State = sequence.State == EntityState.Added ? EntityState.Detached : EntityState.Unchanged;
+                                db.tblEAU_REQUEST_HEADER.Remove(header);
+                                db.SaveChanges();
+                                continue;
                             }
                         }
 
@@ -949,26 +950,28 @@ namespace eAU_Manager.core
                         {
                             s1.Serialize(fs, x);
                         }
+                        writtenFiles.Add(inDakotaFile);
 
                         // write additional to sentfiles folder!
                         using (StreamWriter fs = new StreamWriter(fileName, append, enc))
                         {
                             s1.Serialize(fs, x);
                         }
+                        writtenFiles.Add(fileName);
 
                         log.Debug("XML Datei wurde geschrieben: " + inDakotaFile);
 
                         try
                         {
                             // This save comes after both files have been written. If it fails, the
-                            // files stay on disk while the database is rolled back.
+                            // files written in this run are removed and the database is rolled
+                            // back.
                             db.SaveChanges();
                         }
                         catch (Exception x1)
                         {
                             log.Fatal("Datenbankfehler bei Erstellung eAU Abfrage: " + EAUException.GetExceptionDetails(x1));
-                            // The rollback and return inside this catch mean the outer handler
-                            // never runs, so the files written for this office are not deleted.
+                            DeleteFiles(writtenFiles);
                             transaction.Rollback();
                             return true;
                         }
@@ -985,6 +988,7 @@ namespace eAU_Manager.core
             catch (Exception x)
             {
                 // delete files
+                DeleteFiles(writtenFiles);
                 if (!string.IsNullOrEmpty(inDakotaFile))
                 {
                     if (File.Exists(inDakotaFile))
@@ -1008,7 +1012,15 @@ namespace eAU_Manager.core
                 // itself, so there is nothing to roll back.
                 if (transaction != null)
                 {
-                    transaction.Rollback();
+                    // The using block has already disposed the transaction, which rolls it back.
+                    try
+                    {
+                        transaction.Rollback();
+                    }
+                    catch (Exception xRollback)
+                    {
+                        log.Fatal("Rollback nicht möglich: " + xRollback.Message);
+                    }
                     log.Fatal("Fehler bei der Erstellung der eAU Abfrage: " + x.Message);
                 }
                 else
@@ -1018,6 +1030,17 @@ namespace eAU_Manager.core
             }
 
             return true;
+        }
+
+        private static void DeleteFiles(List<string> files)
+        {
+            foreach (string file in files)
+            {
+                if (File.Exists(file))
+                {
+                    File.Delete(file);
+                }
+            }
         }
     }
 }
