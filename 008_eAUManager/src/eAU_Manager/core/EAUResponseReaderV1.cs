@@ -278,10 +278,10 @@ namespace eAU_Manager.core
                             };
                             db.tblERRORLOGs.Add(error);
 
-                            // This return ends the whole file, not just this record. Later
-                            // Rueckmeldungen in the same file are not processed, and the error is
-                            // only added to the context, not saved here.
-                            return;
+                            // This skips only this record. Later Rueckmeldungen in the same file
+                            // are still processed, and the error is only added to the context,
+                            // not saved here.
+                            continue;
                         }
                     }
                     else
@@ -441,34 +441,16 @@ namespace eAU_Manager.core
                         // Example: "X_4711" or "X-4711" gives Find(4711). "A_B_4711" has three
                         // parts and goes to the error branch below.
                         var responseAntwort = db.ltblSICKLEAVE_REQUEST.Find(idAntwort);
-                        // The Assign* helpers run before the plausibility checks below. Each one
-                        // calls SaveChanges, so its ltblSICKLEAVE_RESPONSE row is already stored
-                        // even when a later check logs an error and skips the tblEAU_RESPONSE
-                        // header with continue.
+                        // The Assign* helpers run only after the plausibility checks below. Each
+                        // one calls SaveChanges, so its ltblSICKLEAVE_RESPONSE row is stored only
+                        // for a response that passed every check.
                         if (responseAntwort != null)
                         {
                             responseHeader.refSickleave_Request = responseAntwort.Id;
-
-                            // AU_Kennzeichen is only ever 1 or 4 here, or still null. Null covers
-                            // every other flag value, and also a missing flag, and it takes the OK
-                            // path.
-                            if (responseHeader.AU_Kennzeichen != null && responseHeader.AU_Kennzeichen == 1)
-                            {
-                                AssignResponseEAU_WrongKK(db, responseAntwort, responseHeader, idStorno);
-                            }
-                            else if (responseHeader.AU_Kennzeichen != null && responseHeader.AU_Kennzeichen == 4)
-                            {
-                                AssignResponseEAU_NotAvailable(db, responseAntwort, responseHeader, idStorno);
-                            }
-                            else
-                            {
-                                AssignResponseEAU_OK(db, responseAntwort, responseHeader, idStorno);
-                            }
                         }
 
                         // An Erst- or Folgebescheinigung must carry Festgestellt_am. Without it
-                        // the header is not added, though a sickleave response may already have
-                        // been saved above.
+                        // the header is not added and no sickleave response is saved.
                         if (tryFè)
                         {
                             if (responseHeader.AU_festgestellt_am == null)
@@ -545,6 +527,21 @@ namespace eAU_Manager.core
                         // check and is logged here instead.
                         if (responseHeader.refSickleave_Request != null)
                         {
+                            // AU_Kennzeichen is only ever 1 or 4 here, or still null. Null covers
+                            // every other flag value, and also a missing flag, and it takes the OK
+                            // path.
+                            if (responseHeader.AU_Kennzeichen != null && responseHeader.AU_Kennzeichen == 1)
+                            {
+                                AssignResponseEAU_WrongKK(db, responseAntwort, responseHeader, idStorno);
+                            }
+                            else if (responseHeader.AU_Kennzeichen != null && responseHeader.AU_Kennzeichen == 4)
+                            {
+                                AssignResponseEAU_NotAvailable(db, responseAntwort, responseHeader, idStorno);
+                            }
+                            else
+                            {
+                                AssignResponseEAU_OK(db, responseAntwort, responseHeader, idStorno);
+                            }
                             db.tblEAU_RESPONSE.Add(responseHeader);
                         }
                         else
