@@ -302,6 +302,18 @@ namespace eAU_Manager.core
 
                                 idstorno = sickLeaveResponseOrig.Id;
                             }
+                            else
+                            {
+                                var errOrig = new tblERRORLOG()
+                                {
+                                    Description = "eAU Antwort ist eine Stornomitteilung, diese kann aber keiner ursprünglichen Meldung zugeordnet werden.",
+                                    ErrorDate = DateTime.Now
+                                };
+
+                                db.tblERRORLOGs.Add(errOrig);
+
+                                continue;
+                            }
 
                             string kkName = "Unbekannte Krankenkasse";
 
@@ -547,35 +559,6 @@ namespace eAU_Manager.core
                             // date checks, and it is only logged, never stored.
                             var sickLeaveRequest = db.ltblSICKLEAVE_REQUEST.Find(iid);
 
-                            if (sickLeaveRequest != null)
-                            {
-                                response.refSickleave_Request = sickLeaveRequest.Id;
-
-                                // Meldung ist ungültig bzw Zuständigkeit für eAU Meldung stimmt nicht mit der AK überein
-                                if (response.AU_Kennzeichen == 1) // U1
-                                {
-                                    AssignResponseEAU_WrongKK(db, sickLeaveRequest, response, idstorno);
-                                }
-                                else if (response.AU_Kennzeichen == 3 || response.AU_Kennzeichen == 5) // Kennzeichen zeigt an dass Patient stationär ist
-                                {
-                                    AssignResponseKH_Reha(db, sickLeaveRequest, response, idstorno, response.AU_Kennzeichen == 5);
-                                }
-                                else if (response.AU_Kennzeichen == 6 || response.AU_Kennzeichen == 7 || response.AU_Kennzeichen == 8 || response.AU_Kennzeichen == 9)
-                                {
-                                    AssignResponseInfo(db, sickLeaveRequest, response, idstorno, (int)response.AU_Kennzeichen);
-                                }
-                                // Nicht versicherter Arbeitnehmer
-                                else if (response.AU_Kennzeichen == 4) // U4
-                                {
-                                    AssignResponseEAU_NotAvailable(db, sickLeaveRequest, response, idstorno);
-                                }
-                                // eAU Meldung ist übernahmefähig (doku vollständig etc) - Alles OK
-                                else
-                                {
-                                    AssignResponseEAU_OK(db, sickLeaveRequest, response, idstorno);
-                                }
-                            }
-
                             // Plausibilitätsprüfungen
                             // Datum der Feststellung darf nicht in der Zukunft liegen
                             if (response.AU_festgestellt_am != null)
@@ -650,6 +633,35 @@ namespace eAU_Manager.core
                                     db.tblERRORLOGs.Add(err);
 
                                     continue;
+                                }
+                            }
+
+                            if (sickLeaveRequest != null)
+                            {
+                                response.refSickleave_Request = sickLeaveRequest.Id;
+
+                                // Meldung ist ungültig bzw Zuständigkeit für eAU Meldung stimmt nicht mit der AK überein
+                                if (response.AU_Kennzeichen == 1) // U1
+                                {
+                                    AssignResponseEAU_WrongKK(db, sickLeaveRequest, response, idstorno);
+                                }
+                                else if (response.AU_Kennzeichen == 3 || response.AU_Kennzeichen == 5) // Kennzeichen zeigt an dass Patient stationär ist
+                                {
+                                    AssignResponseKH_Reha(db, sickLeaveRequest, response, idstorno, response.AU_Kennzeichen == 5);
+                                }
+                                else if (response.AU_Kennzeichen == 6 || response.AU_Kennzeichen == 7 || response.AU_Kennzeichen == 8 || response.AU_Kennzeichen == 9)
+                                {
+                                    AssignResponseInfo(db, sickLeaveRequest, response, idstorno, (int)response.AU_Kennzeichen);
+                                }
+                                // Nicht versicherter Arbeitnehmer
+                                else if (response.AU_Kennzeichen == 4) // U4
+                                {
+                                    AssignResponseEAU_NotAvailable(db, sickLeaveRequest, response, idstorno);
+                                }
+                                // eAU Meldung ist übernahmefähig (doku vollständig etc) - Alles OK
+                                else
+                                {
+                                    AssignResponseEAU_OK(db, sickLeaveRequest, response, idstorno);
                                 }
                             }
 
