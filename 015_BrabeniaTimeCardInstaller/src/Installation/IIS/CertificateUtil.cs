@@ -84,7 +84,6 @@ public class CertificateUtil {
     public static void PlaceInStore(X509Certificate2 cert, string StoreName) {
         var store = new X509Store(StoreName, StoreLocation.LocalMachine);
         try {
-            // Errors are swallowed, so a failed add is not reported to the caller.
             store.Open(OpenFlags.ReadWrite);
             // A certificate the store already holds is not added again.
             if(!store.Certificates.Contains(cert)) {
@@ -92,9 +91,12 @@ public class CertificateUtil {
             }
             int idx = store.Certificates.IndexOf(cert);
             cert = store.Certificates[idx];
-        } catch {
+        } catch (Exception exc) {
+            Log.Fatal("Error placing cert in store: " + Newtonsoft.Json.JsonConvert.SerializeObject(exc));
+            throw;
+        } finally {
+            store.Close();
         }
-        store.Close();
     }
 
     /// <summary>

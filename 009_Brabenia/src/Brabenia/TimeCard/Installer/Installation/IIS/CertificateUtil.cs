@@ -55,7 +55,7 @@ namespace Brabenia.TimeCard.Installer.Installation.IIS {
                 // The subject CN is the bare machine name, and the SAN entries carry the other
                 // names.
                 var createRequest = new CertificateRequest("cn=" + Environment.MachineName, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                createRequest.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.DataEncipherment | X509KeyUsageFlags.KeyEncipherment, false));
+                createRequest.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.DataEncipherment | X509KeyUsageFlags.KeyEncipherment, false));
                 OidCollection oidc = new OidCollection();
                 oidc.Add(new Oid("1.3.6.1.5.5.7.3.1"));
                 // Key usage is marked non-critical, and the enhanced key usage extension is marked
@@ -91,9 +91,12 @@ namespace Brabenia.TimeCard.Installer.Installation.IIS {
 
                 int index = store.Certificates.IndexOf(cert);
                 cert = store.Certificates[index];
-            } catch { }
-
-            store.Close();
+            } catch (Exception e) {
+                Log.Fatal("Error placing cert in store: " + JsonConvert.SerializeObject(e));
+                throw;
+            } finally {
+                store.Close();
+            }
         }
 
         public static void RemoveCertFromStore(X509Certificate2 cert, StoreName pStore) {
