@@ -863,7 +863,7 @@ namespace Brabenia.TimeCard.Installer.Installation.IIS
                     if (schema.EndsWith("Server") || schema.EndsWith("VirtualDir"))
                     {
                         DirectoryEntry newVDir =
-                            entry.Children.Add(vDirName, schema.Replace("Service", "VirtualDir"));
+                            entry.Children.Add(vDirName, schema.Replace("Server", "VirtualDir"));
                         newVDir.Properties["Path"][0] = physicalPath;
                         newVDir.Properties["AccessScript"][0] = true;
                         newVDir.Properties["AppFriendlyName"][0] = vDirName;

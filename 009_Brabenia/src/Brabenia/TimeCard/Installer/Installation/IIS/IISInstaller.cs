@@ -547,7 +547,7 @@ namespace Brabenia.TimeCard.Installer.Installation.IIS
                     {
                         DirectoryEntry vDir;
                         vDir = root.Children.Add(vDirName,
-                          schemaClass.Replace("Service", "VirtualDir"));
+                          schemaClass.Replace("Server", "VirtualDir"));
                         vDir.Properties["Path"][0] = physicalPath;
                         vDir.Properties["AccessScript"][0] = true;
                         vDir.Properties["AppFriendlyName"][0] = vDirName;
