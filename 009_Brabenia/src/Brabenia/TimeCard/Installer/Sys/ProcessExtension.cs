@@ -19,7 +19,8 @@ namespace Brabenia.TimeCard.Installer.Sys {
             };
 
             if (cancellationToken != default(CancellationToken)) {
-                cancellationToken.Register(() => tcs.SetCanceled());
+                var registration = cancellationToken.Register(() => tcs.TrySetCanceled());
+                tcs.Task.ContinueWith(_ => registration.Dispose(), TaskContinuationOptions.ExecuteSynchronously);
             }
 
             // HasExited is checked again after the handler is attached, so an exit between the
