@@ -166,7 +166,8 @@ namespace Brabenia.TimeCard.Installer.UI
                     Title = "Fehler"
                 }))
                 {
-                    throw new Exception("Benutzerabbruch");
+                    HideSpinner();
+                    return;
                 }
             }
 
@@ -336,7 +337,8 @@ namespace Brabenia.TimeCard.Installer.UI
                         Title = "Fehler"
                     }))
                     {
-                        throw new Exception("Benutzerabbruch");
+                        HideSpinner();
+                        return;
                     }
                 }
 
@@ -383,6 +385,7 @@ namespace Brabenia.TimeCard.Installer.UI
                         Title = "Hinweis"
                     }))
                     {
+                        ProcessAndServices.StartAllTimeCardProcessesAndIISHosts();
                         HideSpinner();
                         return;
                     }
@@ -532,6 +535,7 @@ namespace Brabenia.TimeCard.Installer.UI
                                 MessageRequestType = global::InstallerLib.Utils.FlagRequester.EMessageRequestType.Ok,
                                 Title = "Fehler"
                             });
+                            return;
                         }
                         manager.RestoreBackup(settingsBackupFileToRestore, true);
                         // Runs after the restore so that the role in the restored catalog gets the
@@ -850,7 +854,8 @@ namespace Brabenia.TimeCard.Installer.UI
                     Title = "Fehler"
                 }))
                 {
-                    throw new Exception("Benutzerabbruch");
+                    HideSpinner();
+                    return;
                 }
             }
 
