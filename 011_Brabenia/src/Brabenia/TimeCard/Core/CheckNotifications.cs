@@ -25,14 +25,14 @@ namespace Brabenia.TimeCard.Core
 
                 if (dailyBalance != null && dailyBalance.End < DateTime.Now)
                 {
-                    if (timecardDB.tblBOOKING.Where(t => t.refPerson == personId && t.BookingTime >= dailyBalance.Begin && t.BookingTime <= dailyBalance.End &&
+                    if (ceActive && timecardDB.tblBOOKING.Where(t => t.refPerson == personId && t.BookingTime >= dailyBalance.Begin && t.BookingTime <= dailyBalance.End &&
                         t.eType == (int)tblBOOKING.eTypes.PostingCorrection).Any())
                     {
                         timecardDB.uspAddNotification((int)tblNOTIFICATION_EVENT.eTypes.MissingCorrectionAlert, personId, balanceDate, balanceDate.ToString("dd.MM.yyyy"), string.Empty);
                     }
 
                     // check if a target time is set for the day
-                    if (dailyBalance.TargetTimeInSec.HasValue && dailyBalance.TargetTimeInSec.Value > 0)
+                    if (wcActive && dailyBalance.TargetTimeInSec.HasValue && dailyBalance.TargetTimeInSec.Value > 0)
                     {
                         if (!timecardDB.tblBOOKING.Where(t => t.refPerson == personId && t.BookingTime >= dailyBalance.Begin && t.BookingTime <= dailyBalance.End).Any())
                         {
