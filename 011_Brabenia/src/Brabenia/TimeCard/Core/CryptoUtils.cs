@@ -157,7 +157,7 @@ namespace Brabenia.TimeCard.Core
 
         public static string DecryptString(string cipherText, byte[] key)
         {
-            byte[] cipherArray = System.Text.Encoding.UTF8.GetBytes(cipherText);
+            byte[] cipherArray = HexStringToByteArray(cipherText);
             return DecryptStringFromBytes(cipherArray, key);
         }
 
