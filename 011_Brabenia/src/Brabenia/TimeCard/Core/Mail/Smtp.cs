@@ -38,7 +38,9 @@ namespace Brabenia.TimeCard.Core.Mail
 
                     ServicePointManager.ServerCertificateValidationCallback += 
                         (object o, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors) => 
-                        errors == SslPolicyErrors.None && validCerts.Contains(certificate.GetCertHashString());
+                        !(o is HttpWebRequest)
+                            ? errors == SslPolicyErrors.None && validCerts.Contains(certificate.GetCertHashString())
+                            : errors == SslPolicyErrors.None;
                 }
             }
         }
