@@ -6,10 +6,12 @@ namespace Brabenia.TimeCard.Core.Mail
 {
     public class TimeCardMailMessage : MailMessage
     {
+        private string body;
+
         public string Body
         {
-            get { return string.Format("{0}{1}{2}", FirstLine == null ? "" : FirstLine + "\n\n", base.Body, LastLine == null ? "" : "\n\n" + LastLine); }
-            set { base.Body = value; }
+            get { return base.Body; }
+            set { body = value; base.Body = string.Format("{0}{1}{2}", FirstLine == null ? "" : FirstLine + "\n\n", body, LastLine == null ? "" : "\n\n" + LastLine); }
         }
 
 
@@ -21,6 +23,7 @@ namespace Brabenia.TimeCard.Core.Mail
         {
             this.FirstLine = firstLine;
             this.LastLine = lastLine;
+            this.Body = "";
 
             // Default.
             this.BodyEncoding = Encoding.UTF8;
