@@ -49,9 +49,8 @@ namespace eAU_Agent {
 
         public static void DeleteKey(string key) {
             using (var view32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default)) {
-                // The timeCard subkey must already exist. With false, DeleteValue does not throw
-                // when the value is missing.
-                view32.OpenSubKey(TIMECARD_KEY, true).DeleteValue(key, false);
+                // With false, DeleteValue does not throw when the value is missing.
+                view32.OpenSubKey(TIMECARD_KEY, true)?.DeleteValue(key, false);
             }
         }
 
@@ -68,13 +67,13 @@ namespace eAU_Agent {
 
         /// <summary>
         /// Splits the path at its last backslash and deletes the last segment from the parent
-        /// opened for writing. For example, "A\B\C" opens "A\B" and deletes "C". DeleteSubKey
-        /// removes only a key that has no subkeys of its own.
+        /// opened for writing. For example, "A\B\C" opens "A\B" and deletes "C" with all its
+        /// subkeys.
         /// </summary>
         public static void DeleteKeySubtree(string tIMECARD_KEY) {
             using (var view32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default)) {
                 var timeCardKey = view32.OpenSubKey(tIMECARD_KEY.Substring(0, tIMECARD_KEY.LastIndexOf("\\")), true);
-                timeCardKey.DeleteSubKey(tIMECARD_KEY.Substring(tIMECARD_KEY.LastIndexOf("\\") + 1));
+                timeCardKey.DeleteSubKeyTree(tIMECARD_KEY.Substring(tIMECARD_KEY.LastIndexOf("\\") + 1));
             }
         }
     }

@@ -51,7 +51,8 @@ namespace Brabenia.TimeCard.Core
             using (RegistryKey localMachineRegistryKey = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Default))
             {
                 RegistryKey settingsKey = localMachineRegistryKey.OpenSubKey(TIMECARD_KEY, true);
-                settingsKey.DeleteValue(key, false);
+                if (settingsKey != null)
+                    settingsKey.DeleteValue(key, false);
             }
         }
 
@@ -76,7 +77,7 @@ namespace Brabenia.TimeCard.Core
             using (RegistryKey localMachineRegistryKey = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Default))
             {
                 RegistryKey settingsKey = localMachineRegistryKey.OpenSubKey(tIMECARD_KEY.Substring(0, tIMECARD_KEY.LastIndexOf(@"\")), true);
-                settingsKey.DeleteSubKey(tIMECARD_KEY.Substring(tIMECARD_KEY.LastIndexOf(@"\") + 1));
+                settingsKey.DeleteSubKeyTree(tIMECARD_KEY.Substring(tIMECARD_KEY.LastIndexOf(@"\") + 1));
             }
         }
     }
