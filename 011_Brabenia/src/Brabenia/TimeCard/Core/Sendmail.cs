@@ -182,10 +182,10 @@ namespace Brabenia.TimeCard.Core
                         mailClient.Timeout = 30000;
                         try
                         {
-                            // With security on, StartTlsWhenAvailable continues unencrypted when
-                            // the server does not offer STARTTLS; with security off, no TLS is
+                            // With security on, StartTls requires STARTTLS and fails when the
+                            // server does not offer it; with security off, no TLS is
                             // negotiated at all.
-                            await mailClient.ConnectAsync(smtpServer, smtpPort, (security) ? SecureSocketOptions.StartTlsWhenAvailable : SecureSocketOptions.None);
+                            await mailClient.ConnectAsync(smtpServer, smtpPort, (security) ? SecureSocketOptions.StartTls : SecureSocketOptions.None);
                         }
                         catch (NotSupportedException e)
                         {
@@ -551,9 +551,8 @@ namespace Brabenia.TimeCard.Core
                                         builder.HtmlBody = "<body>" + html.Replace("#CR#", Environment.NewLine).Replace("#BR#", "<br/>") + "</body>";
                                     }
                                     // Attachments come from the stored base64 content and are
-                                    // added as linked resources rather than normal attachments, so
-                                    // their placement depends on how BodyBuilder builds the
-                                    // multipart/related part.
+                                    // added as normal attachments, so they are sent whether or
+                                    // not an HTML body exists.
                                     foreach (var mailAttachment in mail.ltblMAIL_ATTACHMENT)
                                     {
                                         var attachment = new MimePart(mailAttachment.MediaType, mailAttachment.MediaSubtype)
@@ -564,7 +563,7 @@ namespace Brabenia.TimeCard.Core
                                             FileName = mailAttachment.FileName
                                         };
 
-                                        builder.LinkedResources.Add(attachment);
+                                        builder.Attachments.Add(attachment);
                                     }
 
                                     message.Body = builder.ToMessageBody();
