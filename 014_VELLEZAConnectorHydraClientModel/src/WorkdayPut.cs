@@ -254,9 +254,9 @@ namespace VELLEZA.Connector.Hydra.Client.Model
                 if (this.EvaluationUntil != null)
                     hashCode = hashCode * 59 + this.EvaluationUntil.GetHashCode();
                 if (this.BreaktimeRules != null)
-                    hashCode = hashCode * 59 + this.BreaktimeRules.GetHashCode();
+                    hashCode = hashCode * 59 + this.BreaktimeRules.Aggregate(0, (h, r) => unchecked(h * 31 + (r == null ? 0 : r.GetHashCode())));
                 if (this.ChildWorkdays != null)
-                    hashCode = hashCode * 59 + this.ChildWorkdays.GetHashCode();
+                    hashCode = hashCode * 59 + this.ChildWorkdays.Aggregate(0, (h, w) => unchecked(h * 31 + (w == null ? 0 : w.GetHashCode())));
                 return hashCode;
             }
         }
