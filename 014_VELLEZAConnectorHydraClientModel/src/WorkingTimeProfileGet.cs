@@ -248,7 +248,8 @@ namespace VELLEZA.Connector.Hydra.Client.Model
                 if (this.NextDayBookings != null)
                     hashCode = hashCode * 59 + this.NextDayBookings.GetHashCode();
                 if (this.Workdays != null)
-                    hashCode = hashCode * 59 + this.Workdays.GetHashCode();
+                    foreach (var workday in this.Workdays)
+                        hashCode = hashCode * 59 + (workday != null ? workday.GetHashCode() : 0);
                 return hashCode;
             }
         }
