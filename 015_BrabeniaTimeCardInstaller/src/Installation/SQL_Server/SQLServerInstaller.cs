@@ -408,6 +408,7 @@ namespace Brabenia.TimeCard.InstallerLib.Installation.SQL_Server
 
                         dbVersion.StringValue = version;
                         ctx.SaveChangesWithoutNotify();
+                        result = true;
 
                     }
                     catch (Exception ex)
@@ -445,6 +446,7 @@ namespace Brabenia.TimeCard.InstallerLib.Installation.SQL_Server
 
                         dbVersion.StringValue = version;
                         ctx.SaveChangesWithoutNotify();
+                        result = true;
 
                     }
                     catch (Exception ex)
