@@ -70,19 +70,19 @@ public class RegistryInstall {
     }
 
     /// <summary>
-    /// Each delete is skipped when its parent key is missing, but DeleteSubKey throws when the
-    /// child key itself is absent.
+    /// Each delete is skipped when its parent key is missing, and an absent child key is
+    /// silently ignored.
     /// </summary>
     public static void DeleteTimeCardRegistryEntries() {
         string softwareRegKeyName = @"SOFTWARE\Northwind Systems";
         using (RegistryKey hklmRegKey = Registry.LocalMachine.OpenSubKey(softwareRegKeyName, true)) {
             if (hklmRegKey != null)
-                hklmRegKey.DeleteSubKey("timeCard");
+                hklmRegKey.DeleteSubKey("timeCard", false);
         }
         string registryUninstallKeyName = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
         using (RegistryKey uninstallRegKey = Registry.LocalMachine.OpenSubKey(registryUninstallKeyName, true)) {
             if (uninstallRegKey != null)
-                uninstallRegKey.DeleteSubKey("timeCard 10");
+                uninstallRegKey.DeleteSubKey("timeCard 10", false);
         }
 
     }
