@@ -138,7 +138,10 @@ namespace Brabenia.TimeCard.Installer.UI
 					MessageRequestType = EMessageRequestType.OkCancel,
 					Title = "Fehler"
 				}))
-					throw new Exception("Benutzerabbruch");
+				{
+					HideSpinner();
+					return;
+				}
 			await Task.Run(() =>
 			{
 				try
@@ -281,7 +284,10 @@ namespace Brabenia.TimeCard.Installer.UI
 						MessageRequestType = EMessageRequestType.OkCancel,
 						Title = "Fehler"
 					}))
-						throw new Exception("Benutzerabbruch");
+					{
+						HideSpinner();
+						return;
+					}
 				// Stays true unless the safety backup of the current databases succeeds. On
 				// failure the user decides below whether to restore anyway.
 				var doDefaultBackupBefore = true;
@@ -325,6 +331,7 @@ namespace Brabenia.TimeCard.Installer.UI
 					}))
 					{
 						HideSpinner();
+						ProcessAndServices.StartAllTimeCardProcessesAndIISHosts();
 						return;
 					}
 				}
@@ -380,6 +387,8 @@ namespace Brabenia.TimeCard.Installer.UI
 							MessageRequestType = EMessageRequestType.Ok,
 							Title = "Fehler"
 						});
+						HideSpinner();
+						ProcessAndServices.StartAllTimeCardProcessesAndIISHosts();
 						return;
 					}
 
@@ -749,7 +758,10 @@ namespace Brabenia.TimeCard.Installer.UI
 					MessageRequestType = EMessageRequestType.OkCancel,
 					Title = "Fehler"
 				}))
-					throw new Exception("Benutzerabbruch");
+				{
+					HideSpinner();
+					return;
+				}
 			await Task.Run(() =>
 			{
 				try
@@ -769,6 +781,8 @@ namespace Brabenia.TimeCard.Installer.UI
 				}
 				catch (Exception e)
 				{
+					HideSpinner();
+					ProcessAndServices.StartAllTimeCardProcessesAndIISHosts();
 					var msg = "Fehler beim Zurücksetzen der Datenbank. Grund:\n" + JsonConvert.SerializeObject(e);
 					MainWindow.Instance.NLog.Error(msg);
 					MainWindow.DisplayMessage(new MessageRequestData
@@ -933,6 +947,7 @@ namespace Brabenia.TimeCard.Installer.UI
 				}
 				catch (Exception e)
 				{
+					HideSpinner();
 					var msg = "Fehler: " + JsonConvert.SerializeObject(e);
 					MainWindow.Instance.NLog.Fatal(msg);
 					MainWindow.DisplayMessage(new MessageRequestData
