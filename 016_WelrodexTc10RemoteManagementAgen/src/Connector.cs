@@ -183,66 +183,64 @@ namespace Welrodex.Tc10RemoteManagementAgent
 
             try
             {
-                using (var content = new ByteArrayContent(buf, 0, size))
+                bool retry = true;
+
+                // Credentials are re-read for every chunk, so a token refreshed by another
+                // call is picked up.
+                StoredCredentials creds = Persistence.ReadCredentials("backend");
+                if (string.IsNullOrEmpty(creds.Username) && string.IsNullOrEmpty(creds.Password) && string.IsNullOrEmpty(creds.RefreshToken))
                 {
-                    bool retry = true;
+                    Logger.Warn("No authentication information configured");
+                    throw new ApplicationException("No authentication information configured");
+                }
 
-                    // Credentials are re-read for every chunk, so a token refreshed by another
-                    // call is picked up.
-                    StoredCredentials creds = Persistence.ReadCredentials("backend");
-                    if (string.IsNullOrEmpty(creds.Username) && string.IsNullOrEmpty(creds.Password) && string.IsNullOrEmpty(creds.RefreshToken))
+                while (true)
+                {
+                    string _token = creds.BearerToken;
+                    creds = await HttpClientFactory.Authenticate(client, backend, creds);
+                    // Stores the credentials only when authentication produced a new bearer
+                    // token.
+                    if (creds.BearerToken != _token)
+                        Persistence.StoreCredentials("backend", creds);
+
+                    var chunkContent = new ByteArrayContent(buf, 0, size);
+                    chunkContent.Headers.ContentType = new MediaTypeHeaderValue("application/binary");
+                    var req = new HttpRequestMessage
                     {
-                        Logger.Warn("No authentication information configured");
-                        throw new ApplicationException("No authentication information configured");
+                        RequestUri = new Uri(url),
+                        Method = HttpMethod.Put,
+                        Content = chunkContent
+                    };
+                    req.Headers.Add("authorization", "bearer " + creds.BearerToken);
+                    req.Headers.Add("x-chunk-number", chunk.ToString());
+                    using (SHA1Managed hasher = new SHA1Managed())
+                    {
+                        // Hashes only the first size bytes. Past that, the buffer can still
+                        // hold data from the previous chunk.
+                        byte[] hash = hasher.ComputeHash(buf, 0, size);
+                        string _hash = "sha1:" + BitConverter.ToString(hash).Replace("-", "").ToLower();
+                        req.Headers.Add("x-chunk-hash", _hash);
                     }
-
-                    while (true)
+                    var response = await client.SendAsync(req);
+                    if (response.IsSuccessStatusCode)
+                        return await response.Content.ReadAsStringAsync();
+                    else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {
-                        string _token = creds.BearerToken;
-                        creds = await HttpClientFactory.Authenticate(client, backend, creds);
-                        // Stores the credentials only when authentication produced a new bearer
-                        // token.
-                        if (creds.BearerToken != _token)
-                            Persistence.StoreCredentials("backend", creds);
-
-                        content.Headers.ContentType = new MediaTypeHeaderValue("application/binary");
-                        var req = new HttpRequestMessage
-                        {
-                            RequestUri = new Uri(url),
-                            Method = HttpMethod.Put,
-                            Content = content
-                        };
-                        req.Headers.Add("authorization", "bearer " + creds.BearerToken);
-                        req.Headers.Add("x-chunk-number", chunk.ToString());
-                        using (SHA1Managed hasher = new SHA1Managed())
-                        {
-                            // Hashes only the first size bytes. Past that, the buffer can still
-                            // hold data from the previous chunk.
-                            byte[] hash = hasher.ComputeHash(buf, 0, size);
-                            string _hash = "sha1:" + BitConverter.ToString(hash).Replace("-", "").ToLower();
-                            req.Headers.Add("x-chunk-hash", _hash);
-                        }
-                        var response = await client.SendAsync(req);
-                        if (response.IsSuccessStatusCode)
-                            return await response.Content.ReadAsStringAsync();
-                        else if (response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
-                        {
-                            if (!retry)
-                                throw new UnauthorizedException();
-                            // Clearing the token and its expiry forces Authenticate to refresh or
-                            // log in again.
-                            creds.BearerToken = null;
-                            creds.BearerTokenExpires = null;
-                            retry = false;
-                            continue;
-                        }
-                        else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
-                            throw new NotFoundException();
-                        else
-                        {
-                            string msg = await response.Content.ReadAsStringAsync();
-                            throw new ApplicationException(msg);
-                        }
+                        if (!retry)
+                            throw new UnauthorizedException();
+                        // Clearing the token and its expiry forces Authenticate to refresh or
+                        // log in again.
+                        creds.BearerToken = null;
+                        creds.BearerTokenExpires = null;
+                        retry = false;
+                        continue;
+                    }
+                    else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
+                        throw new NotFoundException();
+                    else
+                    {
+                        string msg = await response.Content.ReadAsStringAsync();
+                        throw new ApplicationException(msg);
                     }
                 }
             }
