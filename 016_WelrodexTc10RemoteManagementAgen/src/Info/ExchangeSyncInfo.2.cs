@@ -480,10 +480,13 @@ namespace Welrodex.Tc10RemoteManagementAgent.Info {
             if(mode == "running")
                 ServiceHelper.StopService(ServiceName, true);
 
-            await ChangeAuthentication(args);
-
-            if(mode == "running")
-                ServiceHelper.StartService(ServiceName, false);
+            try {
+                await ChangeAuthentication(args);
+            }
+            finally {
+                if(mode == "running")
+                    ServiceHelper.StartService(ServiceName, false);
+            }
         }
 
         /// <summary>
