@@ -837,6 +837,7 @@ namespace Welrodex.Tc10RemoteManagementAgent.Info {
             this.ip = x.ip;
             this.isSetup = x.isSetup;
             this.isUsedForACC = x.isUsedForACC;
+            this.updateFirmware = x.updateFirmware;
         }
     }
     #endregion

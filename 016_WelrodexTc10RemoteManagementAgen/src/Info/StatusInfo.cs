@@ -129,7 +129,7 @@ namespace Welrodex.Tc10RemoteManagementAgent.Info
 			ip = x.ip;
 			isSetup = x.isSetup;
 			isUsedForACC = x.isUsedForACC;
-
+			updateFirmware = x.updateFirmware;
 		}
 	}
 
