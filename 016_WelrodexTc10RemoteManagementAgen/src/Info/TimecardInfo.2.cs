@@ -964,6 +964,8 @@ namespace Welrodex.Tc10RemoteManagementAgent.Info
             };
 
             proc.Start();
+            proc.BeginOutputReadLine();
+            proc.BeginErrorReadLine();
 
             File.WriteAllText(updateTimeCardState,
               JsonConvert.SerializeObject(new
