@@ -43,7 +43,7 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs {
 					if (File.Exists(fn)) {
 						// Load the items uploaded in previous runs
 						var cnt = File.ReadAllText(fn);
-						uploadedItems = JsonConvert.DeserializeObject<JArray>(cnt, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
+						uploadedItems = JsonConvert.DeserializeObject<JArray>(cnt, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }) ?? new JArray();
 					}
 				} catch (Exception) {
 					// Just ignore errors..

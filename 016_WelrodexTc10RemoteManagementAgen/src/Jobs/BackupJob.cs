@@ -52,7 +52,7 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
                             string cnt = System.IO.File.ReadAllText(fn);
                             uploadedItems = JsonConvert.DeserializeObject<JArray>(cnt, new JsonSerializerSettings {
                                 DateParseHandling = DateParseHandling.None
-                            });
+                            }) ?? new JArray();
                         }
                     }
                     catch (Exception) {
