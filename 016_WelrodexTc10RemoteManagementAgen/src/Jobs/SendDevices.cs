@@ -37,6 +37,8 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
             }
 
             // Check whether state file matches...
+            string newHash = null;
+            string stateFile = null;
             try
             {
                 // ts is cleared on a copy, so a change of timestamp alone does not count as a
@@ -56,15 +58,16 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
                     if(System.IO.File.Exists(fn))
                     {
                         string lastHash = System.IO.File.ReadAllText(fn);
-                        // The hash is written before the send. If the send then fails, the next
-                        // run sees no change and skips it.
+                        // The hash is written only after a successful send, so a failed send is
+                        // tried again on the next run.
                         if (lastHash.Trim() == hash)
                         {
                             Logger.Debug("Devices did not change");
                             return;
                         }
                     }
-                    System.IO.File.WriteAllText(fn, hash);
+                    newHash = hash;
+                    stateFile = fn;
                 }
             }
             catch (Exception e)
@@ -114,6 +117,17 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
                     {
                         var res = await response.Content.ReadAsStringAsync();
                         Logger.Debug(res);
+                        if (stateFile != null)
+                        {
+                            try
+                            {
+                                System.IO.File.WriteAllText(stateFile, newHash);
+                            }
+                            catch (Exception e)
+                            {
+                                Logger.ErrorFormat("Could not read/write devices state: {0}", e.Message);
+                            }
+                        }
                         break;
                     }
 
