@@ -55,19 +55,18 @@ namespace RemoteManagementAgent.Tests
         }
 
         [Fact]
-        public async Task SendStatus_KeepsTerminalWarningAndSendsNothingWithoutLicence()
+        public async Task SendStatus_ClearsTerminalWarningAndStoresNoUnsentOneWithoutLicence()
         {
             TestEnvironment.StoreBackendCredentials();
+            WarningInfo.SaveStoredWarnings(new List<WarningInfo> { new WarningInfo { name = "Terminal", module = "Lager", warning = "device_not_online", val = 30 } });
             DeviceInfo.SaveStoredDevices(new List<DeviceInfo> { Device("Eingang", DateTime.Now.AddMinutes(-40)), Device("Lager", DateTime.Now.AddMinutes(-5)) });
 
             var e = await TestEnvironment.RunJob<SendStatus>(backend.Server.BaseUrl, "premium");
 
-            // Premium: a terminal offline for more than 15 minutes is a warning, stored before sending.
-            Assert.True(e == null || e is InvalidOperationException, e?.ToString());
-            var warnings = WarningInfo.ReadStoredWarnings().Where(x => x.warning == "device_not_online").ToList();
-            Assert.Equal(new[] { "Eingang" }, warnings.Select(x => x.module));
-            Assert.InRange(warnings[0].val, 39, 41);
+            // Premium: Lager is back within 15 minutes, so its warning is cleared before sending;
+            // Eingang's new warning is stored only once sent, and without a licence nothing is sent.
             Assert.IsType<InvalidOperationException>(e);
+            Assert.DoesNotContain(WarningInfo.ReadStoredWarnings(), x => x.warning == "device_not_online");
             Assert.Empty(backend.Received());
         }
 

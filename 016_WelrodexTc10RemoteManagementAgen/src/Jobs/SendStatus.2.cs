@@ -277,12 +277,10 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
             if (warnings.Count > 0)
             {
                 sendWarnings = true;
-
-                storedWarnings.AddRange(warnings);
             }
 
-            // Stored warnings are saved before any backend call, so a failed post does not resend
-            // them on the next run; IsIncluded will suppress them.
+            // Stored warnings are saved before any backend call with this run's removals; new
+            // warnings are added and saved only after their post succeeds.
             WarningInfo.SaveStoredWarnings(storedWarnings);
 
             using (var client = HttpClientFactory.CreateClient(60))
@@ -291,7 +289,7 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
 
                 var creds = Persistence.ReadCredentials("backend");
                 // With no username, password or refresh token there is nothing to authenticate
-                // with, so the job ends after saving warnings and sends nothing.
+                // with, so the job ends after saving the cleared warnings and sends nothing.
                 if (string.IsNullOrEmpty(creds.Username) && string.IsNullOrEmpty(creds.Password) && string.IsNullOrEmpty(creds.RefreshToken))
                 {
                     Logger.Warn("No authentication information configured");
@@ -393,6 +391,9 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
                             var res = await response.Content.ReadAsStringAsync();
 
                             Logger.Debug(res);
+
+                            storedWarnings.AddRange(warnings);
+                            WarningInfo.SaveStoredWarnings(storedWarnings);
 
                             break;
                         }
