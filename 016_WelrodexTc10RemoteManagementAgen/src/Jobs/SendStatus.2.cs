@@ -157,13 +157,22 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
                                             if (!CheckActions.Updating)
                                             {
                                                 Logger.InfoFormat("Trying to restart service \"{0}\"", name);
-                                                sc.Start();
-                                                // WaitForStatus throws if the service is not running
-                                                // within ten seconds, so that exception leaves the
-                                                // job after the finally releases the gate; the
-                                                // Status check below covers only the path where it
-                                                // returns.
-                                                sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(10));
+                                                // A failed start or a service not running within ten
+                                                // seconds is logged and falls through to the
+                                                // service_not_running warning below.
+                                                try
+                                                {
+                                                    sc.Start();
+                                                    sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(10));
+                                                }
+                                                catch (InvalidOperationException ex)
+                                                {
+                                                    Logger.Warn(string.Format("Starting service \"{0}\" failed", name), ex);
+                                                }
+                                                catch (System.ServiceProcess.TimeoutException ex)
+                                                {
+                                                    Logger.Warn(string.Format("Service \"{0}\" did not start in time", name), ex);
+                                                }
 
                                                 if (sc.Status == ServiceControllerStatus.Running)
                                                 {

@@ -105,11 +105,21 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
                         {
                             var name = TimecardInfo.GeteAUAgentDisplayName();
                             Logger.InfoFormat("Trying to restart service \"{0}\"", name);
-                            sc.Start();
-                            // WaitForStatus throws a TimeoutException if the service is not
-                            // running within 10 seconds, which ends the job before anything is
-                            // saved or posted.
-                            sc.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 10));
+                            // A failed start or a service not running within 10 seconds is
+                            // logged and falls through to the "service_not_running" warning.
+                            try
+                            {
+                                sc.Start();
+                                sc.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 10));
+                            }
+                            catch (InvalidOperationException ex)
+                            {
+                                Logger.Warn(String.Format("Starting service \"{0}\" failed", name), ex);
+                            }
+                            catch (System.ServiceProcess.TimeoutException ex)
+                            {
+                                Logger.Warn(String.Format("Service \"{0}\" did not start in time", name), ex);
+                            }
                             if (sc.Status == ServiceControllerStatus.Running)
                             {
                                 Logger.InfoFormat("Service \"{0}\" has been restarted automatically", name);
@@ -150,12 +160,10 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
             if (warnings.Count > 0)
             {
                 sendWarnings = true;
-
-                storedWarnings.AddRange(warnings);
             }
 
-            // Saved before anything is posted, so a new warning counts as already stored on the
-            // next run even if a post below throws or returns early.
+            // Cleared warnings are saved before anything is posted; new warnings are stored only
+            // after they have been posted, so a failed post raises them again on the next run.
             WarningInfo.SaveStoredWarnings(storedWarnings);
 
             using (var client = HttpClientFactory.CreateClient())
@@ -168,8 +176,8 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
                     && String.IsNullOrEmpty(creds.RefreshToken))
                 {
                     Logger.Warn("No authentication information configured");
-                    // Returning here still leaves this run's warnings stored, so they are not
-                    // posted on later runs.
+                    // Returning here leaves this run's new warnings unstored, so they are raised
+                    // again on later runs.
                     return;
                 }
 
@@ -251,6 +259,9 @@ namespace Welrodex.Tc10RemoteManagementAgent.Jobs
                         {
                             var res = await response.Content.ReadAsStringAsync();
                             Logger.Debug(res);
+
+                            storedWarnings.AddRange(warnings);
+                            WarningInfo.SaveStoredWarnings(storedWarnings);
 
                             break;
                         }
