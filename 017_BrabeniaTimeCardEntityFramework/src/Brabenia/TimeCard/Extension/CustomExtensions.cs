@@ -9,10 +9,9 @@ namespace Brabenia.TimeCard.Extension {
     /// </summary>
     public static class CustomExtensions {
         /// <summary>
-        /// Looked up by name without parameter types, so it throws AmbiguousMatchException if
-        /// DbContext has more than one public Set overload.
+        /// Looked up by name with an empty parameter list, so it selects the generic Set overload.
         /// </summary>
-        private static readonly MethodInfo SetMethod = typeof(DbContext).GetMethod("Set");
+        private static readonly MethodInfo SetMethod = typeof(DbContext).GetMethod("Set", System.Type.EmptyTypes);
 
         public static IQueryable Query(this DbContext context, System.Type entityType)
         {
@@ -57,13 +56,10 @@ namespace Brabenia.TimeCard.Extension {
         /// </returns>
         public bool IsOnline() {
             try {
-                // The using block disposes the shared context, so after the first call every later
-                // one fails and returns false.
-                using (context) {
-                    // The database function has to return a string that Convert.ToBoolean accepts,
-                    // such as "True" or "False".
-                    return System.Convert.ToBoolean(context.Database.SqlQuery<string>("select IsOnline()").Single().ToString());
-                }
+                // The shared context is not disposed here; its owner is responsible for that.
+                // The database function has to return a string that Convert.ToBoolean accepts,
+                // such as "True" or "False".
+                return System.Convert.ToBoolean(context.Database.SqlQuery<string>("select IsOnline()").Single().ToString());
             }
             catch 
             { /** nothing to do*/ }
