@@ -375,10 +375,10 @@ namespace Brabenia.TimeCard.TcEntity.Helper
 
                         if (sPlan != null)                                  //Vortag gefunden
                         {
-                            wOrkingProfile = sPlan.tblWORKING_PROFILE.FirstOrDefault(); //letztes WP
-                            if (wOrkingProfile != null)
+                            tblWORKING_PROFILE previousProfile = sPlan.tblWORKING_PROFILE.FirstOrDefault(); //letztes WP
+                            if (previousProfile != null)
                             {
-                                Int32 begin2 = wOrkingProfile.BeginAddHours;      //wieviel StuNacht 
+                                Int32 begin2 = previousProfile.BeginAddHours;      //wieviel StuNacht 
 
                                 // E.g. a previous-day offset of 10 gives begin 6, so booking
                                 // starts at 06:00.
