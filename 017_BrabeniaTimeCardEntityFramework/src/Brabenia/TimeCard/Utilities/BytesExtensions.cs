@@ -170,8 +170,8 @@ namespace Brabenia.TimeCard.Utilities
             foreach (Boolean b1 in bits)
             {
                 // The list starts with the most significant bit, and each entry is true where that
-                // bit is 0.
-                retVal[i] = !(bitRepresentation[i] == '1');
+                // bit is 1.
+                retVal[i] = (bitRepresentation[i] == '1');
                 i++;
             }
 
