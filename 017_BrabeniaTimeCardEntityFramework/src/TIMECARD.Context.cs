@@ -463,10 +463,10 @@ namespace Brabenia.TimeCard.EntityFramework
                 // is never null here.
                 if (subpartnerTemp != null && subpartnerTemp.Count() >= 1)
                 {
-                    // Among registration rows linked to no partner, the lowest Id is taken, the
-                    // same order the primary lookup uses.
+                    // Among non-intermediary registration rows linked to no partner, the lowest Id
+                    // is taken, the same order the primary lookup uses.
                     var subpartner = subpartnerTemp
-                        .Where(r => r.partnerobj == null)
+                        .Where(r => r.partnerobj == null && r.regdataobj.eRegistrationDataType != (Int32)RegistrationDataType.Intermediary)
                         .OrderBy(r => r.regdataobj.Id)
                         .FirstOrDefault();
                     if (subpartner == null)
@@ -491,8 +491,8 @@ namespace Brabenia.TimeCard.EntityFramework
         {
             if (data == null) { throw new ArgumentNullException(); }
 
-            // Because of the fallback, an unlinked row of another type can be returned here and
-            // then retyped as Client below.
+            // Because of the fallback, an unlinked row of another type (never an Intermediary
+            // one) can be returned here and then retyped as Client below.
             var dataToUpdate = GetClientRegistrationData();
 
             if (dataToUpdate == null)
