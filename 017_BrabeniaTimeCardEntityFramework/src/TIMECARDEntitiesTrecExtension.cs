@@ -110,9 +110,11 @@ namespace Brabenia.TimeCard.EntityFramework
             var personGroup = timecardDB.ltblPERSON_GROUPS.Where(t => t.refPerson == person.Id && t.IsDefault && t.ValidFrom <= date && (t.ValidTo == null || t.ValidTo.Value >= date)).OrderByDescending(t => t.Id).FirstOrDefault();
             if (personGroup != null)
             {
-                // Profiles are filtered by group only. Their own ValidFrom and ValidTo are not
+                // Profiles are filtered by group, and their own ValidFrom and ValidTo are
                 // checked against the date.
-                return timecardDB.tblTREC_PROFILE.Where(p => p.refGroup == personGroup.refGroup).OrderByDescending(t => t.Id);
+                return timecardDB.tblTREC_PROFILE.Where(p => p.refGroup == personGroup.refGroup &&
+                                                             p.ValidFrom <= date &&
+                                                             (p.ValidTo == null || p.ValidTo.Value >= date)).OrderByDescending(t => t.Id);
             }
 
             // Returns null, not an empty query, when the person has no default group on that date.
