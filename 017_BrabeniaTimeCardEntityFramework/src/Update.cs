@@ -306,7 +306,7 @@ namespace Brabenia.TimeCard.EntityFramework
         public string Day27CircleInfo { get; set; }
         public string Day28DayInfos { get; set; }
         public string Day28DayColors { get; set; }
-        public string Day28ircleData { get; set; }
+        public string Day28CircleData { get; set; }
         public string Day28CircleInfo { get; set; }
         public string Day29DayInfos { get; set; }
         public string Day29DayColors { get; set; }
