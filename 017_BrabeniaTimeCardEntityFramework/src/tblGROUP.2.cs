@@ -6,7 +6,7 @@ namespace Brabenia.TimeCard.EntityFramework
     /// Group entity; the Department flag marks the same table's rows as departments, so groups and
     /// departments share one key space.
     /// </summary>
-    public class tblGROUP
+    public partial class tblGROUP
     {
         public tblGROUP()
         {
