@@ -56,28 +56,31 @@ namespace Brabenia.TimeCard.EntityFramework {
                         // Skips the insert when a booking with the same time, subsystem, type and
                         // person already exists, so importing the same row twice creates no
                         // duplicate.
-                        if(ef.tblBOOKING.FirstOrDefault(x => x.BookingTime == b.BookingTime && x.eSubSystem == b.eSubSystem && x.eType == b.eType && x.refPerson == b.refPerson) is null) {
+                        var existing = ef.tblBOOKING.FirstOrDefault(x => x.BookingTime == b.BookingTime && x.eSubSystem == b.eSubSystem && x.eType == b.eType && x.refPerson == b.refPerson);
+                        if(existing is null) {
                             ef.tblBOOKING.Add(b);
                             // Saved right away so b.Id holds the generated key before the absence
                             // and project links below use it.
                             ef.SaveChanges();
-                        }
+                        } else b = existing;
                         // An absence link is only added for a positive account number.
                         if(booking.AbsenceAccount.HasValue && (booking.AbsenceAccount ?? -1) > 0)
                             ef.tblABSENCE_BOOKING.Add(new tblABSENCE_BOOKING() { refBooking = b.Id, refAbsence = booking.AbsenceAccount == -1 ? 0 : booking.AbsenceAccount.Value, Duration = 0, eDurationState = 1, IsWorkingTime = true });
                         // A project link is added for any non-zero project; -1 is stored as 0.
                         if(booking.ProjectId.HasValue && (booking.ProjectId ?? 0) != 0)
-                            ef.tblPROJECT_BOOKING.Add(new tblPROJECT_BOOKING() { refBooking = b.Id, Begin = booking.ProjectendBooking, refProject = booking.ProjectId == -1 ? 0 : booking.ProjectId.Value, refWorkOperations = booking.ActivityId.Value == -1 ? 0 : booking.ActivityId.Value }); ;
+                            ef.tblPROJECT_BOOKING.Add(new tblPROJECT_BOOKING() { refBooking = b.Id, Begin = booking.ProjectendBooking, refProject = booking.ProjectId == -1 ? 0 : booking.ProjectId.Value, refWorkOperations = (booking.ActivityId ?? -1) == -1 ? 0 : booking.ActivityId.Value }); ;
                     }
                     // Finds the shadow row that matches the booking on person, type, subsystem and
                     // time, and queues it for removal.
-                    var removeable = l.First(x => b.refPerson == x.PersonId && b.eType == x.BookingType && b.eSubSystem == x.Subsystem && b.BookingTime == x.BookingTime);
+                    var removeable = l.First(x => b.refPerson == (x.PersonId ?? 0) && b.eType == x.BookingType && b.eSubSystem == x.Subsystem && b.BookingTime == x.BookingTime);
                     if(removeable != null)
                         idsToRemove.Add(removeable);
 
                 } catch(Exception ex) {
                     // An error only affects this row; the loop continues with the next one.
                     Log.Debug(ex, "Error adding Booking:\n" + JsonConvert.SerializeObject(ex));
+                    foreach (var entry in ef.ChangeTracker.Entries<tblBOOKING>().Where(x => x.State == EntityState.Added).ToList())
+                        entry.State = EntityState.Detached;
                 }
             }
             try {
