@@ -249,17 +249,15 @@ namespace Brabenia.TimeCard.DbMgr
                     if (changedName.Contains("tblTREC_PROFILE"))
                     {
                         prop = entry.Entity.GetType().GetProperty("refPerson");
-                        // "break" leaves the whole loop, not just this entry, so no later entries
-                        // are reported once this profile has a refPerson.
-                        if (prop.GetValue(entry.Entity) != null) break;
+                        // A profile with a refPerson is skipped; later entries are still reported.
+                        if (prop.GetValue(entry.Entity) != null) continue;
                     }
                     if (changedName.Contains("ltblPERSON_GROUPS"))
                     {
                         prop = entry.Entity.GetType().GetProperty("Leader");
                         object isLeaderValue = prop.GetValue(entry.Entity);
-                        // A membership row with Leader false ends the loop here as well, skipping
-                        // it and every entry after it.
-                        if (isLeaderValue != null && (bool)isLeaderValue == false) break;
+                        // A membership row with Leader false is skipped as well.
+                        if (isLeaderValue != null && (bool)isLeaderValue == false) continue;
 
                         PropertyInfo ptblGROUP = entry.Entity.GetType().GetProperty("tblGROUP");
                         if (ptblGROUP != null)
@@ -286,7 +284,7 @@ namespace Brabenia.TimeCard.DbMgr
                     if (changedName.Contains("ltblPERSON_MESSAGEPROFILE"))
                     {
                         prop = entry.Entity.GetType().GetProperty("refPerson");
-                        if (prop.GetValue(entry.Entity) != null) break;
+                        if (prop.GetValue(entry.Entity) != null) continue;
                     }
                     if (changedName.Contains("tblSETTINGS"))
                     {
