@@ -138,14 +138,17 @@ namespace Brabenia.TimeCard.DbMgr
             }
             catch (Exception ex)
             {
-                // item is set only for a newly added project, so only new rows are removed again
-                // after a failed save; changes to an existing project are not undone here.
+                // item is set only for a newly added project, so new rows are removed again after a
+                // failed save; changes to an existing project are reloaded from the database.
                 if (item != null)
                 {
                     AddText("Änderungen des Projekts werden zurückgesetzt...", InfoState.Okay);
                     Ctx.tblPROJECT.Remove(item);
                     Ctx.SaveChanges();
                 }
+                else
+                    foreach (var entry in Ctx.ChangeTracker.Entries<tblPROJECT>().Where(a => a.State == System.Data.Entity.EntityState.Modified).ToList())
+                        entry.Reload();
                 AddError(String.Format("Projekt '{0}' nicht übernommen.", p.Name), ex);
             }
         }
