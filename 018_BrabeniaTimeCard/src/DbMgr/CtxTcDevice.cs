@@ -30,9 +30,9 @@ namespace Brabenia.TimeCard.DbMgr
             var prj_ids = this.fctGetAllowedProjects(0, 7, DateTime.Now).Select(x => x.Id).ToArray();
             var projects = new List<tblPROJECT>();
             var q1 = tblPROJECT.Where(t => prj_ids.Contains(t.Id) && t.Active && !t.Deleted && t.Number <= 9999999).OrderBy(t => t.Number);
-            // id.Value throws when id is null, and an unknown device id makes FirstOrDefault
-            // return null, which throws on .tblPROJECT.
-            var firstProject = tblDEVICE.Where(d => d.Id == id.Value).FirstOrDefault().tblPROJECT.Where(t => t.Number <= 9999999).FirstOrDefault();
+            // A null id or an unknown device id leaves the device without a first project.
+            var device = id.HasValue ? tblDEVICE.Where(d => d.Id == id.Value).FirstOrDefault() : null;
+            var firstProject = device != null ? device.tblPROJECT.Where(t => t.Number <= 9999999).FirstOrDefault() : null;
             if (firstProject != null)
             {
                 projects.Insert(0, firstProject);
