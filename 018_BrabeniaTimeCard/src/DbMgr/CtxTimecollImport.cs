@@ -186,6 +186,9 @@ namespace Brabenia.TimeCard.DbMgr
                         iModul.HasFlag(ImportModul.ImportPersonalfile));
             CopyDevices();
             CopyCarryOver();
+            CopyAbsences();
+            CopyBookings();
+            CopyProjectBookings();
             AddText("Migrationende.", InfoState.Info);
         }
 
@@ -209,11 +212,11 @@ namespace Brabenia.TimeCard.DbMgr
                     {
                         int suffix = 1;
                         // This loops until no target group carries the candidate name. The
-                        // candidate becomes "_(1)", then "_(2)", and so on. The warning is raised
-                        // only when a new name was assigned.
+                        // candidate becomes the name followed by "_(1)", then "_(2)", and so on.
+                        // The warning is raised only when a new name was assigned.
                         while (Ctx.tblGROUP.Any(d => d.Name.Equals(parent.NewName ?? parent.NAME)))
                         {
-                            parent.NewName = $"_({suffix++})";
+                            parent.NewName = $"{parent.NAME}_({suffix++})";
                         }
                         if (!string.IsNullOrEmpty(parent.NewName))
                         {
@@ -336,9 +339,9 @@ namespace Brabenia.TimeCard.DbMgr
                         if (!string.IsNullOrEmpty(parent.PROJEKTNAMEKURZ))
                         {
                             int suffix = 1;
-                            while (Ctx.tblPROJECT.Any(po => po.Name.Equals(parent.NewToken ?? parent.PROJEKTNAMEKURZ)))
+                            while (Ctx.tblPROJECT.Any(po => po.Token.Equals(parent.NewToken ?? parent.PROJEKTNAMEKURZ)))
                             {
-                                parent.NewToken = $"_({suffix++})";
+                                parent.NewToken = $"{parent.PROJEKTNAMEKURZ}_({suffix++})";
                             }
                             if (!string.IsNullOrEmpty(parent.NewToken))
                             {
@@ -804,8 +807,9 @@ namespace Brabenia.TimeCard.DbMgr
         {
             if (!iModul.HasFlag(ImportModul.ImportCarryOverBalance))
                 return;
-            // With no monthly balances at all, Max below would throw, so the step ends here.
-            if (!db6Context.MONATSSALDO.Any())
+            // With no monthly balance that has attendance time above zero, Max below would throw,
+            // so the step ends here.
+            if (!db6Context.MONATSSALDO.Any(ms => ms.ANWESENDZEIT > 0))
                 return;
             // Only months with attendance time above zero decide the month used. Balances of that
             // month are booked as of the following month.
@@ -947,7 +951,7 @@ namespace Brabenia.TimeCard.DbMgr
                     if (rType == null)
                         throw new ArgumentNullException($"Buchungsart {parent.KEY_BUCHUNGSART} nicht gefunden.");
 
-                    if (rType.KURZNAME.Equals("CO") || rType.KURZNAME.Equals("GE") || rType.KURZNAME.Equals("AB"))
+                    if (rType.KURZNAME.Equals("KO") || rType.KURZNAME.Equals("GE") || rType.KURZNAME.Equals("AB"))
                     {
                         // ok, we can proceed here
                     }
