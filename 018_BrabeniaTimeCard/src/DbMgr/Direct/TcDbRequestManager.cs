@@ -229,27 +229,34 @@ namespace Brabenia.TimeCard.DbMgr.Direct
                     
                 }
                
-                // A failed safety copy is ignored. TEMPBAK then keeps whatever an earlier run left
-                // in it, and a later rollback loads that.
+                // A failed safety copy is logged and the restore continues without one. TEMPBAK is
+                // then removed and no rollback is attempted in this call.
                 if (withbackupbefore)
                 {
                     try
                     {
-                        CreateBackup(TEMPBAK);
+                        DB.ExecuteSQL("use master");
+                        DB.ExecuteSQL(string.Format("BACKUP DATABASE [{1}] TO DISK='{0}' with format", SqlLiteral(TEMPBAK), SqlName(dbName)));
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        log.Error(ex);
+                        withbackupbefore = false;
+                        DelFile(TEMPBAK);
                     }
                 }
 
                 LoadBak(backupFile,dbName);
 
 
-                // A database newer than this application is rolled back to the safety copy. The
-                // exception message is shown to the user.
+                // A database newer than this application is rolled back to the safety copy when one
+                // was taken in this call. The exception message is shown to the user.
                 if (Versioning.GetVersionAsInt(DB.LoadDatabaseVersion()) > Versioning.GetVersionAsInt())
                 {
-                    LoadBak(TEMPBAK,dbName);
+                    if (withbackupbefore)
+                    {
+                        LoadBak(TEMPBAK,dbName);
+                    }
                     throw new Exception("Die geladenen Datenbank ist neuer als Ihre timeCard Version, möchten Sie diese Datensicherung laden stellen Sie sicher das Sie die timeCard 10 aktuallisieren.");
                 }
 
@@ -307,17 +314,20 @@ namespace Brabenia.TimeCard.DbMgr.Direct
             // Taking the database offline with ROLLBACK IMMEDIATE ends other sessions, so the
             // RESTORE cannot be blocked by open connections.
             DB.ExecuteSQL(string.Format("IF EXISTS (SELECT name FROM master.dbo.sysdatabases WHERE name = N'{0}') alter database [{1}] set offline with rollback immediate",SqlLiteral(dbName),SqlName(dbName)));
-            DB.ExecuteSQL(
-                string.Format(
+            var fileListCmd = string.Format(
                     "RESTORE FILELISTONLY FROM DISK='{0}'",
-                    SqlLiteral(backupFile)));
+                    SqlLiteral(backupFile));
+            var logicalNames = DB.ExecuteSQLWithResultset(fileListCmd, "LogicalName").ToList();
+            var fileTypes = DB.ExecuteSQLWithResultset(fileListCmd, "Type").ToList();
+            var dataName = fileTypes.Contains("D") ? logicalNames[fileTypes.IndexOf("D")] : dbName;
+            var logName = fileTypes.Contains("L") ? logicalNames[fileTypes.IndexOf("L")] : dbName + "_Log";
             try
             {
-                // The MOVE clauses assume the logical file names in the backup are dbName and
-                // dbName_Log. A backup with other logical names fails here.
+                // The MOVE clauses use the logical data and log file names read from the backup's
+                // file list.
                 var restoreCmd =  string.Format(
-                        "RESTORE DATABASE [{3}] FROM DISK='{0}' WITH REPLACE, MOVE '{2}' TO '{1}.mdf', MOVE '{2}_Log' TO '{1}_log.ldf';",
-                        SqlLiteral(backupFile),SqlLiteral(defaultBackupPath),SqlLiteral(dbName),SqlName(dbName));
+                        "RESTORE DATABASE [{3}] FROM DISK='{0}' WITH REPLACE, MOVE '{2}' TO '{1}.mdf', MOVE '{4}' TO '{1}_log.ldf';",
+                        SqlLiteral(backupFile),SqlLiteral(defaultBackupPath),SqlLiteral(dataName),SqlName(dbName),SqlLiteral(logName));
 
                 DB.ExecuteSQL(restoreCmd);
                
