@@ -59,18 +59,18 @@ namespace Brabenia.TimeCard.TcTerminalServer.Data
             // of the lowest byte.
             DayConstant = new DayMask(lastEntry.tblABSAPP_DETAILS.WeekDayMask);
            
-            Duration = lastEntry.tblABSAPP_DETAILS.Begin.ToLongDateString() + "-" + appl.tblABSAPP_DETAILS.First().End.ToLongDateString();
+            Duration = lastEntry.tblABSAPP_DETAILS.Begin.ToLongDateString() + "-" + lastEntry.tblABSAPP_DETAILS.End.ToLongDateString();
             // Descending order followed by Last() picks the oldest history entry, so this is when
             // the application was first filed.
             FiledTimestamp = appl.tblABSAPP_HISTORY.OrderByDescending(x => x.ActionTime).Last().ActionTime;
             FromTime = lastEntry.tblABSAPP_DETAILS.Begin;
             HalfOrFullDay = (AbsAppTimeType)lastEntry.tblABSAPP_DETAILS.eTimeType;
             IsHollyday = lastEntry.tblABSAPP_DETAILS.CalcOnHolidays;
-            IsLeisureTime = appl.tblABSAPP_DETAILS.First().CalcOnLeisureTime;
+            IsLeisureTime = lastEntry.tblABSAPP_DETAILS.CalcOnLeisureTime;
             State = (AbsAppActionType)lastEntry.eActionType;
             // Falls back to 100 when the newest detail has no factor; the property default of -1
             // applies only to the parameterless constructor.
-            Percent = lastEntry.tblABSAPP_DETAILS.Factor.HasValue ? appl.tblABSAPP_DETAILS.First().Factor.Value : 100;
+            Percent = lastEntry.tblABSAPP_DETAILS.Factor.HasValue ? lastEntry.tblABSAPP_DETAILS.Factor.Value : 100;
             Text = lastEntry.Description;
             TillTime = lastEntry.tblABSAPP_DETAILS.End;
             Type = (AbsAppType)lastEntry.tblABSAPP_DETAILS.eType;
