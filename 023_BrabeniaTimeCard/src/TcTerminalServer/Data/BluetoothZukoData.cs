@@ -123,6 +123,7 @@ namespace Brabenia.TimeCard.TcTerminalServer.Data
                 // zeros.
                 return new byte[25];
             }
+            private set { }
         }
     }
 
