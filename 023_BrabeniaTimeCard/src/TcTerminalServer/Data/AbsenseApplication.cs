@@ -55,8 +55,8 @@ namespace Brabenia.TimeCard.TcTerminalServer.Data
             var lastEntry = appl.tblABSAPP_HISTORY.OrderBy(x => x.ActionTime).Last();
             Id = appl.Id;
 
-            // The detail's WeekDayMask goes through DayMask.Id's setter, which reads bits 1 to 7
-            // of the lowest byte.
+            // The detail's WeekDayMask goes through DayMask.Id's setter, which reads bits 0 to 6
+            // of the lowest byte (Sunday to Saturday).
             DayConstant = new DayMask(lastEntry.tblABSAPP_DETAILS.WeekDayMask);
            
             Duration = lastEntry.tblABSAPP_DETAILS.Begin.ToLongDateString() + "-" + lastEntry.tblABSAPP_DETAILS.End.ToLongDateString();

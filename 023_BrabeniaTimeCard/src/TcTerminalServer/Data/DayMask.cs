@@ -48,14 +48,15 @@ namespace Brabenia.TimeCard.TcTerminalServer.Data
             {
                 var days = new[] 
                 {
-                    Monday, Tuesday, Wednesday, Thursday, Friday, Saturday, Sunday 
+                    Sunday, Monday, Tuesday, Wednesday, Thursday, Friday, Saturday 
                 };
-                // Monday is bit 0 and Sunday bit 6, e.g. Monday to Friday gives 31.
+                // Sunday is bit 0, Monday bit 1 and Saturday bit 6, as in WeekDayMask, e.g. Monday to
+                // Friday gives 62.
                 return days.Select((b, i) => b ? 1 << i : 0).Aggregate((a,b) => a | b);
             }
             set
             {
-                // Reads bits 1 to 7 of the lowest byte of value into Monday to Sunday; bit 0 and
+                // Reads bits 0 to 6 of the lowest byte of value into Sunday to Saturday; bit 7 and
                 // the higher bytes are ignored.
                 var array = new BitArray(BitConverter.GetBytes(value).ToArray());
                 Monday = array[1];
@@ -64,7 +65,7 @@ namespace Brabenia.TimeCard.TcTerminalServer.Data
                 Thursday = array[4];
                 Friday = array[5];
                 Saturday = array[6];
-                Sunday = array[7];
+                Sunday = array[0];
             }
         }
 
