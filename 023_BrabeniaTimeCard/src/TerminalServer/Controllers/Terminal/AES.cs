@@ -29,9 +29,9 @@ namespace Brabenia.TimeCard.TerminalServer.Controllers.Terminal
             var secureRandom = new SecureRandom();
             var iv = Encoding.UTF8.GetBytes(IV);
             var engine = new AesEngine();
-            if (Math.Log(input.Length, 2) % 1 != 0)
+            if (input.Length > 0 && (Math.Log(input.Length, 2) % 1 != 0 || input.Length < 16))
             {
-                var size = Math.Pow(2, Math.Ceiling(Math.Log(input.Length) / Math.Log(2)));
+                var size = Math.Max(16, Math.Pow(2, Math.Ceiling(Math.Log(input.Length) / Math.Log(2))));
                 var tempinput = new byte[(int)size];
                 Array.Copy(input, 0, tempinput, 0, input.Length);
                 input = tempinput;
