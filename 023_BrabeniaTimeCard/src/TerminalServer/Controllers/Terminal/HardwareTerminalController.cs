@@ -585,7 +585,8 @@ namespace Brabenia.TimeCard.TerminalServer.Controllers.Terminal
             {
                 using (ContextTIMECARD Entities = TerminalServerApp.Entities)
                 {
-
+                    tblDEVICE realdevice;
+                    CheckSignature(request, Entities, out realdevice, true);
 
                     tblPERSON person = GetPerson(Entities, request);
 
@@ -958,6 +959,8 @@ namespace Brabenia.TimeCard.TerminalServer.Controllers.Terminal
                 {
                     try
                     {
+                        tblDEVICE realdevice;
+                        CheckSignature(request, Entities, out realdevice, true);
                         var person = GetPerson(Entities, request);
                         try
                         {
@@ -1032,6 +1035,8 @@ namespace Brabenia.TimeCard.TerminalServer.Controllers.Terminal
                     {
                         try
                         {
+                            tblDEVICE realdevice;
+                            CheckSignature(request, Entities, out realdevice, true);
                             var person = GetPerson(Entities, request);
                             try
                             {
@@ -2316,7 +2321,6 @@ namespace Brabenia.TimeCard.TerminalServer.Controllers.Terminal
                 var data = System.Convert.FromBase64String(FileStream);
                 var stream = new MemoryStream(data);
                 var img = Image.FromStream(stream);
-                stream.Close();
 
                 img.RotateFlip(RotateFlipType.Rotate270FlipNone);
 
@@ -2359,10 +2363,15 @@ namespace Brabenia.TimeCard.TerminalServer.Controllers.Terminal
                     File.Delete(filepath);
 
                 img.Save(filepath);
+                stream.Close();
             }
             catch (Exception e)
             {
-
+                if (booking == false)
+                    throw;
+                // A booking is kept without its picture.
+                TerminalServerApp.Log.Error("Booking image {0} not saved: {1}", id, e.Message);
+                return null;
             }
             return filepath;
         }
