@@ -36,8 +36,8 @@ namespace TerminalServer.Tests
         {
             HttpResponseMessage version = site.Client.SendAsync(TerminalRequest(HttpMethod.Get, "Version")).Result;
 
-            // Running (not recycling), written at the start.
-            Assert.Equal("false|true", site.RunningStateAtStart);
+            // Running, written at the start.
+            Assert.Equal("true|true", site.RunningStateAtStart);
             Assert.Equal(HttpStatusCode.OK, version.StatusCode);
             Assert.Equal("\"" + TcCore.utils.Versioning.Version + "\"", version.Content.ReadAsStringAsync().Result);
             Assert.Equal("Terminal3", version.Headers.GetValues("UserAgent").Single());

@@ -47,15 +47,14 @@ namespace Brabenia.TimeCard.TerminalServer
             public void Register()
             {
                 IsRecycling = false;
-                // Writes IsRecycling, which is already false, as the row's BoolValue; the
-                // isRunning argument itself is never stored.
+                // Writes the isRunning argument as the row's BoolValue.
                 SetCurrentReyclingState(true);
                 HostingEnvironment.RegisterObject(this);
             }
 
             public void Stop(bool immediate)
             {
-                // Set before the write so the stored BoolValue becomes true when the host shuts
+                // Set before the write; the stored BoolValue becomes false when the host shuts
                 // down.
                 IsRecycling = true;
                 SetCurrentReyclingState(false);
@@ -70,7 +69,7 @@ namespace Brabenia.TimeCard.TerminalServer
                     tblSYSTEM_STATE state = entities.tblSYSTEM_STATE.SingleOrDefault(x => x.KeyValue == keyValue);
                     if (state != null)
                     {
-                        state.BoolValue = IsRecycling;
+                        state.BoolValue = isRunning;
                         state.DateValue = DateTime.Now;
                     }
                     else
@@ -79,7 +78,7 @@ namespace Brabenia.TimeCard.TerminalServer
                         entities.tblSYSTEM_STATE.Add(new tblSYSTEM_STATE
                         {
                             KeyValue = keyValue,
-                            BoolValue = IsRecycling,
+                            BoolValue = isRunning,
                             DateValue = DateTime.Now
                         });
                     }
