@@ -232,6 +232,8 @@ namespace Brabenia.TimeCard.Agent.Tests
             Assert.Contains("Execution denied", ex.Message);
             Assert.Throws<InvalidOperationException>(() => Remote<ISystemMgr>("Intruder").GetAgentInfo());
             Assert.Throws<InvalidOperationException>(() => Remote<ISystemMgr>("TerminalServer").RestoreBackupAsDB("x.bak", "TIMECARD"));
+            // A number instead of a program's name is refused, 0 too (every set of rights holds it).
+            Assert.Throws<InvalidOperationException>(() => Remote<ISystemMgr>("0").GetSQLInfo());
         }
 
         [Fact]
