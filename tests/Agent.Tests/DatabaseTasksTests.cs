@@ -196,5 +196,28 @@ namespace Brabenia.TimeCard.Agent.Tests
                 Assert.Equal(ObjectState.Stopped, manager.Sites["Other"].State);
             }
         }
+
+        [Fact]
+        public void TheSqlServerRestartStartsTheServiceWhenItHadAlreadyStopped()
+        {
+            // The SQL Server's service stopped (after a crash, say); sc.exe the stand-in of
+            // stubs/InstallerHosts.
+            string hosts = Path.Combine(fixture.DataDir, "hosts");
+            Directory.CreateDirectory(Path.Combine(hosts, "services"));
+            File.WriteAllText(Path.Combine(hosts, "services", "MSSQL$SQLTIMECARD"), "STOPPED\n");
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(global::TimeCard.Tests.Shared.TimeCardSqlServer.Repo, "stubs", "InstallerHosts") + ":" + path);
+            Environment.SetEnvironmentVariable("INSTALLER_HOSTS_STATE", hosts);
+            try
+            {
+                AgentFixture.RunTask("SQL Server Bereinigung");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+
+            Assert.Equal("RUNNING", File.ReadAllText(Path.Combine(hosts, "services", "MSSQL$SQLTIMECARD")).Trim());
+        }
     }
 }
