@@ -36,6 +36,24 @@ namespace Brabenia.TimeCard.Agent.Tests
         }
 
         [Fact]
+        public void WeeklyMonthlyAndYearlyTasksAreDueOnePeriodAfterTheirLastRun()
+        {
+            DateTime today = DateTime.Today;
+            // Started two years ago: the period counts from the last run, not from the start.
+            tblSCHEDULED_TASK LongStarted(int interval, DateTime last)
+            {
+                var task = Task(interval, today + StartOfDay, last);
+                task.Startdate = today.AddYears(-2);
+                return task;
+            }
+            foreach (var (interval, periodAgo) in new[] { (7, today.AddDays(-7)), (8, today.AddMonths(-1)), (9, today.AddYears(-1)) })
+            {
+                Assert.False(Due(LongStarted(interval, today.AddDays(-1))));
+                Assert.True(Due(LongStarted(interval, periodAgo)));
+            }
+        }
+
+        [Fact]
         public void CountedIntervalsTakeTheirLengthFromTheMatchingPartOfTheDate()
         {
             DateTime now = DateTime.Now;
