@@ -104,6 +104,41 @@ namespace Brabenia.TimeCard.Agent.Tests
         }
 
         [DatabaseFact]
+        public void ADoorsOpenTimeLeavesTheGapBeforeALaterPermissionAndFollowsTheOfficeModeOff()
+        {
+            // The hub of a new door, office mode off, with the given permissions of every day.
+            int Door(params (string from, string to)[] permissions)
+            {
+                int hub = Device(Unique("HUB"), 6);
+                int door = Device(Unique("LOCK"), 11, version: "3");
+                fixture.Db("INSERT INTO tblSUBDEVICE (refDevice, eType, Address, refHostDevice) VALUES (@d, 1, '1A', @h)", ("d", door), ("h", hub));
+                int access = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_ACCESS (refDevice, Name, OfficeMode) VALUES (@d, 'Seiteneingang', false) RETURNING Id", ("d", door)));
+                foreach (var (from, to) in permissions)
+                {
+                    int permission = Convert.ToInt32(fixture.DbScalar(
+                        "INSERT INTO tblAC_PERMISSION (Name, \"from\", \"to\", Allowed, Begin, Iteration, WeekDayMask, eTimeIntervalType) VALUES ('Tag', @f::time, @t::time, true, now() - interval '1 day', 2, 127, 1) RETURNING Id",
+                        ("f", from), ("t", to)));
+                    fixture.Db("INSERT INTO lltblAC_ACCESS_AC_PERMISSION (refAC_ACCESS, refAC_PERMISSION) VALUES (@a, @p)", ("a", access), ("p", permission));
+                }
+                return hub;
+            }
+            // The second permission ends before the first one opens.
+            int gap = Door(("23:59:58", "23:59:59"), ("00:00", "23:59:57"));
+            // An office-mode command of today's times, left from before office mode was switched off.
+            int office = Door(("00:00", "23:59:59"));
+            fixture.Db("INSERT INTO tblDEVICE_COMMAND (refDevice, ExecuteTime, Validation, Command, Param_1) VALUES (@h, current_date, '23:59:59', -2, 26)", ("h", office));
+
+            AgentFixture.RunTask("Tägliche Offenzeiten");
+
+            // The earlier window only, 00:00 to 23:59:57, not across the gap to the later one.
+            Assert.Equal(new object[] { DateTime.Today, new TimeSpan(23, 59, 57), 2 },
+                fixture.Db("SELECT ExecuteTime, Validation, Command FROM tblDEVICE_COMMAND WHERE refDevice = @h", ("h", gap)).Single());
+            // The same times, now as a plain open-time command.
+            Assert.Equal(new object[] { DateTime.Today, new TimeSpan(23, 59, 59), 2 },
+                fixture.Db("SELECT ExecuteTime, Validation, Command FROM tblDEVICE_COMMAND WHERE refDevice = @h", ("h", office)).Single());
+        }
+
+        [DatabaseFact]
         public void TheT3UpdateInstallsThePackageOnTheTerminalAndRecordsItsSuccess()
         {
             string install = Agent.App.Config.Get(Core.Settings.InstallPath);
