@@ -375,5 +375,50 @@ namespace Brabenia.TimeCard.Agent.Tests
                 }
             }
         }
+
+        [DatabaseFact]
+        public void TheTerminalsAccessDataHoldTodaysWindowNotThatOfTheSameDayNextWeek()
+        {
+            fixture.RequireDatabase();
+            // A person with card 4713 who may pass 08:00-12:00 every day, and from a week on
+            // 13:00-17:00 as well.
+            int person = fixture.Person("Woche", "4713");
+            using (var terminal = new ZetBBaTerminal.Terminal(0, System.IO.TextWriter.Null) { PollIntervalMs = 5000 })
+            {
+                terminal.Start();
+                int device = ZetBBa(terminal, "ZET-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+                int access = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_ACCESS (refDevice, Name) VALUES (@d, 'Tor') RETURNING Id", ("d", device)));
+                int group = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblGROUP (Name, Active) VALUES ('Woche', true) RETURNING Id"));
+                fixture.Db("INSERT INTO ltblPERSON_GROUPS (refPerson, refGroup, ValidFrom) VALUES (@p, @g, now() - interval '1 day')", ("p", person), ("g", group));
+                fixture.Db("INSERT INTO tblAC_PERSON (refPerson, ValidFrom) VALUES (@p, now() - interval '1 day')", ("p", person));
+                int accessGroup = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_ACCESSGROUP (Name) VALUES ('Tore') RETURNING Id"));
+                fixture.Db("INSERT INTO lltblAC_ACCESS_AC_ACCESSGROUP (refAC_ACCESS, refAC_ACCESSGROUP) VALUES (@a, @g)", ("a", access), ("g", accessGroup));
+                int permissionGroup = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_PERMISSIONGROUP (Name) VALUES ('Woche') RETURNING Id"));
+                foreach (var (from, to, begin) in new[] { ("08:00", "12:00", "now() - interval '1 day'"), ("13:00", "17:00", "date_trunc('day', now()) + interval '7 days'") })
+                {
+                    int permission = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_PERMISSION (Name, \"from\", \"to\", Allowed, Begin, Iteration, WeekDayMask, eTimeIntervalType) VALUES ('Woche', @f::time, @t::time, true, " + begin + ", 2, 127, 1) RETURNING Id", ("f", from), ("t", to)));
+                    fixture.Db("INSERT INTO lltblAC_PERMISSION_AC_PERMISSIONGROUP (refAC_PERMISSION, refAC_PERMISSIONGROUP) VALUES (@p, @g)", ("p", permission), ("g", permissionGroup));
+                }
+                int profile = Convert.ToInt32(fixture.DbScalar("INSERT INTO tblAC_PROFILENAME (Name) VALUES ('Woche') RETURNING Id"));
+                fixture.Db("INSERT INTO ltblAC_PROFILE (refGroup, refAcAccessGroup, refAcPermissionGroup, refACProfileName) VALUES (@g, @a, @p, @n)", ("g", group), ("a", accessGroup), ("p", permissionGroup), ("n", profile));
+                var devices = Remote<IDeviceMgr>("Launcher");
+                devices.StartOnlineDevices(device);
+                try
+                {
+                    Assert.True(terminal.WaitFor(t => t.HostOnline, 30000), string.Join("\n", terminal.Received));
+
+                    devices.SendAction(tblDEVICE.Action.LoadAccData, device, 0);
+                    Assert.True(terminal.WaitFor(t => t.AccessFile != null, 20000), string.Join("\n", terminal.Received));
+
+                    // Today's 3 bytes (Sunday first): 08:00-12:00, minutes 480 and 720.
+                    byte[] week = ZetBBaTerminal.PersonRecord.Parse(terminal.AccessFile.Persons.Single(), 0).AccessData;
+                    Assert.Equal(new byte[] { 0xE0, 0x01, 0x2D }, week.Skip(3 * (int)DateTime.Today.DayOfWeek).Take(3).ToArray());
+                }
+                finally
+                {
+                    devices.StopOnlineDevices(device);
+                }
+            }
+        }
     }
 }
