@@ -53,7 +53,10 @@ namespace Brabenia.TimeCard.Agent.Tests
                 Setting("timecard.smtp.settings.sender", text: "timecard@firma.example");
                 Setting("timecard.smtp.settings.user", text: "timecard");
                 Setting("timecard.smtp.settings.passwort", text: "geheim");
+                // No HTML body, one stored attachment.
                 int receiver = QueueMail("Testmail", "erika@firma.example");
+                fixture.Db("INSERT INTO ltblMAIL_ATTACHMENT (refMail, MediaType, MediaSubtype, FileName, Content) SELECT refMail, 'application', 'pdf', 'Zeitnachweis.pdf', @c FROM ltblMAIL_RECEIVER WHERE Id = @r",
+                    ("c", Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("%PDF-1.4"))), ("r", receiver));
 
                 AgentFixture.RunTask("Mails verschicken");
 
@@ -61,6 +64,7 @@ namespace Brabenia.TimeCard.Agent.Tests
                 string mail = Directory.GetFiles(dir).Select(File.ReadAllText).Single(m => m.Contains("X-Envelope-To: erika@firma.example"));
                 Assert.Contains("Subject: Testmail", mail);
                 Assert.Contains("X-Auth-User: timecard", mail);
+                Assert.Contains("Zeitnachweis.pdf", mail);
                 // Sent: out of the queue.
                 Assert.True(AgentFixture.WaitUntil(() => fixture.DbScalar("SELECT 1 FROM viewMAIL_NOT_SENT WHERE Id = @r", ("r", receiver)) == null, TimeSpan.FromSeconds(10)));
                 Setting("timecard.smtp.settings.enabled", flag: false);
