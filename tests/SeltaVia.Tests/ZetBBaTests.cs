@@ -113,6 +113,17 @@ namespace SeltaViaTests
         }
 
         [Fact]
+        public void TerminalWithAnotherAccessKey_IsNotSetOnline()
+        {
+            terminal.AccessKey = Enumerable.Repeat((byte)0x5A, 256).ToArray();
+            thread = new CommunicateThread(zet);
+            thread.Start();
+
+            Assert.True(terminal.WaitFor(t => t.Received.Any(l => l.EndsWith("ZuKo Schlüssel lesen")), 10000), string.Join("\n", terminal.Received));
+            Assert.False(terminal.WaitFor(t => t.HostOnline, 6000), string.Join("\n", terminal.Received));
+        }
+
+        [Fact]
         public void Stop_AfterAFailedConnection_EndsTheLoop()
         {
             // The first connection fails at its first command; the loop connects anew after its
