@@ -104,6 +104,10 @@ namespace SeltaViaTests
 
             Assert.True(hub.WaitFor(h => app.Messages.Count > 0, 10000));
             Assert.Equal("1234AB|AssaAbloy Geräteproblem #DEVICE#: Batterie schwach, bitte demnächst erneuern", app.Messages.Single());
+            // The frame's device id is the lock's whole 12-byte id, right after the PDU id.
+            byte[] frame = new byte[] { Hub.DtcNotification, 1, 0, 0, 0, 0, 0x12, 0x34, 0xAB, 0, 0, 0, 0 }
+                .Concat(Hub.UintVar(0x1A1100)).Concat(Hub.UintVar(0)).Concat(new byte[] { 0xFF, 0xFF, 0xFF }).ToArray();
+            Assert.Equal(frame.Skip(1).Take(12), new DtcNotification(device, frame).DeviceID.ID);
         }
     }
 }
