@@ -97,6 +97,23 @@ INSERT INTO tblPROJECT (Number, Name, ""create"", WorkingTimeDependent, Active, 
         }
 
         [DatabaseFact]
+        public void MailsAndAbsenceApplications_FromATerminalWithAnotherPin_AreRefusedAndWriteNothing()
+        {
+            TimecardDatabase.Sql("INSERT INTO tblPERSONMESSAGE (refPerson, Date, Subject, Text) VALUES (2, now(), 'Willkommen', 'Ihr Zeitkonto ist eingerichtet.');");
+            string auth = Auth(pin: "0000");
+
+            JObject[] answers =
+            {
+                fixture.Post("GetMails", "{" + auth + ",\"CardID\":4711,\"Count\":5}"),
+                fixture.Post("RequestAbsenseApplication", "{" + auth + ",\"CardID\":4711,\"AbsenseApplication\":{\"AbsenceId\":1,\"From\":\"2025-12-22T00:00:00\",\"To\":\"2025-12-23T00:00:00\"}}"),
+                fixture.Post("RevokeAbsenseApplication", "{" + auth + ",\"CardID\":4711,\"Id\":1}"),
+            };
+
+            Assert.All(answers, a => Assert.Equal("False|Das Terminal ist nicht mit dem Server gekoppelt.", a.Value<bool>("Success") + "|" + a.Value<string>("ExceptionMessage")));
+            Assert.Equal("0|0", TimecardDatabase.Scalar("SELECT (SELECT count(*) FROM tblABSAPP) || '|' || (SELECT count(*) FROM tblPERSONMESSAGE WHERE ReadDate IS NOT NULL);"));
+        }
+
+        [DatabaseFact]
         public void GetAppData_SendsThePersonHerUserNameAndTheDomain()
         {
             TimecardDatabase.Sql("INSERT INTO tblSETTINGS (Key, StringValue) VALUES ('timecard.domain.name', 'https://timecard.example');");
