@@ -31,10 +31,13 @@ namespace eAU.Tests
             if (TimeCardSqlServer.Unavailable != null)
                 return;
             agent.Sql.Check();
-            agent.Query(@"TRUNCATE lltblSICKLEAVE_REQUEST_ERRORLOG, tblEAU_RESPONSE, ltblSICKLEAVE_REQUEST, ltblSICKLEAVE_RESPONSE,
+            Clear();
+        }
+
+        /// <summary>Empties the eAU database's tables, their ids starting at 1 again.</summary>
+        private void Clear() => agent.Query(@"TRUNCATE lltblSICKLEAVE_REQUEST_ERRORLOG, tblEAU_RESPONSE, ltblSICKLEAVE_REQUEST, ltblSICKLEAVE_RESPONSE,
     ltblSICKLEAVE_RANGE, tblEAU_TRANSFER, tblEAU_REQUEST_BODY, tblEAU_REQUEST_HEADER, tblERRORLOG, tblFILESEQUENCENUMBER,
     tblHEALTH_INSURANCE, tblPERSON, tblSETTINGS, tblSICKLEAVE RESTART IDENTITY CASCADE");
-        }
 
         /// <summary>dakota.ag with a valid certificate of the employer and the insurers' answers.</summary>
         private static DakotaFolders Dakota(params string[] answers)
@@ -147,6 +150,26 @@ INSERT INTO ltblSICKLEAVE_RANGE (refSickLeave, ""from"", ""to"") VALUES (@n, @be
                 Assert.Equal(new object[] { Begin, Begin.AddDays(4) }, agent.Query(@"SELECT ""from"", ""to"" FROM ltblSICKLEAVE_RESPONSE WHERE eState = 4").Single());
                 // The marks of the replies: certificate (2), none yet (4).
                 Assert.Equal(new[] { "1:2", "2:4" }, agent.Query("SELECT refSickleave_Request || ':' || AU_Kennzeichen FROM tblEAU_RESPONSE ORDER BY refSickleave_Request").Select(r => (string)r[0]));
+            }
+        }
+
+        [DatabaseFact]
+        public void AReplyWithAnImplausibleEndDateIsLoggedAndStoresNoCertificate()
+        {
+            foreach (DateTime version2From in new[] { Version2Never, Version2Since })
+            {
+                Clear();
+                // 100 days from the first day of absence end more than three months after the certificate's date.
+                using (Dakota("Neumann=au:100"))
+                {
+                    Seed(version2From, ("Anna", "Neumann", "15070649N106", Tk));
+
+                    agent.GenerateNeweAURequest();
+                    agent.GenerateNeweAURequest();
+
+                    Assert.Equal(new[] { "1:2,8" }, History());
+                    Assert.Contains("Enddatum ist nicht plausibel", (string)Scalar("SELECT Description FROM tblERRORLOG"));
+                }
             }
         }
 
