@@ -174,6 +174,33 @@ INSERT INTO ltblSICKLEAVE_RANGE (refSickLeave, ""from"", ""to"") VALUES (@n, @be
         }
 
         [DatabaseFact]
+        public void AnOfficeWithoutValidRequestsKeepsTheirErrorsAndTakesNoFileNumber()
+        {
+            foreach (DateTime version2From in new[] { Version2Never, Version2Since })
+            {
+                Clear();
+                using (Dakota())
+                {
+                    Seed(version2From, ("Anna", "Neumann", "15070649N106", Tk));
+                    // The number of the payroll office with a wrong check digit: no request to the office is valid.
+                    agent.Query("UPDATE tblSETTINGS SET BetriebsnrAbrechnung = '15451438'");
+
+                    agent.GenerateNeweAURequest();
+
+                    Assert.Contains("Die Betriebsnummer der Abrechnungsstelle ist nicht gültig",
+                        (string)Scalar("SELECT e.Description FROM tblERRORLOG e JOIN lltblSICKLEAVE_REQUEST_ERRORLOG l ON l.refERRORLOG = e.Id WHERE l.refSICKLEAVE_REQUEST = 1"));
+
+                    // Corrected, and its error cleared so that the request is asked again today.
+                    agent.Query("UPDATE tblSETTINGS SET BetriebsnrAbrechnung = @employer; DELETE FROM lltblSICKLEAVE_REQUEST_ERRORLOG; DELETE FROM tblERRORLOG;", ("employer", Employer));
+                    agent.GenerateNeweAURequest();
+
+                    // The office's first file.
+                    Assert.Equal("000001", Scalar("SELECT Dateifolgenummer FROM tblEAU_REQUEST_HEADER"));
+                }
+            }
+        }
+
+        [DatabaseFact]
         public void ARejectedRequestIsLoggedWithItsErrorCodeAndShownOnceInItsHistory()
         {
             using (Dakota("Beispiel=abweisung:DXAU242"))
