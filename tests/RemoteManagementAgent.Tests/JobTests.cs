@@ -71,6 +71,22 @@ namespace RemoteManagementAgent.Tests
         }
 
         [Fact]
+        public async Task SendDevices_TriesAgainAfterAFailedSend()
+        {
+            TestEnvironment.StoreBackendCredentials();
+            DeviceInfo.SaveStoredDevices(new List<DeviceInfo> { Device("Eingang", DateTime.Now) });
+            // Without a licence the send fails.
+            Assert.IsType<InvalidOperationException>(await TestEnvironment.RunJob<SendDevices>(backend.Server.BaseUrl));
+
+            var e = await TestEnvironment.RunJob<SendDevices>(backend.Server.BaseUrl);
+
+            // The unchanged devices were never sent, so the second run tries again.
+            Assert.IsType<InvalidOperationException>(e);
+            Assert.DoesNotContain("Devices did not change", TestEnvironment.LogText);
+            Assert.False(File.Exists(Path.Combine(TestEnvironment.AgentDir, "devices.state")));
+        }
+
+        [Fact]
         public async Task SendLicences_WithNoLicencesOnThisMachineReportsNothing()
         {
             TestEnvironment.StoreBackendCredentials();
