@@ -90,6 +90,18 @@ namespace Installer.Tests
             Assert.Equal("STOPPED", File.ReadAllText(Path.Combine(machine.HostState, "services", "timeCard 10 Agent")).Trim());
         }
 
+        [Fact]
+        public void UninstallTwice_TheSecondRunFindsNothingLeftAndEndsWith0()
+        {
+            string path = machine.Reset();
+            Assert.Equal((int)EInstallerErrorCode.DatabaseFailed, Run(out _, "install", "-path", path, "-ignore-2-month-error"));
+            Assert.Equal(0, Run(out _, "uninstall"));
+
+            int code = Run(out string output, "uninstall");
+
+            Assert.True(code == 0, output);
+        }
+
         [Theory]
         [InlineData(EInstallerErrorCode.InternalError)]
         [InlineData(EInstallerErrorCode.InvalidArguments, "remove")]
