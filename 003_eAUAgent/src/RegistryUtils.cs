@@ -70,10 +70,10 @@ namespace eAU_Agent {
         /// opened for writing. For example, "A\B\C" opens "A\B" and deletes "C" with all its
         /// subkeys.
         /// </summary>
-        public static void DeleteKeySubtree(string tIMECARD_KEY) {
+        public static void DeleteKeySubtree(string keyPath) {
             using (var view32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Default)) {
-                var timeCardKey = view32.OpenSubKey(tIMECARD_KEY.Substring(0, tIMECARD_KEY.LastIndexOf("\\")), true);
-                timeCardKey.DeleteSubKeyTree(tIMECARD_KEY.Substring(tIMECARD_KEY.LastIndexOf("\\") + 1));
+                var timeCardKey = view32.OpenSubKey(keyPath.Substring(0, keyPath.LastIndexOf("\\")), true);
+                timeCardKey.DeleteSubKeyTree(keyPath.Substring(keyPath.LastIndexOf("\\") + 1));
             }
         }
     }

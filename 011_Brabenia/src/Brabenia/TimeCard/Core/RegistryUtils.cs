@@ -71,13 +71,13 @@ namespace Brabenia.TimeCard.Core
             return ReadString(TIMECARD_KEY, name);
         }
 
-        public static void DeleteKeySubtree(string tIMECARD_KEY)
+        public static void DeleteKeySubtree(string keyPath)
         {
             // Try to open the key.
             using (RegistryKey localMachineRegistryKey = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Default))
             {
-                RegistryKey settingsKey = localMachineRegistryKey.OpenSubKey(tIMECARD_KEY.Substring(0, tIMECARD_KEY.LastIndexOf(@"\")), true);
-                settingsKey.DeleteSubKeyTree(tIMECARD_KEY.Substring(tIMECARD_KEY.LastIndexOf(@"\") + 1));
+                RegistryKey settingsKey = localMachineRegistryKey.OpenSubKey(keyPath.Substring(0, keyPath.LastIndexOf(@"\")), true);
+                settingsKey.DeleteSubKeyTree(keyPath.Substring(keyPath.LastIndexOf(@"\") + 1));
             }
         }
     }

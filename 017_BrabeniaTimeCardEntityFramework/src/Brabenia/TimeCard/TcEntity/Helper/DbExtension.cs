@@ -360,12 +360,12 @@ namespace Brabenia.TimeCard.TcEntity.Helper
 
             if (sPlan != null)                                                 //SPlan für Person gefunden
             {
-                tblWORKING_PROFILE wOrkingProfile = sPlan.tblWORKING_PROFILE.FirstOrDefault(); //1 WorkingProfile
+                tblWORKING_PROFILE workingProfile = sPlan.tblWORKING_PROFILE.FirstOrDefault(); //1 WorkingProfile
 
-                if (wOrkingProfile != null)
+                if (workingProfile != null)
                 {
                     // BeginAddHours shifts the booking start by whole hours from midnight.
-                    begin = wOrkingProfile.BeginAddHours;
+                    begin = workingProfile.BeginAddHours;
 
                     // With no offset today, the previous day's schedule can pull the start back,
                     // since its times begin on the day before.
@@ -392,7 +392,7 @@ namespace Brabenia.TimeCard.TcEntity.Helper
                     limitStart = limitStart.AddHours(begin);    //praktische BuStart als Zeit
                     // begin is reset to today's own offset, which the end calculation below refers
                     // to.
-                    begin = wOrkingProfile.BeginAddHours;
+                    begin = workingProfile.BeginAddHours;
                 }
             }
 
@@ -402,11 +402,11 @@ namespace Brabenia.TimeCard.TcEntity.Helper
 
             if (sPlan != null)                                     //Folgetag gefunden
             {
-                tblWORKING_PROFILE wOrkingProfile = sPlan.tblWORKING_PROFILE.FirstOrDefault();  //1. WP
+                tblWORKING_PROFILE workingProfile = sPlan.tblWORKING_PROFILE.FirstOrDefault();  //1. WP
 
-                if (wOrkingProfile != null)
+                if (workingProfile != null)
                 {
-                    Int32 end = wOrkingProfile.BeginAddHours;
+                    Int32 end = workingProfile.BeginAddHours;
 
                     if (end == 0 && end < begin - 4)    //Urlaub am Folgetag 
                         end = begin - 4;
