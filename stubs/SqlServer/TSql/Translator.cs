@@ -1,6 +1,6 @@
 // Stand-in for SQL Server (stubs/SqlServer): translates one T-SQL statement into PostgreSQL.
 //
-// Conventions shared with the database scripts (stubs/SqlServer/databases/, issue 5):
+// Conventions shared with the database scripts (stubs/SqlServer/databases/):
 // - One PostgreSQL database per SQL Server catalog (Initial Catalog / database of LOGIN7 / USE), named in
 //   lower case: timecard, eau_timecard, timecoll (and master, which start-postgres.sh creates). Each has
 //   the schema dbo; the stand-in connects with search_path "dbo, public".
