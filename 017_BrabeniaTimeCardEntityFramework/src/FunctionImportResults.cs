@@ -303,7 +303,7 @@ namespace Brabenia.TimeCard.EntityFramework
     {
     }
 
-    // The complex types of the function imports in TIMECARDEntities.6.cs, with the columns their callers read.
+    // The complex types of the function imports in TIMECARDEntities.AbsenceAndNotificationProcedures.cs, with the columns their callers read.
 
     public partial class fctGetAllowedAbsences_Result
     {
