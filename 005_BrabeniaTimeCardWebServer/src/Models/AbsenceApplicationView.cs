@@ -57,12 +57,12 @@ namespace Brabenia.TimeCard.WebServer.Models
             // both ids must exist.
             tblABSENCE angab = timecardDB.tblABSENCE.Find(new Object[1]
             {
-        (object) absenceDetails.AbsenceId
+        absenceDetails.AbsenceId
             });
 
             tblPERSON tblPerson = timecardDB.tblPERSON.Find(new Object[1]
             {
-        (object) absenceDetails.PersonId
+        absenceDetails.PersonId
             });
 
             AbsenceName = angab.Name;
@@ -138,7 +138,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                     str1 += ", ";
                 // TotalHours is printed with Minutes, so 26 hours of seconds show as 26:00.
                 TimeSpan timeSpan = TimeSpan.FromSeconds((double)sec);
-                str1 = str1 + string.Format("{0:D2}:{1:D2}", (object)(int)timeSpan.TotalHours, (object)timeSpan.Minutes) + " h";
+                str1 = str1 + string.Format("{0:D2}:{1:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes) + " h";
             }
             // Without any counted booking the text falls back to zero days rather than an empty
             // string.
@@ -402,15 +402,15 @@ namespace Brabenia.TimeCard.WebServer.Models
                 if (!isSuperAdmin || persons.Contains(r.PersonId))
                 {
                     bool flag = true;
-                    List<fctgetAllApplicantsForSupervisor_Result> source2 = list.Where<fctgetAllApplicantsForSupervisor_Result>((Func<fctgetAllApplicantsForSupervisor_Result, bool>)(a =>
+                    List<fctgetAllApplicantsForSupervisor_Result> source2 = list.Where<fctgetAllApplicantsForSupervisor_Result>(a =>
                     {
                         int? refPerson = a.refPerson;
                         int personId = r.PersonId;
                         return refPerson.GetValueOrDefault() == personId && refPerson.HasValue;
-                    })).ToList<fctgetAllApplicantsForSupervisor_Result>();
+                    }).ToList<fctgetAllApplicantsForSupervisor_Result>();
                     // A rule with global validation lets the supervisor act regardless of which
                     // queue the application is in.
-                    flag = source2.Any<fctgetAllApplicantsForSupervisor_Result>((Func<fctgetAllApplicantsForSupervisor_Result, bool>)(s => s.globalValidation.GetValueOrDefault()));
+                    flag = source2.Any<fctgetAllApplicantsForSupervisor_Result>(s => s.globalValidation.GetValueOrDefault());
                     // Without a super admin flag the supervisor must hold at least one rule for
                     // the applicant, otherwise the row is skipped.
                     bool state = isSuperAdmin || source2.Count<fctgetAllApplicantsForSupervisor_Result>() > 0;
@@ -419,12 +419,12 @@ namespace Brabenia.TimeCard.WebServer.Models
                         byte queueAbsApp = r.Queue.GetValueOrDefault();
                         // Otherwise one of the supervisor's rules must match the application's
                         // queue number, a null queue counting as 0.
-                        if (isSuperAdmin | flag || source2.Any<fctgetAllApplicantsForSupervisor_Result>((Func<fctgetAllApplicantsForSupervisor_Result, bool>)(s =>
+                        if (isSuperAdmin | flag || source2.Any<fctgetAllApplicantsForSupervisor_Result>(s =>
                        {
                            int? queueNo = s.queueNo;
                            int num = (int)queueAbsApp;
                            return queueNo.GetValueOrDefault() == num && queueNo.HasValue;
-                       })))
+                       }))
                         {
                             List<DayWithInfo> absAppDays = AbsenceApplicationView.GetAbsAppDays(entity, r.AppId).ToList();
                             DateTime t1 = r.Begin.Date;
@@ -670,19 +670,19 @@ namespace Brabenia.TimeCard.WebServer.Models
                         IsCangable = applicationModel.isChangable
                     };
 
-                    IEnumerable<fctgetAllApplicantsForSupervisor_Result> list = ((IEnumerable<fctgetAllApplicantsForSupervisor_Result>)resultApplicants).Where<fctgetAllApplicantsForSupervisor_Result>((Func<fctgetAllApplicantsForSupervisor_Result, bool>)(a =>
+                    IEnumerable<fctgetAllApplicantsForSupervisor_Result> list = ((IEnumerable<fctgetAllApplicantsForSupervisor_Result>)resultApplicants).Where<fctgetAllApplicantsForSupervisor_Result>(a =>
                     {
                         int? refPerson = a.refPerson;
                         int personNo = applicationModel.PersonNo;
                         return refPerson.GetValueOrDefault() == personNo && refPerson.HasValue;
-                    }));
+                    });
 
                     // The caller counts as supervisor for this row only when the supervisor
                     // function returned at least one rule for the person; ReadyToApprove then
                     // needs one of those rules to share the correction's queue.
                     absenceApplicationView1.Status =
                         GetStatusAsString(applicationModel.QueueNo,
-                        list.Select<fctgetAllApplicantsForSupervisor_Result, int?>((Func<fctgetAllApplicantsForSupervisor_Result, int?>)(a => a.queueNo)).ToList<int?>(),
+                        list.Select<fctgetAllApplicantsForSupervisor_Result, int?>(a => a.queueNo).ToList<int?>(),
                         applicationModel.AppType,
                         applicationModel.Finished,
                         list.Count<fctgetAllApplicantsForSupervisor_Result>() > 0);
@@ -738,7 +738,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                     TimeSpan timeSpan = TimeSpan.FromSeconds((double)num3);
                     // TotalHours is used so durations of a day or more still print their full
                     // hours.
-                    str2 = num1.ToString() + " x " + string.Format("{0:D2}:{1:D2}", (object)(int)timeSpan.TotalHours, (object)timeSpan.Minutes) + " Std.";
+                    str2 = num1.ToString() + " x " + string.Format("{0:D2}:{1:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes) + " Std.";
                 }
                 else
                     str2 = num1.ToString() + ((double)num1 == 1.0 ? " " + GeneralText.Day : " " + GeneralText.Days);
@@ -829,7 +829,7 @@ namespace Brabenia.TimeCard.WebServer.Models
           out List<fctgetAllApplicantsForSupervisor_Result> applicantsForCorrApp)
         {
             List<fctgetAllApplicantsForSupervisor_Result> list = entity.fctgetAllApplicantsForSupervisor(new int?(personIdOfSupervisor)).ToList<fctgetAllApplicantsForSupervisor_Result>();
-            applicantsForAbsApp = list.Where<fctgetAllApplicantsForSupervisor_Result>((Func<fctgetAllApplicantsForSupervisor_Result, bool>)(s =>
+            applicantsForAbsApp = list.Where<fctgetAllApplicantsForSupervisor_Result>(s =>
             {
                 int? queueNo = s.queueNo;
                 int num = 0;
@@ -840,8 +840,8 @@ namespace Brabenia.TimeCard.WebServer.Models
                     return queueNo.GetValueOrDefault() <= num && queueNo.HasValue;
                 }
                 return false;
-            })).ToList<fctgetAllApplicantsForSupervisor_Result>();
-            applicantsForCorrApp = list.Where<fctgetAllApplicantsForSupervisor_Result>((Func<fctgetAllApplicantsForSupervisor_Result, bool>)(s =>
+            }).ToList<fctgetAllApplicantsForSupervisor_Result>();
+            applicantsForCorrApp = list.Where<fctgetAllApplicantsForSupervisor_Result>(s =>
             {
                 int? ruletype = s.ruletype;
                 int num;
@@ -866,7 +866,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                     return ruletype.GetValueOrDefault() <= num && ruletype.HasValue;
                 }
                 return false;
-            })).ToList<fctgetAllApplicantsForSupervisor_Result>();
+            }).ToList<fctgetAllApplicantsForSupervisor_Result>();
         }
     }
 }

@@ -8,7 +8,7 @@ namespace WebTerminalLoginEntraID.Filter
     {
         public override void OnException(ExceptionContext filterContext)
         {
-            NLog.ILoggerExtensions.Fatal((NLog.ILogger)LogManager.GetCurrentClassLogger(), filterContext.Exception, new LogMessageGenerator((Func<string>)(() => "GlobalExceptionFilter unhandled Exception:")));
+            NLog.ILoggerExtensions.Fatal(LogManager.GetCurrentClassLogger(), filterContext.Exception, new LogMessageGenerator(() => "GlobalExceptionFilter unhandled Exception:"));
 
             // Marking the exception handled stops it propagating further, after it has been logged
             // as fatal.
