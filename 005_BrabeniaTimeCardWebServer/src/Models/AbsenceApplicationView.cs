@@ -318,15 +318,9 @@ namespace Brabenia.TimeCard.WebServer.Models
                     absenceApplicationView1.PersonName = p.PersonName;
                     absenceApplicationView1.PersonNameSort = p.PersonNameSort;
                     absenceApplicationView1.AbsenceName = p.AbsenceName;
-                    AbsenceApplicationView absenceApplicationView2 = absenceApplicationView1;
-                    DateTime dateTime = p.Begin;
-                    string str = dateTime.ToString("dd.MM.yyyy");
-                    dateTime = p.End;
-                    string stringD = dateTime.ToString("dd.MM.yyyy");
-                    absenceApplicationView2.Period = str + " - " + stringD;
+                    absenceApplicationView1.Period = p.Begin.ToString("dd.MM.yyyy") + " - " + p.End.ToString("dd.MM.yyyy");
                     absenceApplicationView1.Typ = AbsenceApplicationView.GetTypAsString(p.Typ);
-                    AbsenceApplicationView absenceApplicationView3 = absenceApplicationView1;
-                    absenceApplicationViewList.Add(absenceApplicationView3);
+                    absenceApplicationViewList.Add(absenceApplicationView1);
                 }
             }
             return absenceApplicationViewList;
@@ -402,12 +396,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                 if (!isSuperAdmin || persons.Contains(r.PersonId))
                 {
                     bool flag = true;
-                    List<fctgetAllApplicantsForSupervisor_Result> source2 = list.Where<fctgetAllApplicantsForSupervisor_Result>(a =>
-                    {
-                        int? refPerson = a.refPerson;
-                        int personId = r.PersonId;
-                        return refPerson.GetValueOrDefault() == personId && refPerson.HasValue;
-                    }).ToList<fctgetAllApplicantsForSupervisor_Result>();
+                    List<fctgetAllApplicantsForSupervisor_Result> source2 = list.Where<fctgetAllApplicantsForSupervisor_Result>(a => a.refPerson == r.PersonId).ToList<fctgetAllApplicantsForSupervisor_Result>();
                     // A rule with global validation lets the supervisor act regardless of which
                     // queue the application is in.
                     flag = source2.Any<fctgetAllApplicantsForSupervisor_Result>(s => s.globalValidation.GetValueOrDefault());
@@ -419,12 +408,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                         byte queueAbsApp = r.Queue.GetValueOrDefault();
                         // Otherwise one of the supervisor's rules must match the application's
                         // queue number, a null queue counting as 0.
-                        if (isSuperAdmin | flag || source2.Any<fctgetAllApplicantsForSupervisor_Result>(s =>
-                       {
-                           int? queueNo = s.queueNo;
-                           int num = (int)queueAbsApp;
-                           return queueNo.GetValueOrDefault() == num && queueNo.HasValue;
-                       }))
+                        if (isSuperAdmin | flag || source2.Any<fctgetAllApplicantsForSupervisor_Result>(s => s.queueNo == queueAbsApp))
                         {
                             List<DayWithInfo> absAppDays = AbsenceApplicationView.GetAbsAppDays(entity, r.AppId).ToList();
                             DateTime t1 = r.Begin.Date;
@@ -483,7 +467,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                                 PersonName = r.PersonName,
                                 PersonNameSort = r.PersonNameSort,
                                 Period = r.Begin == r.End ? r.Begin.ToString("dd.MM.yyyy") : r.Begin.ToString("dd.MM.yyyy") + " - " + r.End.ToString("dd.MM.yyyy"),
-                                Status = AbsenceApplicationView.GetStatusAsStringOLD(queueAbsApp, !source2.Any(s => s.queueNo == (int)queueAbsApp) ? -1 : (int)queueAbsApp, r.HistoryTyp, r.Finished, state),
+                                Status = AbsenceApplicationView.GetStatusAsStringOLD(queueAbsApp, !source2.Any(s => s.queueNo == queueAbsApp) ? -1 : (int)queueAbsApp, r.HistoryTyp, r.Finished, state),
                                 AppState = r.HistoryTyp,
                                 TempAbsAppBookings = absAppDays,
                                 Typ = AbsenceApplicationView.GetTypAsString(r.Typ),
@@ -670,12 +654,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                         IsCangable = applicationModel.isChangable
                     };
 
-                    IEnumerable<fctgetAllApplicantsForSupervisor_Result> list = ((IEnumerable<fctgetAllApplicantsForSupervisor_Result>)resultApplicants).Where<fctgetAllApplicantsForSupervisor_Result>(a =>
-                    {
-                        int? refPerson = a.refPerson;
-                        int personNo = applicationModel.PersonNo;
-                        return refPerson.GetValueOrDefault() == personNo && refPerson.HasValue;
-                    });
+                    IEnumerable<fctgetAllApplicantsForSupervisor_Result> list = ((IEnumerable<fctgetAllApplicantsForSupervisor_Result>)resultApplicants).Where<fctgetAllApplicantsForSupervisor_Result>(a => a.refPerson == applicationModel.PersonNo);
 
                     // The caller counts as supervisor for this row only when the supervisor
                     // function returned at least one rule for the person; ReadyToApprove then
@@ -687,8 +666,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                         applicationModel.Finished,
                         list.Count<fctgetAllApplicantsForSupervisor_Result>() > 0);
 
-                    AbsenceApplicationView absenceApplicationView2 = absenceApplicationView1;
-                    absenceApplicationViewList.Add(absenceApplicationView2);
+                    absenceApplicationViewList.Add(absenceApplicationView1);
                 }
             }
             return absenceApplicationViewList;
@@ -829,44 +807,9 @@ namespace Brabenia.TimeCard.WebServer.Models
           out List<fctgetAllApplicantsForSupervisor_Result> applicantsForCorrApp)
         {
             List<fctgetAllApplicantsForSupervisor_Result> list = entity.fctgetAllApplicantsForSupervisor(new int?(personIdOfSupervisor)).ToList<fctgetAllApplicantsForSupervisor_Result>();
-            applicantsForAbsApp = list.Where<fctgetAllApplicantsForSupervisor_Result>(s =>
-            {
-                int? queueNo = s.queueNo;
-                int num = 0;
-                if (queueNo.GetValueOrDefault() >= num && queueNo.HasValue)
-                {
-                    queueNo = s.queueNo;
-                    num = 2;
-                    return queueNo.GetValueOrDefault() <= num && queueNo.HasValue;
-                }
-                return false;
-            }).ToList<fctgetAllApplicantsForSupervisor_Result>();
+            applicantsForAbsApp = list.Where<fctgetAllApplicantsForSupervisor_Result>(s => s.queueNo >= 0 && s.queueNo <= 2).ToList<fctgetAllApplicantsForSupervisor_Result>();
             applicantsForCorrApp = list.Where<fctgetAllApplicantsForSupervisor_Result>(s =>
-            {
-                int? ruletype = s.ruletype;
-                int num;
-                if (ruletype.GetValueOrDefault() == 2)
-                {
-                    ruletype = s.queueNo;
-                    num = 0;
-                    if (ruletype.GetValueOrDefault() >= num && ruletype.HasValue)
-                    {
-                        ruletype = s.queueNo;
-                        num = 2;
-                        if (ruletype.GetValueOrDefault() <= num && ruletype.HasValue)
-                            return true;
-                    }
-                }
-                ruletype = s.queueNo;
-                num = 3;
-                if (ruletype.GetValueOrDefault() >= num && ruletype.HasValue)
-                {
-                    ruletype = s.queueNo;
-                    num = 5;
-                    return ruletype.GetValueOrDefault() <= num && ruletype.HasValue;
-                }
-                return false;
-            }).ToList<fctgetAllApplicantsForSupervisor_Result>();
+                (s.ruletype == 2 && s.queueNo >= 0 && s.queueNo <= 2) || (s.queueNo >= 3 && s.queueNo <= 5)).ToList<fctgetAllApplicantsForSupervisor_Result>();
         }
     }
 }
