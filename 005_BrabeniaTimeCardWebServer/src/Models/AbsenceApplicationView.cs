@@ -678,85 +678,85 @@ namespace Brabenia.TimeCard.WebServer.Models
         /// </summary>
         public static string GetCalcTimeText2(List<ApplicationBookingModel> bookings, bool countOnlyTempBookings)
         {
-            float num1 = 0.0f;
-            int num2 = 0;
-            int num3 = 0;
-            bool flag = false;
-            string str1 = string.Empty;
+            float days = 0.0f;
+            int halfDays = 0;
+            int hourDuration = 0;
+            bool isHourBooking = false;
+            string startTime = string.Empty;
             foreach (ApplicationBookingModel booking in bookings)
             {
                 if (countOnlyTempBookings == booking.temp)
                 {
-                    bool state = booking.typ == 3;
-                    // flag holds the type of the last matching booking only, so the hour format
-                    // below is used only if that booking was of type 1.
-                    flag = booking.typ == 1;
+                    bool isHalfDay = booking.typ == 3;
+                    // isHourBooking holds the type of the last matching booking only, so the hour
+                    // format below is used only if that booking was of type 1.
+                    isHourBooking = booking.typ == 1;
                     if (booking.typ == 4)
-                        ++num1;
-                    else if (state)
-                        ++num2;
-                    else if (flag)
+                        ++days;
+                    else if (isHalfDay)
+                        ++halfDays;
+                    else if (isHourBooking)
                     {
                         // Only the last type 1 duration is kept, so the text assumes all hour
                         // bookings share one duration, e.g. 3 x 02:30 Std.
-                        num3 = booking.duration;
-                        ++num1;
+                        hourDuration = booking.duration;
+                        ++days;
                     }
                 }
                 // The start time is taken from every booking, counted or not, and the last one
                 // with a value wins.
                 if (booking.starttime.HasValue)
-                    str1 = booking.starttime.Value.ToString("hh\\:mm");
+                    startTime = booking.starttime.Value.ToString("hh\\:mm");
             }
-            string str2 = string.Empty;
-            if ((double)num1 > 0.0)
+            string text = string.Empty;
+            if (days > 0)
             {
-                if (flag)
+                if (isHourBooking)
                 {
-                    TimeSpan timeSpan = TimeSpan.FromSeconds((double)num3);
+                    TimeSpan timeSpan = TimeSpan.FromSeconds(hourDuration);
                     // TotalHours is used so durations of a day or more still print their full
                     // hours.
-                    str2 = num1.ToString() + " x " + string.Format("{0:D2}:{1:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes) + " Std.";
+                    text = days.ToString() + " x " + string.Format("{0:D2}:{1:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes) + " Std.";
                 }
                 else
-                    str2 = num1.ToString() + ((double)num1 == 1.0 ? " " + GeneralText.Day : " " + GeneralText.Days);
+                    text = days.ToString() + (days == 1 ? " " + GeneralText.Day : " " + GeneralText.Days);
             }
-            if (num2 > 0)
+            if (halfDays > 0)
             {
-                if (str2.Length > 0)
-                    str2 += ", ";
-                str2 = str2 + num2.ToString() + " x " + AbsenceApplicationText.HalfDay;
+                if (text.Length > 0)
+                    text += ", ";
+                text = text + halfDays.ToString() + " x " + AbsenceApplicationText.HalfDay;
             }
             // With no counted bookings the text is zero days, still followed by a start time if
             // one was found.
-            if ((double)num1 + (double)num2 == 0.0)
-                str2 = "0 " + GeneralText.Days;
-            if (!string.IsNullOrEmpty(str1))
-                str2 = str2 + " ab " + str1 + "h";
-            return str2;
+            if (days + halfDays == 0)
+                text = "0 " + GeneralText.Days;
+            if (!string.IsNullOrEmpty(startTime))
+                text = text + " ab " + startTime + "h";
+            return text;
         }
 
         public static float GetCalcTime2(List<ApplicationBookingModel> bookings, bool countOnlyTempBookings)
         {
-            float num1 = 0.0f;
-            int num2 = 0;
+            float days = 0.0f;
+            int halfDays = 0;
             foreach (ApplicationBookingModel booking in bookings)
             {
                 if (countOnlyTempBookings == booking.temp)
                 {
-                    bool state = booking.typ == 3;
-                    bool flag = booking.typ == 1;
+                    bool isHalfDay = booking.typ == 3;
+                    bool isHourBooking = booking.typ == 1;
                     if (booking.typ == 4)
-                        ++num1;
-                    else if (state)
-                        ++num2;
-                    else if (flag)
-                        ++num1;
+                        ++days;
+                    else if (isHalfDay)
+                        ++halfDays;
+                    else if (isHourBooking)
+                        ++days;
                 }
             }
             // Type 1 bookings count as whole days here, and half days as one half, so 2 days and 1
             // half day give 2.5.
-            return num1 + (float)num2 / 2;
+            return days + halfDays / 2f;
         }
 
         /// <summary>
@@ -765,7 +765,7 @@ namespace Brabenia.TimeCard.WebServer.Models
         public static List<DayWithInfo> GetAbsAppDays2(List<ApplicationBookingModel> pBookings)
         {
             List<DayWithInfo> dayWithInfoList = new List<DayWithInfo>();
-            DayWithInfo dayWithInfo = (DayWithInfo)null;
+            DayWithInfo dayWithInfo = null;
             foreach (ApplicationBookingModel pBooking in pBookings)
             {
                 dayWithInfo = new DayWithInfo()
