@@ -121,33 +121,33 @@ namespace Brabenia.TimeCard.WebServer.Models
 
             }
             TempAbsAppBookings = dayWithInfoList;
-            string str1 = "";
+            string calcTime = "";
             // The text lists whole days, half days and hours in that order, joined by commas, e.g.
             // "2 Days, 1 x HalfDay, 01:30 h".
             if ((double)fullday > 0.0)
-                str1 = fullday.ToString() + (fullday == 1.0 ? " " + GeneralText.Day : " " + GeneralText.Days);
+                calcTime = fullday.ToString() + (fullday == 1.0 ? " " + GeneralText.Day : " " + GeneralText.Days);
             if ((double)halfday > 0.0)
             {
-                if (str1.Length > 0)
-                    str1 += ", ";
-                str1 = str1 + halfday.ToString() + " x " + AbsenceApplicationText.HalfDay;
+                if (calcTime.Length > 0)
+                    calcTime += ", ";
+                calcTime = calcTime + halfday.ToString() + " x " + AbsenceApplicationText.HalfDay;
             }
             if (sec > 0)
             {
-                if (str1.Length > 0)
-                    str1 += ", ";
+                if (calcTime.Length > 0)
+                    calcTime += ", ";
                 // TotalHours is printed with Minutes, so 26 hours of seconds show as 26:00.
                 TimeSpan timeSpan = TimeSpan.FromSeconds((double)sec);
-                str1 = str1 + string.Format("{0:D2}:{1:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes) + " h";
+                calcTime = calcTime + string.Format("{0:D2}:{1:D2}", (int)timeSpan.TotalHours, timeSpan.Minutes) + " h";
             }
             // Without any counted booking the text falls back to zero days rather than an empty
             // string.
-            if (string.IsNullOrEmpty(str1))
-                str1 = "0 " + GeneralText.Days;
+            if (string.IsNullOrEmpty(calcTime))
+                calcTime = "0 " + GeneralText.Days;
             // Value counts half days as one half each and ignores the seconds, e.g. 2 full days
             // and 3 half days give 3.5.
             Value = fullday + halfday / 2f;
-            CalcTime = str1;
+            CalcTime = calcTime;
         }
 
         public static string GetTypAsString(int detailsTyp)
@@ -417,12 +417,12 @@ namespace Brabenia.TimeCard.WebServer.Models
                             DateTime t2 = r.End.Date.AddDays(1.0);
                             // Any booking of type 32 for the person within the period sets
                             // HolidayBan.
-                            int num1 = ((entity.tblBOOKING.Where(t =>
+                            bool holidayBan = entity.tblBOOKING.Where(t =>
                                 t.BookingTime >= t1 &&
                                 t.BookingTime < t2 &&
                                 t.refPerson == r.PersonId &&
-                                t.eType == 32))
-                                .Any<tblBOOKING>()) ? 1 : 0;
+                                t.eType == 32)
+                                .Any<tblBOOKING>();
                             string comment = string.Empty;
                             // The count decides whether authors are added: with a single history
                             // entry the description is shown without a name.
@@ -472,7 +472,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                                 TempAbsAppBookings = absAppDays,
                                 Typ = AbsenceApplicationView.GetTypAsString(r.Typ),
                                 Queue = r.Queue.GetValueOrDefault(),
-                                HolidayBan = num1 != 0,
+                                HolidayBan = holidayBan,
                                 Comment = comment,
                                 To = r.End
                             };

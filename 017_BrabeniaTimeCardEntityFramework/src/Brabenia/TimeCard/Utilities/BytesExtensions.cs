@@ -263,17 +263,17 @@ namespace Brabenia.TimeCard.Utilities
 
         public static byte[] ReverseByteArray(byte[] array)
         {
-            int num1 = 0;
-            int num2 = array.Length - 1;
+            int front = 0;
+            int back = array.Length - 1;
             // The array is reversed in place and the same instance is returned, so the caller's
             // array changes too.
-            while (num1 <= num2)
+            while (front <= back)
             {
-                byte num3 = array[num1];
-                array[num1] = array[num2];
-                array[num2] = num3;
-                ++num1;
-                --num2;
+                byte swapped = array[front];
+                array[front] = array[back];
+                array[back] = swapped;
+                ++front;
+                --back;
             }
             return array;
         }
