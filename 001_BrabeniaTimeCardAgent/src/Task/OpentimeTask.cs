@@ -1,3 +1,4 @@
+using Brabenia.TimeCard.Core.Terminal.Terminal3;
 using Brabenia.TimeCard.DbMgr;
 using Brabenia.TimeCard.EntityFramework;
 using System;
@@ -165,13 +166,13 @@ namespace Brabenia.TimeCard.Agent.Task
                                         {
                                             Agent.App.log.Debug("Es gibt bereits einen Eintrag in der Datenbank. Id = " + command.Id);
 
-                                            if ((command.Param_2 != null && command.Param_2.Value == 4711) || command.Command == -2) //wenn keine Änderung - lass den eintrag
+                                            if ((command.Param_2 != null && command.Param_2.Value == 4711) || command.Command == (int)DeviceCommandos.DURATION_SPERRUNG) //wenn keine Änderung - lass den eintrag
                                             {
                                                 // Validation holds the closing time as an offset
                                                 // from midnight. For example, a close at 18:30 is
                                                 // stored as 18:30:00.
                                                 if (command.Validation == (close - DateTime.Today) &&
-                                                    command.ExecuteTime == open && (door.OfficeMode || command.Command != -2))
+                                                    command.ExecuteTime == open && (door.OfficeMode || command.Command != (int)DeviceCommandos.DURATION_SPERRUNG))
                                                 {
                                                     Agent.App.log.Debug("Eintrag ist OK, bleibt unverändert bestehen");
                                                     committed = true;
@@ -206,7 +207,7 @@ namespace Brabenia.TimeCard.Agent.Task
                                                 refDevice = subDevice.refHostDevice.Value,
                                                 ExecuteTime = open,
                                                 Validation = close - DateTime.Today,
-                                                Command = door.OfficeMode ? -2 : 2,
+                                                Command = door.OfficeMode ? (int)DeviceCommandos.DURATION_SPERRUNG : (int)DeviceCommandos.DURATION_ERMOEGLICHUNG,
                                                 Param_1 = doorid,
                                                 Param_2 = null,
                                                 Arguments = null
