@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data.Entity;
 using System.Linq;
 using eAU_Entity.EntityFramework;
 
@@ -106,6 +108,30 @@ namespace eAU_Manager.core
 
             sequence.FilesequenceNumber = sequence.FilesequenceNumber >= 999999 ? 1 : sequence.FilesequenceNumber + 1;
             return sequence.FilesequenceNumber.ToString("D6");
+        }
+
+        /// <summary>
+        /// Takes back the number GetNextFileSequenceNo raised in the context, for an office that
+        /// gets no file, so the numbers of the files sent stay without gaps.
+        /// </summary>
+        public static void TakeBackFileSequenceNo(string acceptancePoint, eAU_TIMECARDEntities db)
+        {
+            var sequence = db.Entry(db.tblFILESEQUENCENUMBERs.Local.First(t => t.Acceptancepoint == acceptancePoint));
+            sequence.State = sequence.State == EntityState.Added ? EntityState.Detached : EntityState.Unchanged;
+        }
+
+        /// <summary>
+        /// Deletes the files of a run that is rolled back; a file that is already gone is skipped.
+        /// </summary>
+        public static void DeleteFiles(IEnumerable<string> files)
+        {
+            foreach (string file in files)
+            {
+                if (System.IO.File.Exists(file))
+                {
+                    System.IO.File.Delete(file);
+                }
+            }
         }
     }
 }

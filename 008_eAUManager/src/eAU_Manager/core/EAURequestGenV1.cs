@@ -952,10 +952,7 @@ namespace eAU_Manager.core
                         if (allAuAGRequests.Count == 0)
                         {
                             log.Debug("Es gibt keine eAU Abfrage innerhalb einer XML Datei für eine Annahmestelle.");
-                            // No file goes to this office, so its file sequence number is taken
-                            // back: the numbers of the files sent stay without gaps.
-                            var sequence = db.Entry(db.tblFILESEQUENCENUMBERs.Local.First(t => t.Acceptancepoint == kvPair.Key));
-                            sequence.State = sequence.State == EntityState.Added ? EntityState.Detached : EntityState.Unchanged;
+                            EAUHelper.TakeBackFileSequenceNo(kvPair.Key, db);
                             db.tblEAU_REQUEST_HEADER.Remove(requestHeader);
                             db.SaveChanges();
                             continue;
@@ -1019,7 +1016,7 @@ namespace eAU_Manager.core
                         catch (Exception ex)
                         {
                             log.Debug("Datenbankfehler bei Erstellung eAU Abfrage: " + EAUException.GetExceptionDetails(ex));
-                            DeleteFiles(writtenFiles);
+                            EAUHelper.DeleteFiles(writtenFiles);
                             trans.Rollback();
                             return true;
                         }
@@ -1035,7 +1032,7 @@ namespace eAU_Manager.core
             {
                 // All files written in this run are removed, since the transaction is not
                 // committed.
-                DeleteFiles(writtenFiles);
+                EAUHelper.DeleteFiles(writtenFiles);
 
                 if (!string.IsNullOrEmpty(outputFile) && System.IO.File.Exists(outputFile))
                 {
@@ -1073,17 +1070,6 @@ namespace eAU_Manager.core
 
             // Also reached after a caught exception, so true does not mean a file was created.
             return true;
-        }
-
-        private static void DeleteFiles(List<string> files)
-        {
-            foreach (string file in files)
-            {
-                if (System.IO.File.Exists(file))
-                {
-                    System.IO.File.Delete(file);
-                }
-            }
         }
     }
 }

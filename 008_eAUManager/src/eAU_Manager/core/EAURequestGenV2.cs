@@ -903,8 +903,7 @@ namespace eAU_Manager.core
                             {
                                 // write data only, when at least one or more requests are available.
                                 log.Fatal("Es gibt keine eAU Abfrage innerhalb einer XML Datei für eine Annahmestelle.");
-                                var sequence = db.Entry(db.tblFILESEQUENCENUMBERs.Local.First(t => t.Acceptancepoint == entry.Key));
-                                sequence.State = sequence.State == EntityState.Added ? EntityState.Detached : EntityState.Unchanged;
+                                EAUHelper.TakeBackFileSequenceNo(entry.Key, db);
                                 db.tblEAU_REQUEST_HEADER.Remove(header);
                                 db.SaveChanges();
                                 continue;
@@ -971,7 +970,7 @@ namespace eAU_Manager.core
                         catch (Exception x1)
                         {
                             log.Fatal("Datenbankfehler bei Erstellung eAU Abfrage: " + EAUException.GetExceptionDetails(x1));
-                            DeleteFiles(writtenFiles);
+                            EAUHelper.DeleteFiles(writtenFiles);
                             transaction.Rollback();
                             return true;
                         }
@@ -988,7 +987,7 @@ namespace eAU_Manager.core
             catch (Exception x)
             {
                 // delete files
-                DeleteFiles(writtenFiles);
+                EAUHelper.DeleteFiles(writtenFiles);
                 if (!string.IsNullOrEmpty(inDakotaFile))
                 {
                     if (File.Exists(inDakotaFile))
@@ -1030,17 +1029,6 @@ namespace eAU_Manager.core
             }
 
             return true;
-        }
-
-        private static void DeleteFiles(List<string> files)
-        {
-            foreach (string file in files)
-            {
-                if (File.Exists(file))
-                {
-                    File.Delete(file);
-                }
-            }
         }
     }
 }
