@@ -317,8 +317,8 @@ namespace Brabenia.TimeCard.DbMgr.Direct
             var fileListCmd = string.Format(
                     "RESTORE FILELISTONLY FROM DISK='{0}'",
                     SqlLiteral(backupFile));
-            var logicalNames = DB.ExecuteSQLWithResultset(fileListCmd, "LogicalName").ToList();
-            var fileTypes = DB.ExecuteSQLWithResultset(fileListCmd, "Type").ToList();
+            var logicalNames = DB.ExecuteSQLWithResultset(fileListCmd, "LogicalName");
+            var fileTypes = DB.ExecuteSQLWithResultset(fileListCmd, "Type");
             var dataName = fileTypes.Contains("D") ? logicalNames[fileTypes.IndexOf("D")] : dbName;
             var logName = fileTypes.Contains("L") ? logicalNames[fileTypes.IndexOf("L")] : dbName + "_Log";
             try
