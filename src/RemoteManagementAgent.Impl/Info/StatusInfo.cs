@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Welrodex.Tc10RemoteManagementAgent.Info
 {
-	// Built from their copies in ExchangeSyncInfo.2.cs (whose LicenseInfo also has activeValue).
+	// Built from their copies in ExchangeSyncInfo.cs (whose LicenseInfo also has activeValue).
 #if RMA_STATUSINFO_COPIES
 	public struct StatusInfoMetadata
 	{
