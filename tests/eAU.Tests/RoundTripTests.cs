@@ -225,6 +225,62 @@ INSERT INTO ltblSICKLEAVE_RANGE (refSickLeave, ""from"", ""to"") VALUES (@n, @be
         }
 
         [DatabaseFact]
+        public void AForcedResendWaitsWhileItIsTooEarlyToAsk()
+        {
+            using (Dakota())
+            {
+                Seed(Version2Since, ("Anna", "Neumann", "15070649N106", Tk));
+                // Ill from today on: the first request is possible only after the required period.
+                agent.Query(@"UPDATE ltblSICKLEAVE_RANGE SET ""from"" = @today; UPDATE tblSICKLEAVE SET SendAgain = true", ("today", DateTime.Today));
+
+                agent.GenerateNeweAURequest();
+
+                Assert.Equal(0L, Scalar("SELECT count(*) FROM ltblSICKLEAVE_REQUEST"));
+                Assert.Equal(true, Scalar("SELECT SendAgain FROM tblSICKLEAVE"));
+            }
+        }
+
+        [DatabaseFact]
+        public void ACancellationOfARequestThatWasNeverSentIsLoggedAndNotSent()
+        {
+            using (var dakota = Dakota())
+            {
+                Seed(Version2Since, ("Anna", "Neumann", "15070649N106", Tk));
+                // The request fails (wrong check digit of the payroll office), then the leave is cancelled.
+                agent.Query("UPDATE tblSETTINGS SET BetriebsnrAbrechnung = '15451438'");
+                agent.GenerateNeweAURequest();
+                agent.Query("UPDATE tblSETTINGS SET BetriebsnrAbrechnung = @employer; UPDATE tblSICKLEAVE SET Storno = true", ("employer", Employer));
+
+                agent.GenerateNeweAURequest();
+
+                Assert.Equal(1, Scalar("SELECT refStorno FROM ltblSICKLEAVE_REQUEST WHERE Id = 2"));
+                Assert.Contains("Die Ursprungsmeldung zur Stornierung wurde nicht gefunden",
+                    (string)Scalar("SELECT e.Description FROM tblERRORLOG e JOIN lltblSICKLEAVE_REQUEST_ERRORLOG l ON l.refERRORLOG = e.Id WHERE l.refSICKLEAVE_REQUEST = 2"));
+                Assert.False(Directory.Exists(Path.Combine(dakota.System, "Journal")));
+            }
+        }
+
+        [DatabaseFact]
+        public void AReplyInTheReceiveFolderItselfLeavesThatFolderInPlace()
+        {
+            using (var dakota = Dakota())
+            {
+                Seed(Version2Since, ("Anna", "Neumann", "15070649N106", Tk));
+                // The request, then the insurer's reply: the next run brings no reply of its own.
+                agent.GenerateNeweAURequest();
+                agent.GenerateNeweAURequest();
+                File.WriteAllText(Path.Combine(dakota.Receive, "antwort"),
+                    "<SVTOAG xmlns=\"http://www.gkv-datenaustausch.de/XMLSchema/SV_Header_SVTOAG_EAU/2.0\" Versionsnummer=\"2.0.0\"><Sendungs_Body /></SVTOAG>");
+                File.WriteAllText(Path.Combine(dakota.Receive, "antwort.tid.xml"), "<TID />");
+
+                agent.GenerateNeweAURequest();
+
+                Assert.False(File.Exists(Path.Combine(dakota.Receive, "antwort.tid.xml")));
+                Assert.True(Directory.Exists(dakota.Receive));
+            }
+        }
+
+        [DatabaseFact]
         public void WithoutAValidCertificateNothingIsSentAndTheReasonIsLogged()
         {
             using (var dakota = new DakotaFolders())

@@ -152,7 +152,7 @@ namespace eAU_Manager.core
                 // prüfe sende-erneut / spezialmodus
                 tblSICKLEAVE tblsl = db.tblSICKLEAVEs.Where(t => t.Id == sickLeave.Id).FirstOrDefault();
                 // SendAgain skips every waiting rule below and also allows days that already had a
-                // request. It is cleared only when an uncovered day is found.
+                // request. It is cleared only when a new request is queued.
                 if (tblsl.SendAgain)
                 {
                     log.Debug("eAU Anfrage wird erneut gesendet aufgrund Eintrag in Datenbank.");
@@ -315,9 +315,6 @@ namespace eAU_Manager.core
 
                         // found
                         firstEmptyDate = possibleDate;
-                        // Clearing the flag here is persisted by the final SaveChanges, so a
-                        // forced resend happens only once.
-                        tblsl.SendAgain = false; // storno wichtig bei special flag, z.B: einmalige anfrage um 5pm
                         break;
                     }
                 }
@@ -380,6 +377,9 @@ namespace eAU_Manager.core
                             Description = null
                         };
                         db.ltblSICKLEAVE_RESPONSE.Add(sickLeaveResponse);
+                        // Clearing the flag here is persisted by the final SaveChanges, so a
+                        // forced resend happens only once.
+                        tblsl.SendAgain = false; // storno wichtig bei special flag, z.B: einmalige anfrage um 5pm
                     }
                 }
             }

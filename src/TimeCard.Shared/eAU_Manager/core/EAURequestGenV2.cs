@@ -743,6 +743,8 @@ namespace eAU_Manager.core
                                             body.Datensatz_ID_Ursprungsm = reqStorno.Datensatz_ID;
                                         }
                                     }
+                                    if (art.Item == null)
+                                        throw new Exception("Die Ursprungsmeldung zur Stornierung wurde nicht gefunden.");
                                 }
                                 else
                                 {

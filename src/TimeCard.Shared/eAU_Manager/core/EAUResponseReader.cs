@@ -52,6 +52,9 @@ namespace eAU_Manager.core
                         {
                             EAUResponseReaderV2.ReadResponse(db, TIDfile);
                         }
+                        // Saved before the reply is archived and its marker deleted, so a failed
+                        // save leaves both in place for the next run.
+                        db.SaveChanges();
 
                         Directory.CreateDirectory(responseBackupPath);
                         string TIDFileName = Path.GetFileName(TIDfile);
@@ -89,8 +92,8 @@ namespace eAU_Manager.core
                         File.Delete(tidfile);
 
                         // Only the marker's own folder is removed, and only when no files are left
-                        // in it.
-                        if (!Directory.GetFiles(dir).Any())
+                        // in it; the receive folder itself stays.
+                        if (!Directory.GetFiles(dir).Any() && Path.GetFullPath(dir).TrimEnd('\\', '/') != Path.GetFullPath(eAUResponse).TrimEnd('\\', '/'))
                         {
                             Directory.Delete(dir);
                         }
@@ -104,7 +107,8 @@ namespace eAU_Manager.core
                 }
                 try
                 {
-                    // All changes from every file are saved together, once, after the loop.
+                    // Each file's changes were saved before it was archived; this saves what is
+                    // left.
                     db.SaveChanges();
                 }
                 catch (Exception ex)
