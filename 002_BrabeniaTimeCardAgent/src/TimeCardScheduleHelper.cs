@@ -134,7 +134,7 @@ namespace Brabenia.TimeCard.Agent
                 {
                     if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay)
                     {
-                        if ((task.Startdate.AddDays(7) >= DateTime.Now)) return true;
+                        if ((task.Startdate.AddDays(7) <= DateTime.Now)) return true;
                     }
                 }
                 else
@@ -151,7 +151,7 @@ namespace Brabenia.TimeCard.Agent
                 {
                     if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay)
                     {
-                        if ((task.Startdate.AddMonths(1) >= DateTime.Now)) return true;
+                        if ((task.Startdate.AddMonths(1) <= DateTime.Now)) return true;
                     }
                 }
                 else
@@ -168,7 +168,7 @@ namespace Brabenia.TimeCard.Agent
                 {
                     if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay)
                     {
-                        if ((task.Startdate.AddYears(1) >= DateTime.Now)) return true;
+                        if ((task.Startdate.AddYears(1) <= DateTime.Now)) return true;
                     }
                 }
                 else

@@ -194,9 +194,9 @@ namespace Brabenia.TimeCard.Agent
             {
                 if (task.LastExecution == null)
                 {
-                    // Before the first run, Startdate must be no more than 7 days back; later runs
-                    // come 7 days after the last one.
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddDays(7) >= DateTime.Now)
+                    // The first run comes 7 days after Startdate; later runs come 7 days after the
+                    // last one.
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddDays(7) <= DateTime.Now)
                         return true;
                     else return false;
                 }
@@ -217,7 +217,7 @@ namespace Brabenia.TimeCard.Agent
                 {
                     // AddMonths clamps to the end of the month. For example, a Startdate of 31
                     // January compares as 28 or 29 February.
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddMonths(1) >= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddMonths(1) <= DateTime.Now)
                         return true;
                     else return false;
                 }
@@ -237,7 +237,7 @@ namespace Brabenia.TimeCard.Agent
                 if (task.LastExecution == null)
                 {
                     // AddYears clamps 29 February to 28 February in non-leap years.
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddYears(1) >= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddYears(1) <= DateTime.Now)
                         return true;
                     else return false;
                 }

@@ -175,7 +175,7 @@ namespace eAU_Agent
                 {
                     // Before the first run, this check and those for monthly and yearly measure
                     // from Startdate.
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddDays(7) >= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddDays(7) <= DateTime.Now)
                         return true;
                     else
                         return false;
@@ -199,7 +199,7 @@ namespace eAU_Agent
             {
                 if (task.LastExecution == null)
                 {
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddMonths(1) >= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddMonths(1) <= DateTime.Now)
                         return true;
                     else
                         return false;
@@ -223,7 +223,7 @@ namespace eAU_Agent
             {
                 if (task.LastExecution == null)
                 {
-                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddYears(1) >= DateTime.Now)
+                    if (task.Date.TimeOfDay <= DateTime.Now.TimeOfDay && task.Startdate.AddYears(1) <= DateTime.Now)
                         return true;
                     else
                         return false;

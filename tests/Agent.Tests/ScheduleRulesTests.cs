@@ -40,7 +40,7 @@ namespace Brabenia.TimeCard.Agent.Tests
         {
             DateTime today = DateTime.Today;
             // Started two years ago: the period counts from the last run, not from the start.
-            tblSCHEDULED_TASK LongStarted(int interval, DateTime last)
+            tblSCHEDULED_TASK LongStarted(int interval, DateTime? last)
             {
                 var task = Task(interval, today + StartOfDay, last);
                 task.Startdate = today.AddYears(-2);
@@ -50,6 +50,9 @@ namespace Brabenia.TimeCard.Agent.Tests
             {
                 Assert.False(Due(LongStarted(interval, today.AddDays(-1))));
                 Assert.True(Due(LongStarted(interval, periodAgo)));
+                // Never run: due once a period has passed since the start, and from then on.
+                Assert.True(Due(LongStarted(interval, null)));
+                Assert.False(Due(Task(interval, today + StartOfDay, null)));
             }
         }
 

@@ -18,19 +18,19 @@ namespace Brabenia.TimeCard.Agent.TcTask
         public override async void ExecuteTask()
         {
             // Because ExecuteTask is async void, it returns to the scheduler at the first await.
-            // The context is disposed only after Send completes, and errors from Send are caught
-            // here.
-            using (var db = Agent.App.CreatePublicCtx())
+            // The context is disposed only after Send completes, and errors from creating the
+            // context and from Send are caught here.
+            try
             {
-                try
+                using (var db = Agent.App.CreatePublicCtx())
                 {
                     var sendMail = new Sendmail();
                     await sendMail.Send(db);
                 }
-                catch (Exception ex)
-                {
-                    Agent.App.log.Debug("Fehler beim E-Mail Versand: " + ex.Message + " " + ex.StackTrace);
-                }
+            }
+            catch (Exception ex)
+            {
+                Agent.App.log.Debug("Fehler beim E-Mail Versand: " + ex.Message + " " + ex.StackTrace);
             }
         }
     }
