@@ -79,8 +79,8 @@ namespace Welrodex.Tc10RemoteManagementAgent
                     byte[] buf = new byte[chunkSize];
                     string token = null;
                     // The last chunk is detected by the running total reaching the length read at
-                    // open time, not by a short read.
-                    while ((nread = await stream.ReadAsync(buf, 0, buf.Length)) > 0)
+                    // open time, not by a short read. An empty file is sent as one empty last chunk.
+                    while ((nread = await stream.ReadAsync(buf, 0, buf.Length)) > 0 || (len == 0 && item == null))
                     {
                         read += nread;
                         string msg = await UploadChunkedAsync(buf, nread, url, token, chunk, read >= len);

@@ -322,7 +322,7 @@ namespace Welrodex.Tc10RemoteManagementAgent
             using (NamedPipeClientStream pServer = new NamedPipeClientStream(".", pipeName, PipeDirection.Out))
             {
                 Log("Sending to pipe server: " + val);
-                pServer.Connect();
+                pServer.Connect(10000);
                 using (StreamWriter sWriter = new StreamWriter(pServer))
                 {
                     sWriter.AutoFlush = true;

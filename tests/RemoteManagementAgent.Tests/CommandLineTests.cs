@@ -53,6 +53,19 @@ namespace RemoteManagementAgent.Tests
         }
 
         [Fact]
+        public void ASettingThatCannotBeStoredWithoutARunningServiceEndsWithAnError()
+        {
+            // The agent's folder cannot be made (a file stands in its way), and no service listens.
+            Directory.CreateDirectory(programData);
+            File.WriteAllText(Path.Combine(programData, "Welrodex"), "");
+
+            var run = Run(null, "--customer-id", "C-42");
+
+            Assert.NotEqual(0, run.code);
+            Assert.Contains("TimeoutException", run.output);
+        }
+
+        [Fact]
         public void ConsoleRunStartsInMaintenanceWithoutLicenceAndStopsOnEnter()
         {
             var run = Run("\n", "-c");
