@@ -72,7 +72,7 @@ namespace Brabenia.TimeCard.DbMgr
                     SendMsgMask = (byte)eINC_MSG_PROFILE_MASK.INC_MSG_39
                 });
 
-                DateTime validfrom = LastCalcMonth == null ? new DateTime(1, DateTime.Now.Month, DateTime.Now.Year) : LastCalcMonth.Value.AddMonths(1);
+                DateTime validfrom = LastCalcMonth == null ? new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1) : LastCalcMonth.Value.AddMonths(1);
                 tblWORKING_PROFILE wp = Ctx.tblWORKING_PROFILE.Where(x => x.Token.Equals("40h")).First();
                 var sch = new tblSCHEDULE()
                 {

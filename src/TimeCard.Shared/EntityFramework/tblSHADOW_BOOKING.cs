@@ -68,7 +68,7 @@ namespace Brabenia.TimeCard.EntityFramework {
                             ef.tblABSENCE_BOOKING.Add(new tblABSENCE_BOOKING() { refBooking = b.Id, refAbsence = booking.AbsenceAccount == -1 ? 0 : booking.AbsenceAccount.Value, Duration = 0, eDurationState = 1, IsWorkingTime = true });
                         // A project link is added for any non-zero project; -1 is stored as 0.
                         if(booking.ProjectId.HasValue && (booking.ProjectId ?? 0) != 0)
-                            ef.tblPROJECT_BOOKING.Add(new tblPROJECT_BOOKING() { refBooking = b.Id, Begin = booking.ProjectendBooking, refProject = booking.ProjectId == -1 ? 0 : booking.ProjectId.Value, refWorkOperations = (booking.ActivityId ?? -1) == -1 ? 0 : booking.ActivityId.Value }); ;
+                            ef.tblPROJECT_BOOKING.Add(new tblPROJECT_BOOKING() { refBooking = b.Id, Begin = !booking.ProjectendBooking, refProject = booking.ProjectId == -1 ? 0 : booking.ProjectId.Value, refWorkOperations = (booking.ActivityId ?? -1) == -1 ? 0 : booking.ActivityId.Value }); ;
                     }
                     // Finds the shadow row that matches the booking on person, type, subsystem and
                     // time, and queues it for removal.

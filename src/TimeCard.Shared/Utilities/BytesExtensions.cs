@@ -223,28 +223,28 @@ namespace Brabenia.TimeCard.Utilities
 
             // A padding below 2 always uses the byte-order path.
             if (padding < 2)
-                littleEndian = false;
+                littleEndian = true;
 
 
             String result = null;
 
             byte[] b = BitConverter.GetBytes(value);
-            if (littleEndian)
+            if (!littleEndian)
             {
-                // With littleEndian the normal uppercase hex digits are used; longer values are
-                // cut from the left and shorter ones padded with "0" on the right.
+                // Without littleEndian the normal uppercase hex digits are used; longer values are
+                // cut from the left and shorter ones padded with "0" on the left.
                 result = value.ToString("X2");
             }
             else
             {
                 // The lowercase hex of the bytes in memory order, low byte first on little-endian
-                // machines; cut from the right and padded with "0" on the left.
+                // machines; cut from the right and padded with "0" on the right.
                 result = ByteArrayToHexString(b);
             }
 
             while (result.Length > padding)
             {
-                if (!littleEndian)
+                if (littleEndian)
                     result = result.Substring(0, (result.Length - 1));
                 else
                     result = result.Substring(1);

@@ -1410,6 +1410,7 @@ namespace SeltaVia.mb90574based
             catch (Exception exp)
             {
                 Log.Info(exp, "Buchung konnte nicht übernommen werden.");
+                throw;
             }
             return true;
         }

@@ -95,13 +95,13 @@ namespace Brabenia.TimeCard.WebServer.Models
                 // so the null check below never sees null.
                 tblPROJECT_BOOKING BookingTemp = item.tblPROJECT_BOOKING.Single(x => x.refBooking == item.Id);
 
-                // Begin == false gets the red icon and "Projekt"; true gets green and
-                // "Projektende".
+                // Begin == false (the project's end) gets the red icon and "Projektende"; true
+                // (its start) gets green and "Projekt".
                 if (BookingTemp != null && BookingTemp.Begin == false)
                 {
                     FontAwsomeIcon = "<b style='color:red;font-size:40px; text-align:right;' class='fas fa-project-diagram'></b>";
                     BookingExtesnionDescription = "[" + BookingTemp.tblPROJECT.Name + "]";
-                    TypeDescription = "Projekt";                 
+                    TypeDescription = "Projektende";                 
                 }
                 else
                 {
@@ -110,7 +110,7 @@ namespace Brabenia.TimeCard.WebServer.Models
                     // Needs the tblPROJECT navigation loaded, or lazy loading must still be
                     // possible here.
                     BookingExtesnionDescription = "[" + BookingTemp.tblPROJECT.Name + "]";
-                    TypeDescription = "Projektende";
+                    TypeDescription = "Projekt";
                 }
 
                 BookingTime = item.BookingTime.ToShortTimeString();

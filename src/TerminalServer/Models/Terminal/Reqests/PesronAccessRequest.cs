@@ -9,8 +9,8 @@ namespace Brabenia.TimeCard.TerminalServer.Models.Terminal.Reqests
     public class PesronAccessRequest : TcTerminalServer.Data.RequestData
     {
         [DataMember]
-        private string Key { get; set; }
+        public string Key { get; set; }
         [DataMember]
-        private AccessKeyType Type { get; set; } 
+        public AccessKeyType Type { get; set; } 
     }
 }

@@ -9,7 +9,7 @@ namespace Brabenia.TimeCard.TerminalServer.Models.Terminal.Responses
     {
 
         [DataMember]
-        private bool HasAccess { get; set; }
+        public bool HasAccess { get; set; }
 
         public PersonAccessResponse()
         {
