@@ -79,6 +79,10 @@ INSERT INTO ltblSICKLEAVE_RANGE (refSickLeave, ""from"", ""to"") VALUES (@n, @be
 
         private object Scalar(string sql) => agent.Query(sql).Single()[0];
 
+        /// <summary>The error logged for the request with the given Id.</summary>
+        private string RequestError(int request) => (string)agent.Query(
+            "SELECT e.Description FROM tblERRORLOG e JOIN lltblSICKLEAVE_REQUEST_ERRORLOG l ON l.refERRORLOG = e.Id WHERE l.refSICKLEAVE_REQUEST = @r", ("r", request)).Single()[0];
+
         private static T Read<T>(string file)
         {
             using (var reader = new StreamReader(file, Encoding.GetEncoding("ISO-8859-1")))
@@ -188,7 +192,7 @@ INSERT INTO ltblSICKLEAVE_RANGE (refSickLeave, ""from"", ""to"") VALUES (@n, @be
                     agent.GenerateNeweAURequest();
 
                     Assert.Contains("Die Betriebsnummer der Abrechnungsstelle ist nicht gültig",
-                        (string)Scalar("SELECT e.Description FROM tblERRORLOG e JOIN lltblSICKLEAVE_REQUEST_ERRORLOG l ON l.refERRORLOG = e.Id WHERE l.refSICKLEAVE_REQUEST = 1"));
+                        RequestError(1));
 
                     // Corrected, and its error cleared so that the request is asked again today.
                     agent.Query("UPDATE tblSETTINGS SET BetriebsnrAbrechnung = @employer; DELETE FROM lltblSICKLEAVE_REQUEST_ERRORLOG; DELETE FROM tblERRORLOG;", ("employer", Employer));
@@ -209,7 +213,7 @@ INSERT INTO ltblSICKLEAVE_RANGE (refSickLeave, ""from"", ""to"") VALUES (@n, @be
 
                 agent.GenerateNeweAURequest();
 
-                string error = (string)Scalar("SELECT e.Description FROM tblERRORLOG e JOIN lltblSICKLEAVE_REQUEST_ERRORLOG l ON l.refERRORLOG = e.Id WHERE l.refSICKLEAVE_REQUEST = 1");
+                string error = RequestError(1);
                 Assert.StartsWith("Die eAU Abfrage Bernd Beispiel " + Begin.ToString("dd.MM.yyyy") + " konnte der Krankenkasse nicht zugestellt werden: Datensatzabweisung", error);
                 Assert.Contains("Fehler DXAU242: Die Versicherungsnummer ist ungültig.", error);
                 Assert.Equal(AokOffice, Scalar("SELECT Absendernummer FROM tblEAU_TRANSFER WHERE refEAU_RequestHeader = 1 AND FehlerText LIKE '%DXAU242%'"));
@@ -255,7 +259,7 @@ INSERT INTO ltblSICKLEAVE_RANGE (refSickLeave, ""from"", ""to"") VALUES (@n, @be
 
                 Assert.Equal(1, Scalar("SELECT refStorno FROM ltblSICKLEAVE_REQUEST WHERE Id = 2"));
                 Assert.Contains("Die Ursprungsmeldung zur Stornierung wurde nicht gefunden",
-                    (string)Scalar("SELECT e.Description FROM tblERRORLOG e JOIN lltblSICKLEAVE_REQUEST_ERRORLOG l ON l.refERRORLOG = e.Id WHERE l.refSICKLEAVE_REQUEST = 2"));
+                    RequestError(2));
                 Assert.False(Directory.Exists(Path.Combine(dakota.System, "Journal")));
             }
         }
